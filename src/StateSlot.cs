@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class StateSlot : MonoBehaviour 
+{
+	public string key;
+	public Text state_name;
+	public Image icon;
+}
