@@ -11,7 +11,7 @@ public class BuildsManager : MonoBehaviour {
 	/// Filled in Awake rather than serialized, so costs set in the Inspector are ignored.
 	/// </summary>
 	[System.NonSerialized]
-	public Build[] builds = new Build[11];
+	public Build[] builds = new Build[System.Enum.GetValues(typeof(Params.Structure)).Length];
 	// Use this for initialization
 	void Awake () {
 		// A new list is created for each structure because a Build keeps the list it receives, and
@@ -66,6 +66,15 @@ public class BuildsManager : MonoBehaviour {
 		mats = new List<Mat>();
 		mats.Add (new Mat("WOOD", 10));
 		builds [(int)Params.Structure.BUILDING] = new Build((int)Params.Structure.BUILDING, mats);
+
+		builds [(int)Params.Structure.WOOD_STAIRS] = new Build((int)Params.Structure.WOOD_STAIRS, new List<Mat>{new Mat("WOOD", 4)});
+		builds [(int)Params.Structure.STONE_BRIDGE] = new Build((int)Params.Structure.STONE_BRIDGE, new List<Mat>{new Mat("STONE", 5)});
+		builds [(int)Params.Structure.STONE_STAIRS] = new Build((int)Params.Structure.STONE_STAIRS, new List<Mat>{new Mat("STONE", 6)});
+		builds [(int)Params.Structure.CAMPFIRE] = new Build((int)Params.Structure.CAMPFIRE, new List<Mat>{new Mat("WOOD", 5), new Mat("STONE", 2)});
+		builds [(int)Params.Structure.WELL] = new Build((int)Params.Structure.WELL, new List<Mat>{new Mat("STONE", 8), new Mat("WOOD", 2)});
+		builds [(int)Params.Structure.TABLE] = new Build((int)Params.Structure.TABLE, new List<Mat>{new Mat("WOOD", 6)});
+		builds [(int)Params.Structure.FENCE] = new Build((int)Params.Structure.FENCE, new List<Mat>{new Mat("WOOD", 2)});
+		builds [(int)Params.Structure.KITCHEN] = new Build((int)Params.Structure.KITCHEN, new List<Mat>{new Mat("WOOD", 5), new Mat("STONE", 2), new Mat("CAULDRON", 1)});
 	}
 
 	void Start () {

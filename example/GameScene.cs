@@ -1,0 +1,226 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandardAssets.ImageEffects;
+using Object = UnityEngine.Object;
+
+public static partial class Scenes {
+	static readonly Type[] Guis = {
+		typeof(MainGUI), typeof(ToolsGUI), typeof(PlantGUI), typeof(StructuresGUI), typeof(ActionsGUI), typeof(DescriptionGUI),
+		typeof(QuestDetailGUI), typeof(RunesGUI), typeof(ShopGUI), typeof(MapGUI), typeof(RateGUI), typeof(CraftGUI),
+		typeof(MineGUI), typeof(InventoryGUI), typeof(QuestGUI), typeof(PantryGUI),
+	};
+
+	/// <summary>
+	/// "test_scene". Roots: Main, Character, CameraPivot/Camera, Canvas (Fade, QuitWindow, the GUIs,
+	/// Notify, ElementCounter), ScenarioManager (with Dest_point), Animals, Enemies, Birds, Climate,
+	/// BuildsManager, Purchaser, CombatManager, MainActivity, Templates, and the inactive Prefabs group
+	/// holding the scenario's prefabs. Everything is built inactive and switched on at the end.
+	/// </summary>
+	static void BuildGame() {
+		List<GameObject> roots = new List<GameObject>();
+		Func<string, Type[], GameObject> root = (name, types) => { GameObject go = Root(name, false, types); roots.Add(go); return go; };
+
+		GameObject prefabGroup = new GameObject("Prefabs");
+		prefabGroup.SetActive(false);
+		prefabs = prefabGroup.transform;
+
+		GameObject main = root("Main", new[] { typeof(Main), typeof(GoogleAnalyticsV4) });
+		GameObject pivot = root("CameraPivot", new Type[0]);
+		GameObject cam = Obj("Camera", pivot.transform, typeof(Camera), typeof(BloomOptimized));
+		cam.transform.localPosition = new Vector3(0f, 30f, -30f);
+		cam.transform.localEulerAngles = new Vector3(45f, 0f, 0f);
+		cam.GetComponent<Camera>().fieldOfView = 40f;
+
+		GameObject character = root("Character", new[] { typeof(BoxCollider), typeof(Animation) });
+		Obj("character_GO", character.transform);
+		Obj("lantern", character.transform).SetActive(false);
+		Obj("transporter_glow", character.transform).SetActive(false);
+		character.GetComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
+		character.AddComponent<Character>().anim = character.GetComponent<Animation>();
+
+		GameObject canvas = Root("Canvas", true, typeof(Canvas));
+		roots.Add(canvas);
+		UI("Fade", canvas.transform, typeof(Image)).GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+		Transform quit = Panel("QuitWindow", canvas.transform);
+		Main m = main.GetComponent<Main>();
+		m.QuitWindow = quit.gameObject;
+		m.quit_text = Label("quit_text", quit);
+		m.quit_yes = Label("quit_yes", quit);
+		m.quit_no = Label("quit_no", quit);
+		foreach (Type t in Guis) {
+			GameObject g = UI(t.Name, canvas.transform);
+			UI("Panel", g.transform);
+			g.AddComponent(t);
+		}
+		UI("Notify", canvas.transform, typeof(NotifyController));
+		Label("mun_text", UI("Mun", canvas.transform, typeof(Image)).transform);
+		UI("ElementCounter", canvas.transform, typeof(CanvasGroup), typeof(ElementCounterAnim));
+		BuildGuiTemplates(canvas.transform);
+
+		GameObject scenario = root("ScenarioManager", new Type[0]);
+		ScenarioManager sm = scenario.AddComponent<ScenarioManager>();
+		sm.dest_point_signal = Obj("Dest_point", scenario.transform);
+		sm.animals_parent = root("Animals", new Type[0]).transform;
+		sm.enemies_parent = root("Enemies", new Type[0]).transform;
+		sm.birds = root("Birds", new Type[0]);
+		BuildPrefabs(sm);
+
+		root("Climate", new[] { typeof(DayNightCycleManager) });
+		root("BuildsManager", new[] { typeof(BuildsManager) });
+		root("Purchaser", new[] { typeof(Purchaser) });
+		CombatManager cm = root("CombatManager", new[] { typeof(CombatManager) }).GetComponent<CombatManager>();
+		cm.enemies_parent = sm.enemies_parent;
+		cm.monster_prefabs = Enum.GetNames(typeof(Params.region)).Select(Monster).ToArray();
+		cm.boss_prefabs = Enumerable.Range(1, 4).Select(i => Monster("boss" + i)).ToArray();
+		root("MainActivity", new[] { typeof(MainActivity) }).GetComponent<MainActivity>().mun_text = canvas.transform.Find("Mun/mun_text").GetComponent<Text>();
+		GameObject templates = BuildTemplates();
+
+		foreach (GameObject r in roots) Fill(r);
+		Fill(prefabGroup);
+		Fill(templates);
+		foreach (GameObject r in roots) r.SetActive(r.name != "Birds");
+		// TemplatesActivity looks its group up with GameObject.Find, which skips an inactive root.
+		typeof(TemplatesActivity).GetField("templates", BindingFlags.Instance | BindingFlags.NonPublic)?.SetValue(TemplatesActivity.getInstance(), templates.transform);
+	}
+
+	static int Tiles { get { return LayerMask.NameToLayer("Tiles"); } }
+
+	/// <summary>A box collider (on the Tiles layer when picked by taps).</summary>
+	static GameObject Box(GameObject go, Vector3 center, Vector3 size, bool tiles) {
+		BoxCollider box = go.GetComponent<BoxCollider>() ?? go.AddComponent<BoxCollider>();
+		box.center = center;
+		box.size = size;
+		if (tiles) go.layer = Tiles;
+		return go;
+	}
+
+	/// <summary>A GUI's list template: a slot (Button + component) inside its content, its widgets filled by Fill.</summary>
+	static GameObject Slot(Component gui, string content, string slot, Type type) {
+		Transform panel = gui.transform.GetChild(0);
+		Transform c = UI(content, panel).transform;
+		return UI(slot, c, typeof(Button), type);
+	}
+
+	/// <summary>The list templates of the GUIs and the widgets whose structure the code depends on.</summary>
+	static void BuildGuiTemplates(Transform canvas) {
+		Func<Type, Component> gui = t => canvas.Find(t.Name).GetComponent(t);
+		Slot(gui(typeof(ShopGUI)), "seller_content", "seller_slot_ref", typeof(ShopSlotItem));
+		Slot(gui(typeof(ShopGUI)), "buyer_content", "buyer_slot_ref", typeof(ShopSlotItem));
+		Slot(gui(typeof(CraftGUI)), "recipe_content", "recipe_slot_ref", typeof(StateSlot));
+		Slot(gui(typeof(InventoryGUI)), "item_content", "item_slot_ref", typeof(StateSlot));
+		Slot(gui(typeof(QuestGUI)), "quest_content", "quest_slot_ref", typeof(StateSlot));
+		Slot(gui(typeof(PantryGUI)), "inventory_content", "inventory_slot_ref", typeof(ShopSlotItem));
+		Slot(gui(typeof(PantryGUI)), "pantry_content", "pantry_slot_ref", typeof(ShopSlotItem));
+		GameObject map = Slot(gui(typeof(MapGUI)), "map_parent", "map_slot_ref", typeof(MapSlotController));
+		UI("location_background", map.transform, typeof(Image), typeof(Button));
+		MainGUI main = (MainGUI)gui(typeof(MainGUI));
+		List<StateSlot> states = new List<StateSlot>();
+		foreach (string key in new[] { "HEALTH", "HUNGRY", "THIRST", "PE", "LEVEL" }) {
+			StateSlot s = UI("state_" + key, main.transform.GetChild(0), typeof(StateSlot)).GetComponent<StateSlot>();
+			s.key = key;
+			states.Add(s);
+		}
+		main.state_slots = states.ToArray();
+		RunesGUI runes = (RunesGUI)gui(typeof(RunesGUI));
+		runes.character_icon = UI("character_icon", UI("character_frame", runes.transform.GetChild(0), typeof(Image)).transform, typeof(Image)).GetComponent<Image>();
+		UI("complete", runes.character_icon.transform, typeof(Image));
+	}
+
+	/// <summary>The scenario's prefabs, in the inactive Prefabs group: tiles, exit, animals, monsters.</summary>
+	static void BuildPrefabs(ScenarioManager sm) {
+		GameObject[] structures = new GameObject[23], harvests = new GameObject[11];
+		structures[21] = Obj("portal", prefabs);
+		Obj("active", structures[21].transform).SetActive(false);
+		sm.block_prefab = Block("block_prefab", structures, harvests);
+		sm.block_water_prefab = Block("block_water_prefab", structures, harvests);
+		sm.empty_block_prefab = Block("empty_block_prefab", structures, harvests);
+		Box(Obj("Fish_signal", sm.block_water_prefab.transform), Vector3.zero, new Vector3(0.6f, 0.3f, 0.6f), true).transform.localPosition = new Vector3(0f, 0.75f, 0f);
+		sm.output_GO = Box(Obj("output_GO", prefabs, typeof(ExitController)), Vector3.zero, new Vector3(1.5f, 1.5f, 1.5f), false);
+		sm.animals_prefabs = Enum.GetNames(typeof(Animal.Type)).Select(n => Box(Obj(n, prefabs, typeof(AnimalController)), new Vector3(0f, 0.5f, 0f), Vector3.one, true)).ToArray();
+	}
+
+	/// <summary>A monster prefab: MonsterController, and a body child on Tiles (a tap on it is a tap on the monster).</summary>
+	static GameObject Monster(string name) {
+		GameObject m = Obj(name, prefabs, typeof(MonsterController));
+		Box(Obj("Body", m.transform), new Vector3(0f, 0.5f, 0f), Vector3.one, true);
+		return m;
+	}
+
+	/// <summary>A tile: BlockController, a collider on Tiles whose top is the tile's height, the ground column, "EditTile" and the fence handles "EditSide1..4", waterfalls.</summary>
+	static GameObject Block(string name, GameObject[] structures, GameObject[] harvests) {
+		GameObject b = Box(Obj(name, prefabs, typeof(BlockController)), new Vector3(0f, -0.5f, 0f), new Vector3(2f, 1f, 2f), true);
+		BlockController bc = b.GetComponent<BlockController>();
+		bc.structure_prefabs = structures;
+		bc.harvest_prefabs = harvests;
+		Obj("column", b.transform);
+		GameObject edit = Box(Obj("EditTile", b.transform), Vector3.zero, new Vector3(2f, 0.1f, 2f), true);
+		edit.transform.localPosition = new Vector3(0f, 0.05f, 0f);
+		edit.SetActive(false);
+		bc.editBlock_GO = Obj("EditBlock", b.transform);
+		for (int i = 1; i <= 4; i++) {
+			GameObject side = Box(Obj("EditSide" + i, bc.editBlock_GO.transform), Vector3.zero, new Vector3(0.5f, 0.6f, 0.5f), true);
+			side.transform.localPosition = i <= 2 ? new Vector3(0f, 0.3f, i == 1 ? 0.9f : -0.9f) : new Vector3(i == 3 ? 0.9f : -0.9f, 0.3f, 0f);
+		}
+		bc.editBlock_GO.SetActive(false);
+		return b;
+	}
+
+	static readonly Dictionary<string, LocationController.Type> Locations = new Dictionary<string, LocationController.Type> {
+		{ "Mine", LocationController.Type.MINE }, { "ANK_camp_miner", LocationController.Type.MINE }, { "ANK_camp", LocationController.Type.SHOP },
+		{ "ANK_camp_hunter", LocationController.Type.CAMP }, { "ANK_runes", LocationController.Type.RUNES }, { "Altar", LocationController.Type.ALTAR },
+		{ "Spaceship_fragment", LocationController.Type.SPACESHIP }, { "ANK_temple", LocationController.Type.TEMPLE },
+		{ "ANK_temple2", LocationController.Type.TEMPLE }, { "ANK_temple3", LocationController.Type.TEMPLE },
+		{ "ANK_village", LocationController.Type.VILLAGE }, { "ANK_village_farmer", LocationController.Type.VILLAGE },
+		{ "ANK_fishers", LocationController.Type.SHOP }, { "ANK_fishers2", LocationController.Type.SHOP },
+		{ "ANK_fishers3", LocationController.Type.SHOP }, { "ANK_fishers4", LocationController.Type.SHOP },
+	};
+
+	/// <summary>Tile where the boat lands at each harbour (ScenarioManager.SailWait), the harbour's entry.</summary>
+	static readonly Dictionary<string, int> Harbours = new Dictionary<string, int> {
+		{ "ANK_fishers", 61 }, { "ANK_fishers2", 44 }, { "ANK_fishers3", 19 }, { "ANK_fishers4", 26 },
+	};
+
+	/// <summary>The inactive "Templates" group that TemplatesActivity instantiates from (prefabs do not run).</summary>
+	static GameObject BuildTemplates() {
+		GameObject group = Root("Templates", false);
+		foreach (string name in new[] { "Spaceship", "Transporter", "Radar", "Windmill1", "Windmill2", "Windmill3", "Volcano", "ORB",
+				"Feather", "Koba_tomb", "Death_explosion", "RocksHit", "LeavesHit", "GroundHit" }) {
+			Obj(name, group.transform);
+		}
+		foreach (string name in new[] { "Death_explosion", "RocksHit", "LeavesHit", "GroundHit" }) {
+			group.transform.Find(name).gameObject.AddComponent<AutoDestruct>();
+		}
+		group.transform.Find("Spaceship").gameObject.AddComponent<SpaceShipController>();
+		foreach (KeyValuePair<string, LocationController.Type> l in Locations) {
+			LocationController lc = Location(l.Key, group.transform, l.Value);
+			if (l.Value == LocationController.Type.MINE) lc.gameObject.AddComponent<MineController>();
+			if (l.Value == LocationController.Type.RUNES) Obj("village_GO", lc.transform).SetActive(false);
+			if (Harbours.ContainsKey(l.Key)) {
+				lc.enter_block_id = Harbours[l.Key];
+				LocationController harbour = Location("Harbour", lc.transform, LocationController.Type.HARBOUR);
+				harbour.transform.localPosition = new Vector3(2f, 0f, 0f);
+				harbour.enter_block_id = lc.enter_block_id;
+				harbour.ship = Obj("Ship", harbour.transform, typeof(Animation), typeof(ShipController)).GetComponent<ShipController>();
+				harbour.ship.ship_animation = harbour.ship.GetComponent<Animation>();
+				harbour.ship.translate_vector = new Vector3(0f, 0f, 0.1f);
+			}
+		}
+		Obj("runes_GO", group.transform.Find("ANK_runes"));
+		group.transform.Find("ANK_village").gameObject.AddComponent<KobaController>();
+		return group;
+	}
+
+	/// <summary>A landmark: LocationController, a collider on Tiles to tap it, and its icon_position above.</summary>
+	static LocationController Location(string name, Transform parent, LocationController.Type type) {
+		GameObject go = Box(Obj(name, parent), new Vector3(0f, 1f, 0f), new Vector3(1.5f, 2f, 1.5f), true);
+		Obj("icon_position", go.transform).transform.localPosition = new Vector3(0f, 2.5f, 0f);
+		LocationController lc = go.AddComponent<LocationController>();
+		lc.type = type;
+		lc.enter_block_id = 36;
+		return lc;
+	}
+}

@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// The two scenes of the game, built as Unity would load them from the scene files: the loading
+/// scene ("main_load": the MainTitle menu) and "test_scene" (the world, the camera, the GUIs, the
+/// templates). Art is blank: every art or widget field left empty gets a placeholder (see Fill).
+/// </summary>
+public static partial class Scenes {
+	public const string Loading = "main_load", Game = "test_scene";
+
+	public static ScenarioManager Scenario {
+		get { return Object.FindObjectOfType<ScenarioManager>(); }
+	}
+
+	/// <summary>Sets the data folders, writes the missing starting cells, registers the scenes and loads the loading scene.</summary>
+	public static void Start(string save) {
+		SetFolders(save);
+		Register();
+		SceneManager.LoadScene(Loading);
+		Engine.Frame();
+	}
+
+	/// <summary>persistentDataPath = save, streamingAssetsPath = save/StreamingAssets holding Cell0..Cell143.xml.</summary>
+	public static void SetFolders(string save) {
+		Application.persistentDataPath = Path.GetFullPath(save);
+		Application.streamingAssetsPath = Path.Combine(Application.persistentDataPath, "StreamingAssets");
+		Directory.CreateDirectory(Application.streamingAssetsPath);
+		var storage = new XMLSafeSave.XmlDataStorage<Cell>();
+		for (int i = 0; i < Params.WORLD_SIZE * Params.WORLD_SIZE; i++) {
+			string path = Path.Combine(Application.streamingAssetsPath, "Cell" + i + ".xml");
+			if (!File.Exists(path)) storage.Save(new Cell(i), path, false);
+		}
+	}
+
+	public static void Register() {
+		SceneManager.AddScene(Loading, BuildLoading);
+		SceneManager.AddScene(Game, BuildGame);
+	}
+
+	/// <summary>Every root object, those kept by DontDestroyOnLoad too.</summary>
+	public static IEnumerable<GameObject> Roots() {
+		return Object.FindObjectsOfType<Transform>(true).Where(t => t.parent == null).Select(t => t.gameObject).ToList();
+	}
+
+	// ---- building helpers
+
+	/// <summary>A new object under parent (at its origin) with the given components.</summary>
+	static GameObject Obj(string name, Transform parent, params Type[] components) {
+		GameObject go = new GameObject(name);
+		Place(go, parent);
+		foreach (Type t in components) go.AddComponent(t);
+		return go;
+	}
+
+	/// <summary>A UI object (a RectTransform) under parent with the given components.</summary>
+	static GameObject UI(string name, Transform parent, params Type[] components) {
+		GameObject go = new GameObject(name, typeof(RectTransform));
+		Place(go, parent);
+		foreach (Type t in components) go.AddComponent(t);
+		return go;
+	}
+
+	static void Place(GameObject go, Transform parent) {
+		if (parent == null) return;
+		go.transform.SetParent(parent);
+		go.transform.localPosition = Vector3.zero;
+		go.transform.localRotation = Quaternion.identity;
+		go.transform.localScale = Vector3.one;
+	}
+
+	static Text Label(string name, Transform parent) {
+		return UI(name, parent, typeof(Text)).GetComponent<Text>();
+	}
+
+	static CanvasGroup Group(string name, Transform parent) {
+		return UI(name, parent, typeof(CanvasGroup)).GetComponent<CanvasGroup>();
+	}
+
+	/// <summary>A root built inactive, so that Awake runs once its fields are set (as when Unity loads a scene).</summary>
+	static GameObject Root(string name, bool ui, params Type[] components) {
+		GameObject go = ui ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
+		go.SetActive(false);
+		foreach (Type t in components) go.AddComponent(t);
+		return go;
+	}
+
+	// ---- the loading scene
+
+	static void BuildLoading() {
+		GameObject title = Root("MainTitle", true, typeof(Canvas));
+		MainLoadScene m = title.AddComponent<MainLoadScene>();
+		m.MainTitle_GO = title;
+		m.main_title_canvas_group = Group("Panel", title.transform);
+		Transform panel = m.main_title_canvas_group.transform;
+		m.degradado_canvas_group = Group("Gradient", panel);
+		m.title_canvas_group = Group("Title", panel);
+		m.bar_canvas_group = Group("Bar", panel);
+		m.loading_bar = UI("loading_bar", m.bar_canvas_group.transform, typeof(Image)).GetComponent<RectTransform>();
+		m.arco_canvas_group = Group("Arc", panel);
+		m.menu_canvas_group = Group("Menu", panel);
+		m.menu_canvas_group.alpha = 0f;
+		m.arco_canvas_group.alpha = 0f;
+		Transform menu = m.menu_canvas_group.transform;
+
+		Transform main = Group("MainMenu", menu).transform;
+		m.main_menu_canvas_group = main.gameObject;
+		m.start = Label("start", main);
+		m.options = Label("options", main);
+		m.language = Label("language", main);
+		m.credits = Label("credits", main);
+
+		Transform options = Panel("Options", menu);
+		m.options_canvas_group = options.gameObject;
+		m.options_title = Label("options_title", options);
+		m.hight_quality = Label("hight_quality", options);
+		m.quality_icon = UI("quality_icon", options, typeof(Image)).GetComponent<Image>();
+		m.music = Label("music", options);
+		m.music_icon = UI("music_icon", options, typeof(Image)).GetComponent<Image>();
+		m.reset = Label("reset", options);
+		Transform reset = Panel("Reset", options);
+		m.reset_GO = reset.gameObject;
+		m.reset_description_text = Label("reset_description_text", reset);
+		m.yes_text = Label("yes_text", reset);
+		m.no_text = Label("no_text", reset);
+
+		Transform language = Panel("Language", menu);
+		m.language_canvas_group = language.gameObject;
+		m.language_title = Label("language_title", language);
+		m.translate_collaboration = Label("translate_collaboration", language);
+		m.flag1 = Flag("flag1", language, 0); m.flag2 = Flag("flag2", language, 1); m.flag3 = Flag("flag3", language, 2);
+		m.flag4 = Flag("flag4", language, 3); m.flag5 = Flag("flag5", language, 4);
+		m.selected_flag = Flag("selected_flag", language, 0);
+
+		Transform credits = Panel("Credits", menu);
+		m.credits_canvas_group = credits.gameObject;
+		m.credits_title = Label("credits_title", credits);
+		m.deiland_text = Label("deiland_text", credits);
+		Fill(title);
+		title.SetActive(true);
+	}
+
+	/// <summary>An inactive panel (shown by SetActive).</summary>
+	static Transform Panel(string name, Transform parent) {
+		GameObject go = UI(name, parent, typeof(CanvasGroup));
+		go.SetActive(false);
+		return go.transform;
+	}
+
+	static RectTransform Flag(string name, Transform parent, int i) {
+		RectTransform r = UI(name, parent, typeof(Image)).GetComponent<RectTransform>();
+		r.anchoredPosition = new Vector2(-200 + 100 * i, 0);
+		return r;
+	}
+}

@@ -1,0 +1,4 @@
+public interface Observer {
+	void setObservable(Observable observable);
+	void update(Observable observable);
+}

@@ -1,0 +1,44 @@
+using UnityEngine;
+
+/// <summary>
+/// Gives the prefab templates kept as children of the scene's root object "Templates" (they may be
+/// inactive); callers instantiate them.
+/// </summary>
+public class TemplatesActivity : Activity {
+	protected static TemplatesActivity _instance;
+	Transform templates;
+
+	public static TemplatesActivity getInstance(){
+		if(_instance == null){
+			_instance = new GameObject("TemplatesActivity").gameObject.AddComponent<TemplatesActivity>();
+			ActivityManager.getInstance().register(_instance);
+			moveToActivitiesGroup(_instance);
+			ActivityManager.getInstance().addActivityToExceptionList(_instance);        
+		}
+
+		return _instance; 
+	}
+
+	public override bool init(){
+		if(_state == State.OPENED)
+			return false;
+		
+		setState = State.OPENED;
+		return true;
+	}
+	
+	public override bool finish(){
+		if(_state == State.CLOSED || _state == State.CLOSING)
+			return false;
+		
+		setState = State.CLOSED;
+		
+		return true;
+	}
+
+	public GameObject getTemplateGObyName(string name){
+		if(templates == null)
+			templates = GameObject.Find("/Templates").transform;
+		return templates.Find(name).gameObject;
+	}
+}

@@ -1,0 +1,7 @@
+namespace UnityEngine.UI
+{
+	public enum UIEquipmentType
+	{
+		None
+	}
+}

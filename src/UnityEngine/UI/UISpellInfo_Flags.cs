@@ -1,0 +1,8 @@
+namespace UnityEngine.UI
+{
+	[System.Flags]
+	public enum UISpellInfo_Flags
+	{
+		None = 0
+	}
+}

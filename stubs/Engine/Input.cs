@@ -1,0 +1,130 @@
+// Stand-in for the Unity engine's Input (touches, mouse, keys) and the EventSystems pointer query, written from the game's calls; the host feeds it through Engine.Tap/Drag/Pinch/Key.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine {
+	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+
+	public struct Touch {
+		public int fingerId { get; set; }
+		public Vector2 position { get; set; }
+		public Vector2 rawPosition { get; set; }
+		public Vector2 deltaPosition { get; set; }
+		public float deltaTime { get; set; }
+		public int tapCount { get; set; }
+		public TouchPhase phase { get; set; }
+	}
+
+	public enum KeyCode {
+		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
+		LeftShift = 304, LeftControl = 306, Menu = 319, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325,
+	}
+
+	/// <summary>Input state of the current frame, as the host queued it.</summary>
+	public static class Input {
+		internal sealed class State {
+			public readonly List<Touch> touches = new List<Touch>();
+			public readonly Dictionary<int, bool> overUI = new Dictionary<int, bool>();
+			public readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+			public bool mouse;
+			public Vector3? mousePos;
+		}
+		static readonly List<State> queue = new List<State>();
+		static State cur = new State(), prev = new State();
+		static Vector3 m_MousePosition;
+
+		internal static void NextFrame() {
+			prev = cur;
+			if (queue.Count > 0) { cur = queue[0]; queue.RemoveAt(0); } else cur = new State();
+			if (cur.mousePos.HasValue) m_MousePosition = cur.mousePos.Value;
+		}
+		internal static void ResetState() { queue.Clear(); cur = new State(); prev = new State(); m_MousePosition = Vector3.zero; }
+		static State At(int i) { while (queue.Count <= i) queue.Add(new State()); return queue[i]; }
+
+		internal static void QueueKey(KeyCode k) { At(0).keys.Add(k); }
+
+		/// <summary>Queues Began at from, `moves` Moved steps toward to, then Ended, appended after what is queued; finger 0 drives mouse button 0.</summary>
+		internal static void Gesture(Vector2[] from, Vector2[] to, int moves, bool overUI) {
+			int start = queue.Count;
+			if (start > 0 && queue[start - 1].touches.Count == 0 && !queue[start - 1].mouse) start--;
+			Vector2[] last = (Vector2[])from.Clone();
+			for (int step = 0; step <= moves + 1; step++) {
+				State s = At(start + step);
+				for (int f = 0; f < from.Length; f++) {
+					Vector2 p = step == 0 ? from[f] : step > moves ? to[f] : Vector2.Lerp(from[f], to[f], (float)step / moves);
+					TouchPhase ph = step == 0 ? TouchPhase.Began : step > moves ? TouchPhase.Ended : (p == last[f] ? TouchPhase.Stationary : TouchPhase.Moved);
+					s.touches.Add(new Touch { fingerId = f, position = p, rawPosition = from[f], deltaPosition = step == 0 ? Vector2.zero : p - last[f], deltaTime = Engine.frameTime, tapCount = 1, phase = ph });
+					s.overUI[f] = overUI;
+					last[f] = p;
+					if (f == 0) { s.mousePos = p; s.mouse = step <= moves; }
+				}
+			}
+		}
+
+		public static int touchCount { get { return cur.touches.Count; } }
+		public static Touch[] touches { get { return cur.touches.ToArray(); } }
+		public static Touch GetTouch(int index) {
+			if (index < 0 || index >= cur.touches.Count) throw new ArgumentException("Index out of bounds.");
+			return cur.touches[index];
+		}
+		public static bool touchSupported { get { return true; } }
+		public static bool multiTouchEnabled { get; set; } = true;
+		public static bool mousePresent { get { return false; } }
+
+		public static Vector3 mousePosition { get { return m_MousePosition; } }
+		public static bool GetMouseButton(int button) { return button == 0 && cur.mouse; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && cur.mouse && !prev.mouse; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && !cur.mouse && prev.mouse; }
+
+		public static bool GetKey(KeyCode key) { return cur.keys.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return cur.keys.Contains(key) && !prev.keys.Contains(key); }
+		public static bool GetKeyUp(KeyCode key) { return !cur.keys.Contains(key) && prev.keys.Contains(key); }
+		public static bool anyKey { get { return cur.keys.Count > 0 || cur.mouse; } }
+		public static bool anyKeyDown { get { return GetMouseButtonDown(0) || cur.keys.Overlaps(Except(cur.keys, prev.keys)); } }
+		static HashSet<KeyCode> Except(HashSet<KeyCode> a, HashSet<KeyCode> b) { var s = new HashSet<KeyCode>(a); s.ExceptWith(b); return s; }
+
+		/// <summary>Whether the host put this finger (-1: the mouse, i.e. finger 0) on UI this frame.</summary>
+		internal static bool OverUI(int pointerId) { return cur.overUI.TryGetValue(pointerId < 0 ? 0 : pointerId, out bool v) && v; }
+	}
+}
+
+namespace UnityEngine.EventSystems {
+	public interface IEventSystemHandler { }
+	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+
+	public abstract class AbstractEventData {
+		protected bool m_Used;
+		public virtual void Use() { m_Used = true; }
+		public virtual bool used { get { return m_Used; } }
+	}
+	public class BaseEventData : AbstractEventData {
+		readonly EventSystem m_EventSystem;
+		public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
+		public GameObject selectedObject { get; set; }
+	}
+	public class PointerEventData : BaseEventData {
+		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+		public int pointerId { get; set; }
+		public Vector2 position { get; set; }
+		public Vector2 delta { get; set; }
+		public Vector2 pressPosition { get; set; }
+		public int clickCount { get; set; }
+		public float clickTime { get; set; }
+		public InputButton button { get; set; }
+		public GameObject pointerPress { get; set; }
+	}
+
+	/// <summary>Always present; answers the host's overUI flag for a pointer.</summary>
+	public class EventSystem : UIBehaviour {
+		static EventSystem s_Current;
+		public static EventSystem current { get { return s_Current ?? (s_Current = new EventSystem()); } set { s_Current = value; } }
+		public bool IsPointerOverGameObject() { return Input.OverUI(-1); }
+		public bool IsPointerOverGameObject(int pointerId) { return Input.OverUI(pointerId); }
+	}
+}

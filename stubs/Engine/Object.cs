@@ -1,0 +1,186 @@
+// Stand-in for the Unity engine's Object base, Instantiate/Destroy, ScriptableObject and script attributes, written from the game's calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine {
+	public class UnityException : Exception {
+		public UnityException(string message) : base(message) { }
+	}
+
+	/// <summary>Base of every engine object; a destroyed one compares equal to null.</summary>
+	public class Object {
+		static int nextId;
+		internal readonly int id = ++nextId;
+		internal bool dead;
+		string m_Name = "";
+
+		internal virtual string GetName() { return m_Name; }
+		internal virtual void SetName(string value) { m_Name = value; }
+		public string name { get { return GetName(); } set { SetName(value); } }
+		public int GetInstanceID() { return id; }
+		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+		public override int GetHashCode() { return id; }
+		public override bool Equals(object other) { return other is Object o ? this == o : other == null && dead; }
+
+		static bool IsNull(Object o) { return (object)o == null || o.dead; }
+		public static bool operator ==(Object a, Object b) {
+			bool an = IsNull(a), bn = IsNull(b);
+			return an || bn ? an && bn : ReferenceEquals(a, b);
+		}
+		public static bool operator !=(Object a, Object b) { return !(a == b); }
+		public static implicit operator bool(Object o) { return !IsNull(o); }
+
+		// ---- Instantiate
+		public static Object Instantiate(Object original) { return Clone(original, null, false, null, null); }
+		public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false, null, null); }
+		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Clone(original, parent, instantiateInWorldSpace, null, null); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, true, position, rotation); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Clone(original, parent, true, position, rotation); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
+		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
+		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
+
+		static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot) {
+			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+			var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
+			if (!(original is GameObject) && !(original is Component)) {
+				Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
+				CopyFields(original, copy, typeof(Object), map);
+				copy.name = original.name + "(Clone)";
+				return copy;
+			}
+			GameObject src = original as GameObject ?? ((Component)original).gameObject;
+			Engine.building++;
+			GameObject clone;
+			try {
+				clone = CloneTree(src, null, map);
+				foreach (var kv in map)
+					if (kv.Key is Component c && !(c is Transform)) {
+						CopyFields(c, kv.Value, typeof(Component), map);
+						if (c is Behaviour b) ((Behaviour)kv.Value).m_Enabled = b.m_Enabled;
+					}
+				clone.name = src.name + "(Clone)";
+				Transform t = clone.transform, st = src.transform;
+				if (parent == null) {
+					t.SetLocal(pos ?? st.position, rot ?? st.rotation, st.localScale);
+				} else {
+					t.SetParent(parent, false);
+					if (pos.HasValue) { t.position = pos.Value; t.rotation = rot.Value; }
+					else if (worldStays) { t.position = st.position; t.rotation = st.rotation; }
+				}
+			} finally { Engine.building--; }
+			Engine.Activate(clone);
+			return map[original];
+		}
+
+		static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map) {
+			GameObject go = new GameObject(src.name, src.transform.GetType(), parent, false);
+			go.layer = src.layer; go.tag = src.tag; go.m_ActiveSelf = src.m_ActiveSelf;
+			go.transform.CopyFrom(src.transform);
+			map[src] = go; map[src.transform] = go.transform;
+			foreach (Component c in src.components)
+				if (!(c is Transform) && !c.dead) map[c] = go.AddRaw(c.GetType());
+			foreach (Transform child in src.transform.children) CloneTree(child.gameObject, go.transform, map);
+			return go;
+		}
+
+		/// <summary>Copies every instance field declared below the given framework base, remapping references into the copy.</summary>
+		internal static void CopyFields(object src, object dst, Type stop, Dictionary<Object, Object> map) {
+			for (Type t = src.GetType(); t != null && t != stop && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					f.SetValue(dst, CopyValue(f.GetValue(src), map));
+		}
+
+		static object CopyValue(object v, Dictionary<Object, Object> map) {
+			if (v == null) return null;
+			if (v is Object o) return map.TryGetValue(o, out Object m) ? m : o;
+			if (v is Array a) {
+				Array c = (Array)a.Clone();
+				if (!a.GetType().GetElementType().IsValueType)
+					for (int i = 0; i < c.Length; i++) c.SetValue(CopyValue(c.GetValue(i), map), i);
+				return c;
+			}
+			Type t = v.GetType();
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) {
+				IList l = (IList)Activator.CreateInstance(t);
+				foreach (object e in (IList)v) l.Add(CopyValue(e, map));
+				return l;
+			}
+			return v;
+		}
+
+		// ---- Destroy
+		public static void Destroy(Object obj) { if (!IsNull(obj)) Engine.destroyQueue.Add(obj); }
+		public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Engine.delayedDestroys.Add((obj, Time.timeD + t)); }
+		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj, true); }
+
+		public static void DontDestroyOnLoad(Object target) {
+			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+			if (go == null) return;
+			if (go.transform.parent != null) { Debug.Log("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects."); return; }
+			go.keepOnLoad = true;
+		}
+
+		// ---- Find
+		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+		public static Object FindObjectOfType(Type type) { var a = FindObjectsOfType(type, false); return a.Length > 0 ? a[0] : null; }
+		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType<T>(false); }
+		public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T), includeInactive), o => (T)o); }
+		public static Object[] FindObjectsOfType(Type type) { return FindObjectsOfType(type, false); }
+		public static Object[] FindObjectsOfType(Type type, bool includeInactive) {
+			var list = new List<Object>();
+			foreach (Transform r in Engine.roots.ToArray()) Collect(r, type, includeInactive, list);
+			return list.ToArray();
+		}
+		static void Collect(Transform t, Type type, bool inactive, List<Object> list) {
+			if (!inactive && !t.gameObject.m_ActiveSelf) return;
+			if (type.IsInstanceOfType(t.gameObject)) list.Add(t.gameObject);
+			foreach (Component c in t.gameObject.components) if (!c.dead && type.IsInstanceOfType(c)) list.Add(c);
+			foreach (Transform ch in t.children) Collect(ch, type, inactive, list);
+		}
+	}
+
+	/// <summary>A data object outside any GameObject.</summary>
+	public class ScriptableObject : Object {
+		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+		public static ScriptableObject CreateInstance(Type type) {
+			var so = (ScriptableObject)Activator.CreateInstance(type, true);
+			Engine.Send(so, "Awake"); Engine.Send(so, "OnEnable");
+			return so;
+		}
+	}
+
+	// ---- attributes
+	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute {
+		public readonly string componentMenu; public readonly int componentOrder;
+		public AddComponentMenu(string menuName) { componentMenu = menuName; }
+		public AddComponentMenu(string menuName, int order) { componentMenu = menuName; componentOrder = order; }
+	}
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
+	public sealed class RequireComponent : Attribute {
+		public Type m_Type0, m_Type1, m_Type2;
+		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
+		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
+	}
+	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+	public abstract class PropertyAttribute : Attribute { public int order { get; set; } }
+	public sealed class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+	public sealed class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
+	public sealed class SpaceAttribute : PropertyAttribute { public readonly float height; public SpaceAttribute() { height = 8; } public SpaceAttribute(float height) { this.height = height; } }
+	public sealed class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
+	public sealed class TextAreaAttribute : PropertyAttribute {
+		public readonly int minLines, maxLines;
+		public TextAreaAttribute() { minLines = 3; maxLines = 3; }
+		public TextAreaAttribute(int minLines, int maxLines) { this.minLines = minLines; this.maxLines = maxLines; }
+	}
+	public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
+}

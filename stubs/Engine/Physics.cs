@@ -1,0 +1,188 @@
+// Stand-in for the Unity engine's physics queries (Physics.Raycast against BoxColliders, layers) and trigger messages, written from the game's calls.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine {
+	public struct Ray {
+		Vector3 m_Origin, m_Direction;
+		public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
+		public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
+		public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
+		public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
+		public override string ToString() { return "Origin: " + m_Origin + ", Dir: " + m_Direction; }
+	}
+
+	public struct RaycastHit {
+		public Collider collider { get; internal set; }
+		public Vector3 point { get; internal set; }
+		public Vector3 normal { get; internal set; }
+		public float distance { get; internal set; }
+		public Transform transform { get { return collider != null ? collider.transform : null; } }
+	}
+
+	public struct LayerMask {
+		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Tiles" };
+		int m_Mask;
+		public int value { get { return m_Mask; } set { m_Mask = value; } }
+		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
+		public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
+		/// <summary>"Default" 0, "TransparentFX" 1, "Ignore Raycast" 2, "Water" 4, "UI" 5, "Tiles" 8; -1 otherwise.</summary>
+		public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
+		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] ?? "" : ""; }
+		public static int GetMask(params string[] layerNames) {
+			int m = 0;
+			foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
+			return m;
+		}
+	}
+
+	/// <summary>Base of colliders; not a Behaviour, with its own enabled. Switching it off forgets its trigger contacts.</summary>
+	public class Collider : Component {
+		bool m_Enabled = true;
+		public bool enabled { get { return m_Enabled; } set { if (m_Enabled == value) return; m_Enabled = value; if (!value) Physics.Forget(this); } }
+		public bool isTrigger { get; set; }
+		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+		internal bool Live { get { return !dead && m_Enabled && m_GameObject.activeInHierarchy; } }
+	}
+
+	public sealed class BoxCollider : Collider {
+		public Vector3 center { get; set; }
+		public Vector3 size { get; set; } = Vector3.one;
+
+		/// <summary>World box: centre and the three half-extent vectors (rotation and scale included).</summary>
+		internal void World(out Vector3 c, out Vector3[] half) {
+			Matrix4x4 m = transform.localToWorldMatrix;
+			c = m.MultiplyPoint3x4(center);
+			half = new[] { m.MultiplyVector(new Vector3(size.x * 0.5f, 0, 0)), m.MultiplyVector(new Vector3(0, size.y * 0.5f, 0)), m.MultiplyVector(new Vector3(0, 0, size.z * 0.5f)) };
+		}
+		public override Bounds bounds {
+			get {
+				World(out Vector3 c, out Vector3[] h);
+				Vector3 e = new Vector3(0, 0, 0);
+				foreach (Vector3 v in h) e += new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
+				return new Bounds(c, e * 2f);
+			}
+		}
+		/// <summary>Entry distance of the ray into the box, or -1.</summary>
+		internal float Raycast(Ray ray, out Vector3 normal) {
+			normal = Vector3.zero;
+			Matrix4x4 inv = transform.localToWorldMatrix.inverse;
+			Vector3 o = inv.MultiplyPoint3x4(ray.origin), d = inv.MultiplyVector(ray.direction);
+			Vector3 min = center - Abs(size) * 0.5f, max = center + Abs(size) * 0.5f;
+			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
+			int axis = -1; float sign = 0;
+			for (int i = 0; i < 3; i++) {
+				if (Math.Abs(d[i]) < 1e-12f) { if (o[i] < min[i] || o[i] > max[i]) return -1; continue; }
+				float t1 = (min[i] - o[i]) / d[i], t2 = (max[i] - o[i]) / d[i];
+				float s = -1;
+				if (t1 > t2) { float t = t1; t1 = t2; t2 = t; s = 1; }
+				if (t1 > tmin) { tmin = t1; axis = i; sign = s; }
+				if (t2 < tmax) tmax = t2;
+				if (tmin > tmax) return -1;
+			}
+			if (tmin < 0 || axis < 0) return -1;
+			Vector3 n = Vector3.zero; n[axis] = sign;
+			normal = inv.transpose.MultiplyVector(n).normalized;
+			return tmin;
+		}
+		static Vector3 Abs(Vector3 v) { return new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z)); }
+	}
+
+	public static class Physics {
+		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
+		public static bool queriesHitTriggers { get; set; } = true;
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
+			return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
+		}
+		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return Raycast(ray, out RaycastHit h, maxDistance, layerMask); }
+		/// <summary>The nearest enabled BoxCollider (object active, layer in the mask) the ray enters within maxDistance.</summary>
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) {
+			hitInfo = default(RaycastHit);
+			float best = float.PositiveInfinity;
+			foreach (Collider c in Engine.colliders) {
+				if (!(c is BoxCollider b) || !c.Live || (layerMask & (1 << c.m_GameObject.layer)) == 0 || (c.isTrigger && !queriesHitTriggers)) continue;
+				float t = b.Raycast(ray, out Vector3 n);
+				if (t < 0 || t > maxDistance || t >= best) continue;
+				best = t;
+				hitInfo = new RaycastHit { collider = c, distance = t, point = ray.GetPoint(t), normal = n };
+			}
+			return best < float.PositiveInfinity;
+		}
+
+		// ---- triggers: pairs of live colliders overlapping in world space
+		static readonly Dictionary<long, (Collider a, Collider b)> pairs = new Dictionary<long, (Collider, Collider)>();
+		static long Key(Collider a, Collider b) { int x = Math.Min(a.id, b.id), y = Math.Max(a.id, b.id); return ((long)x << 32) | (uint)y; }
+
+		internal static void Forget(Collider c) {
+			if (pairs.Count == 0) return;
+			var gone = new List<long>();
+			foreach (var kv in pairs) if (kv.Value.a == (object)c || kv.Value.b == (object)c) gone.Add(kv.Key);
+			foreach (long k in gone) pairs.Remove(k);
+		}
+		internal static void ResetState() { pairs.Clear(); }
+
+		sealed class Box { public BoxCollider c; public Vector3 center, min, max; public Vector3[] half; }
+
+		/// <summary>OnTriggerEnter to both objects for pairs that start to overlap; OnTriggerExit for pairs that stop.</summary>
+		internal static void StepTriggers() {
+			var boxes = new List<Box>();
+			foreach (Collider c in Engine.colliders) {
+				if (!(c is BoxCollider b) || !c.Live) continue;
+				b.World(out Vector3 center, out Vector3[] half);
+				Vector3 e = Vector3.zero;
+				foreach (Vector3 v in half) e += new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
+				boxes.Add(new Box { c = b, center = center, half = half, min = center - e, max = center + e });
+			}
+			boxes.Sort((p, q) => p.min.x.CompareTo(q.min.x));
+			const float eps = 1e-4f;
+			var now = new Dictionary<long, (Collider, Collider)>();
+			var entered = new List<(Collider, Collider)>();
+			for (int i = 0; i < boxes.Count; i++) {
+				Box a = boxes[i];
+				for (int j = i + 1; j < boxes.Count && boxes[j].min.x < a.max.x - eps; j++) {
+					Box b = boxes[j];
+					if (a.c.m_GameObject == (object)b.c.m_GameObject) continue;
+					if (b.min.y >= a.max.y - eps || a.min.y >= b.max.y - eps || b.min.z >= a.max.z - eps || a.min.z >= b.max.z - eps) continue;
+					if (!Overlap(a, b, eps)) continue;
+					long k = Key(a.c, b.c);
+					now[k] = (a.c, b.c);
+					if (!pairs.ContainsKey(k)) entered.Add((a.c, b.c));
+				}
+			}
+			var exited = new List<(Collider, Collider)>();
+			foreach (var kv in pairs) if (!now.ContainsKey(kv.Key)) exited.Add(kv.Value);
+			pairs.Clear();
+			foreach (var kv in now) pairs[kv.Key] = kv.Value;
+			foreach (var (a, b) in exited) if (a.Live && b.Live) { Send(a, b, "OnTriggerExit"); Send(b, a, "OnTriggerExit"); }
+			foreach (var (a, b) in entered) { Send(a, b, "OnTriggerEnter"); Send(b, a, "OnTriggerEnter"); }
+		}
+
+		/// <summary>Separating-axis test between two oriented boxes.</summary>
+		static bool Overlap(Box a, Box b, float eps) {
+			Vector3 t = b.center - a.center;
+			var axes = new List<Vector3>(15);
+			foreach (Vector3 v in a.half) axes.Add(v);
+			foreach (Vector3 v in b.half) axes.Add(v);
+			foreach (Vector3 u in a.half) foreach (Vector3 v in b.half) axes.Add(Vector3.Cross(u, v));
+			foreach (Vector3 ax in axes) {
+				if (ax.sqrMagnitude < 1e-10f) continue;
+				Vector3 l = ax.normalized;
+				float ra = 0, rb = 0;
+				foreach (Vector3 v in a.half) ra += Math.Abs(Vector3.Dot(v, l));
+				foreach (Vector3 v in b.half) rb += Math.Abs(Vector3.Dot(v, l));
+				if (Math.Abs(Vector3.Dot(t, l)) >= ra + rb - eps) return false;
+			}
+			return true;
+		}
+
+		/// <summary>Trigger messages reach every MonoBehaviour of the object, disabled ones too, as in Unity.</summary>
+		static void Send(Collider self, Collider other, string message) {
+			if (self.dead) return;
+			foreach (Component c in self.m_GameObject.components.ToArray())
+				if (c is MonoBehaviour mb && !mb.dead) Engine.Send(mb, message, other);
+		}
+	}
+}

@@ -1,0 +1,150 @@
+using System.Collections.Generic;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI {
+	public interface ILayoutElement {
+		void CalculateLayoutInputHorizontal();
+		void CalculateLayoutInputVertical();
+		float minWidth { get; }
+		float preferredWidth { get; }
+		float flexibleWidth { get; }
+		float minHeight { get; }
+		float preferredHeight { get; }
+		float flexibleHeight { get; }
+	}
+
+	/// <summary>Sizes a child of a layout group asks for; -1 means not set.</summary>
+	public class LayoutElement : UIBehaviour, ILayoutElement {
+		float m_MinWidth = -1, m_MinHeight = -1, m_PreferredWidth = -1, m_PreferredHeight = -1, m_FlexibleWidth = -1, m_FlexibleHeight = -1;
+		bool m_IgnoreLayout;
+
+		public virtual bool ignoreLayout { get { return m_IgnoreLayout; } set { m_IgnoreLayout = value; SetDirty(); } }
+		public virtual float minWidth { get { return m_MinWidth; } set { m_MinWidth = value; SetDirty(); } }
+		public virtual float minHeight { get { return m_MinHeight; } set { m_MinHeight = value; SetDirty(); } }
+		public virtual float preferredWidth { get { return m_PreferredWidth; } set { m_PreferredWidth = value; SetDirty(); } }
+		public virtual float preferredHeight { get { return m_PreferredHeight; } set { m_PreferredHeight = value; SetDirty(); } }
+		public virtual float flexibleWidth { get { return m_FlexibleWidth; } set { m_FlexibleWidth = value; SetDirty(); } }
+		public virtual float flexibleHeight { get { return m_FlexibleHeight; } set { m_FlexibleHeight = value; SetDirty(); } }
+
+		public virtual void CalculateLayoutInputHorizontal() { }
+		public virtual void CalculateLayoutInputVertical() { }
+
+		protected virtual void OnEnable() { SetDirty(); }
+		protected virtual void OnDisable() { SetDirty(); }
+
+		/// <summary>Marks the parent layout group for a rebuild at the end of the frame.</summary>
+		protected void SetDirty() {
+			Transform parent = transform.parent;
+			LayoutGroup group = parent != null ? parent.GetComponent<LayoutGroup>() : null;
+			if (group != null) group.MarkDirty();
+		}
+	}
+
+	/// <summary>Min, preferred and flexible sizes of a RectTransform from its enabled layout components.</summary>
+	public static class LayoutUtility {
+		public static float GetMinSize(RectTransform rect, int axis) { return Get(rect, axis, 0); }
+		public static float GetPreferredSize(RectTransform rect, int axis) { return Mathf.Max(GetMinSize(rect, axis), Get(rect, axis, 1)); }
+		public static float GetFlexibleSize(RectTransform rect, int axis) { return Get(rect, axis, 2); }
+
+		static float Get(RectTransform rect, int axis, int kind) {
+			float v = 0;
+			foreach (Behaviour b in rect.GetComponents<Behaviour>()) {
+				if (!b.enabled || !(b is ILayoutElement e)) continue;
+				float x = kind == 0 ? (axis == 0 ? e.minWidth : e.minHeight)
+					: kind == 1 ? (axis == 0 ? e.preferredWidth : e.preferredHeight)
+					: (axis == 0 ? e.flexibleWidth : e.flexibleHeight);
+				v = Mathf.Max(v, x);
+			}
+			return v;
+		}
+	}
+
+	/// <summary>
+	/// Places its active RectTransform children. The passes run at the end of a frame (LateUpdate) after the
+	/// group was enabled, marked dirty, or its children changed, as Unity's canvas rebuild does.
+	/// </summary>
+	public abstract class LayoutGroup : UIBehaviour, ILayoutElement {
+		[SerializeField] protected RectOffset m_Padding = new RectOffset();
+		readonly List<RectTransform> m_RectChildren = new List<RectTransform>();
+		readonly List<RectTransform> m_Seen = new List<RectTransform>();
+		readonly float[] m_TotalMin = new float[2], m_TotalPreferred = new float[2], m_TotalFlexible = new float[2];
+		bool m_Dirty = true;
+
+		public RectOffset padding { get { return m_Padding; } set { m_Padding = value; SetDirty(); } }
+		protected RectTransform rectTransform => (RectTransform)transform;
+		protected List<RectTransform> rectChildren => m_RectChildren;
+
+		public virtual float minWidth => GetTotalMinSize(0);
+		public virtual float preferredWidth => GetTotalPreferredSize(0);
+		public virtual float flexibleWidth => GetTotalFlexibleSize(0);
+		public virtual float minHeight => GetTotalMinSize(1);
+		public virtual float preferredHeight => GetTotalPreferredSize(1);
+		public virtual float flexibleHeight => GetTotalFlexibleSize(1);
+
+		public virtual void CalculateLayoutInputHorizontal() { CollectChildren(m_RectChildren); }
+		public virtual void CalculateLayoutInputVertical() { CollectChildren(m_RectChildren); }
+		public abstract void SetLayoutHorizontal();
+		public abstract void SetLayoutVertical();
+
+		void CollectChildren(List<RectTransform> list) {
+			list.Clear();
+			foreach (Transform t in transform) {
+				RectTransform rect = t as RectTransform;
+				if (rect == null || !rect.gameObject.activeSelf) continue;
+				LayoutElement le = rect.GetComponent<LayoutElement>();
+				if (le != null && le.enabled && le.ignoreLayout) continue;
+				list.Add(rect);
+			}
+		}
+
+		protected float GetTotalMinSize(int axis) { return m_TotalMin[axis]; }
+		protected float GetTotalPreferredSize(int axis) { return m_TotalPreferred[axis]; }
+		protected float GetTotalFlexibleSize(int axis) { return m_TotalFlexible[axis]; }
+
+		protected void SetLayoutInputForAxis(float totalMin, float totalPreferred, float totalFlexible, int axis) {
+			m_TotalMin[axis] = totalMin;
+			m_TotalPreferred[axis] = totalPreferred;
+			m_TotalFlexible[axis] = totalFlexible;
+		}
+
+		/// <summary>Top-left layout: x = pos on axis 0, y = -pos on axis 1.</summary>
+		protected void SetChildAlongAxis(RectTransform rect, int axis, float pos) {
+			Vector2 p = rect.anchoredPosition;
+			if (axis == 0) p.x = pos; else p.y = -pos;
+			rect.anchoredPosition = p;
+		}
+
+		protected void SetChildAlongAxis(RectTransform rect, int axis, float pos, float size) {
+			SetChildAlongAxis(rect, axis, pos);
+			Vector2 s = rect.sizeDelta;
+			if (axis == 0) s.x = size; else s.y = size;
+			rect.sizeDelta = s;
+		}
+
+		protected void SetDirty() { m_Dirty = true; }
+		internal void MarkDirty() { m_Dirty = true; }
+
+		protected virtual void OnEnable() { SetDirty(); }
+
+		void LateUpdate() {
+			CollectChildren(m_Seen);
+			if (!m_Dirty && m_Seen.Count == m_RectChildren.Count && m_Seen.TrueForAll(r => m_RectChildren.Contains(r))) return;
+			m_Dirty = false;
+			CalculateLayoutInputHorizontal();
+			SetLayoutHorizontal();
+			CalculateLayoutInputVertical();
+			SetLayoutVertical();
+		}
+	}
+
+	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup {
+		float m_Spacing;
+		bool m_ChildForceExpandWidth = true, m_ChildForceExpandHeight = true, m_ChildControlWidth = true, m_ChildControlHeight = true;
+
+		public float spacing { get { return m_Spacing; } set { m_Spacing = value; SetDirty(); } }
+		public bool childForceExpandWidth { get { return m_ChildForceExpandWidth; } set { m_ChildForceExpandWidth = value; SetDirty(); } }
+		public bool childForceExpandHeight { get { return m_ChildForceExpandHeight; } set { m_ChildForceExpandHeight = value; SetDirty(); } }
+		public bool childControlWidth { get { return m_ChildControlWidth; } set { m_ChildControlWidth = value; SetDirty(); } }
+		public bool childControlHeight { get { return m_ChildControlHeight; } set { m_ChildControlHeight = value; SetDirty(); } }
+	}
+}
