@@ -17,12 +17,20 @@ using UnityEngine.UI;
 /// </summary>
 public static class Commands {
 	public static bool Ended { get { return quitted || Engine.quit; } }
-	static bool quitted;
+	internal static bool quitted;
 
 	public static void Run(string line) {
 		string[] w = line.Trim().Split(new[] { ' ', '\t' }, 3, StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0 || w[0].StartsWith("#")) return;
 		Console.WriteLine("> " + line.Trim());
+		try {
+			Do(w);
+		} catch (Exception e) {
+			Console.WriteLine("error: " + e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n')[0].Trim());
+		}
+	}
+
+	static void Do(string[] w) {
 		switch (w[0]) {
 			case "wait": Engine.Run(F(w[1])); break;
 			case "click": Click(w[1], w.Length > 2 ? w[2] : null); break;
@@ -52,10 +60,11 @@ public static class Commands {
 		int n = arg == null ? 0 : 1;
 		foreach (Component c in go.GetComponents<Component>()) {
 			MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
-				.FirstOrDefault(x => x.Name == method && x.GetParameters().Length == n);
+				.FirstOrDefault(x => x.Name == method && x.GetParameters().Length >= n && x.GetParameters().Skip(n).All(p => p.IsOptional));
 			if (m == null) continue;
-			object[] args = n == 0 ? new object[0] : new[] { Convert(arg, m.GetParameters()[0].ParameterType) };
-			object result = m.Invoke(c, args);
+			ParameterInfo[] ps = m.GetParameters();
+			object[] args = ps.Select((p, i) => i < n ? Convert(arg, p.ParameterType) : p.DefaultValue).ToArray();
+			object result = m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null);
 			Engine.Frame();
 			return result;
 		}
@@ -75,11 +84,21 @@ public static class Commands {
 		Engine.Frame();
 	}
 
-	/// <summary>Where tile N of the current cell is drawn on the screen.</summary>
+	/// <summary>Where tile N of the current cell is drawn on the screen: its centre, or else the first point of its top that a ray from the camera reaches (a higher tile in front may hide the centre).</summary>
 	public static Vector2 TilePoint(int n) {
 		ScenarioManager sm = Scenes.Scenario;
-		Vector3 p = sm.cam.WorldToScreenPoint(sm.nodes[n].transform.position);
-		return new Vector2(p.x, p.y);
+		Transform tile = sm.nodes[n].transform;
+		Vector3 f = sm.cam.transform.forward, r = sm.cam.transform.right;
+		f = new Vector3(f.x, 0f, f.z).normalized * 0.6f;
+		r = new Vector3(r.x, 0f, r.z).normalized * 0.6f;
+		foreach (Vector3 off in new[] { Vector3.zero, f, f + r, f - r, r, -r }) {
+			Vector3 p = sm.cam.WorldToScreenPoint(tile.position + off);
+			RaycastHit hit;
+			if (Physics.Raycast(sm.cam.ScreenPointToRay(p), out hit, 100, 1 << LayerMask.NameToLayer("Tiles")) && hit.collider.transform.IsChildOf(tile))
+				return new Vector2(p.x, p.y);
+		}
+		Vector3 c = sm.cam.WorldToScreenPoint(tile.position);
+		return new Vector2(c.x, c.y);
 	}
 
 	/// <summary>Finds a GameObject by path ("Canvas/ToolsGUI") or by name, active or not.</summary>

@@ -18,7 +18,7 @@ public static partial class Scenes {
 	/// "test_scene". Roots: Main, Character, CameraPivot/Camera, Canvas (Fade, QuitWindow, the GUIs,
 	/// Notify, ElementCounter), ScenarioManager (with Dest_point), Animals, Enemies, Birds, Climate,
 	/// BuildsManager, Purchaser, CombatManager, MainActivity, Templates, and the inactive Prefabs group
-	/// holding the scenario's prefabs. Everything is built inactive and switched on at the end.
+	/// holding the scenario's prefabs. Templates and Prefabs stay inactive (prefabs do not run); the rest is switched on at the end.
 	/// </summary>
 	static void BuildGame() {
 		List<GameObject> roots = new List<GameObject>();
@@ -83,8 +83,6 @@ public static partial class Scenes {
 		Fill(prefabGroup);
 		Fill(templates);
 		foreach (GameObject r in roots) r.SetActive(r.name != "Birds");
-		// TemplatesActivity looks its group up with GameObject.Find, which skips an inactive root.
-		typeof(TemplatesActivity).GetField("templates", BindingFlags.Instance | BindingFlags.NonPublic)?.SetValue(TemplatesActivity.getInstance(), templates.transform);
 	}
 
 	static int Tiles { get { return LayerMask.NameToLayer("Tiles"); } }

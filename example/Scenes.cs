@@ -22,6 +22,7 @@ public static partial class Scenes {
 
 	/// <summary>Sets the data folders, writes the missing starting cells, registers the scenes and loads the loading scene.</summary>
 	public static void Start(string save) {
+		Commands.quitted = false;
 		SetFolders(save);
 		Register();
 		SceneManager.LoadScene(Loading);

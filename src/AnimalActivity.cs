@@ -5,7 +5,8 @@ using System.Collections.Generic;
 /// <summary>
 /// The farm animals of the world, read from Data/Animals.txt ("cell;TYPE;food" a line, # comments).
 /// The Animal objects are kept, so the tile the scenario writes into last_block stays for the next
-/// visit; it is saved as "animal_&lt;n&gt;_block" (tile + 1, "0" = not placed) on quit and pause.
+/// visit; it is saved as "animal_&lt;n&gt;_block" (tile + 1, "0" = not placed) and "animal_&lt;n&gt;_cell" (cell + 1)
+/// on quit and pause.
 /// </summary>
 public class AnimalActivity : Activity {
 	protected static AnimalActivity _instance;
@@ -49,8 +50,9 @@ public class AnimalActivity : Activity {
 			animal.type = (Animal.Type)Enum.Parse(typeof(Animal.Type), f[1]);
 			animal.food = f[2];
 			animal.last_block = int.Parse(AppPlayerPrefs.getValue("animal_" + animals.Count + "_block", AppPlayerPrefs.PARAM_TYPE.INT)) - 1;
+			int saved_cell = int.Parse(AppPlayerPrefs.getValue("animal_" + animals.Count + "_cell", AppPlayerPrefs.PARAM_TYPE.INT)) - 1;
 			animals.Add(animal);
-			animal_cells.Add(int.Parse(f[0]));
+			animal_cells.Add(saved_cell >= 0 ? saved_cell : int.Parse(f[0]));
 		}
 	}
 
@@ -63,9 +65,18 @@ public class AnimalActivity : Activity {
 		return list;
 	}
 
+	/// <summary>
+	/// A following animal that comes along into another cell lives there from now on.
+	/// </summary>
+	public void moveAnimal(Animal animal, int cell){
+		animal_cells[animals.IndexOf(animal)] = cell;
+	}
+
 	void SavePositions(){
-		for(int i = 0; i < animals.Count; i++)
+		for(int i = 0; i < animals.Count; i++){
 			AppPlayerPrefs.recordValue("animal_" + i + "_block", (animals[i].last_block + 1).ToString(), AppPlayerPrefs.PARAM_TYPE.INT);
+			AppPlayerPrefs.recordValue("animal_" + i + "_cell", (animal_cells[i] + 1).ToString(), AppPlayerPrefs.PARAM_TYPE.INT);
+		}
 	}
 
 	void OnApplicationQuit(){

@@ -46,9 +46,8 @@ public class AnimalController : MonoBehaviour {
 
 	/// <summary>
 	/// Called while the next cell loads: the animal joins the character at its entry tile once the
-	/// next cell has placed its own animals, and a copy of it placed there (its home cell) is
-	/// removed. Its tile is saved when that cell is its home, the only cell AnimalActivity keeps
-	/// it in.
+	/// next cell has placed its own animals, a copy of it placed there is removed, and it lives in
+	/// that cell from now on.
 	/// </summary>
 	public void SavePosition(int next_cell) {
 		StartCoroutine(MoveToCell(next_cell));
@@ -65,8 +64,7 @@ public class AnimalController : MonoBehaviour {
 				Destroy(other.gameObject);
 			}
 		}
-		if (AnimalActivity.getInstance().getAnimals(next_cell).Contains(animal_ref)) {
-			animal_ref.last_block = sm.current_node;
-		}
+		AnimalActivity.getInstance().moveAnimal(animal_ref, next_cell);
+		animal_ref.last_block = sm.current_node;
 	}
 }

@@ -12,7 +12,6 @@ public static class AppPlayerPrefs {
 
 	public static void recordValue(string key, string value, PARAM_TYPE type){
 		PlayerPrefs.SetString(key, value);
-		PlayerPrefs.Save();
 	}
 
 	/// <summary>
@@ -22,7 +21,6 @@ public static class AppPlayerPrefs {
 		get { return PlayerPrefs.GetString("language", string.Empty); }
 		set {
 			PlayerPrefs.SetString("language", value);
-			PlayerPrefs.Save();
 			Language.SwitchLanguage(value);
 		}
 	}

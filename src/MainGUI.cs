@@ -36,11 +36,15 @@ public class MainGUI : Gui {
 	};
 
 	void Awake() {
-		hability1_icon.gameObject.SetActive(false);
-		hability2_icon.gameObject.SetActive(false);
 		for (int i = 0; i < completeANK_sprites.Length; i++) {
 			completeANK_sprites[i] = getIcon("ANK_" + i);
 		}
+	}
+
+	void Start() {
+		tool_icon.sprite = getToolIcon("TOOLS");
+		hability1_icon.gameObject.SetActive(false);
+		hability2_icon.gameObject.SetActive(false);
 	}
 
 	void Update() {

@@ -37,8 +37,13 @@ public class TemplatesActivity : Activity {
 	}
 
 	public GameObject getTemplateGObyName(string name){
-		if(templates == null)
-			templates = GameObject.Find("/Templates").transform;
+		// The group is inactive, so that the templates' own scripts don't run; GameObject.Find skips it.
+		if(templates == null){
+			foreach(Transform t in FindObjectsOfType<Transform>(true)){
+				if(t.parent == null && t.name == "Templates")
+					templates = t;
+			}
+		}
 		return templates.Find(name).gameObject;
 	}
 }

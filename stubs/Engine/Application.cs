@@ -23,7 +23,11 @@ namespace UnityEngine {
 		static string m_Persistent = Path.Combine(AppContext.BaseDirectory, "PersistentData");
 		static string m_Streaming = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 		/// <summary>A writable folder (the host sets it; created when set).</summary>
-		public static string persistentDataPath { get { Directory.CreateDirectory(m_Persistent); return m_Persistent; } set { m_Persistent = value; Directory.CreateDirectory(value); } }
+		static bool m_Created;
+		public static string persistentDataPath {
+			get { if (!m_Created) { Directory.CreateDirectory(m_Persistent); m_Created = true; } return m_Persistent; }
+			set { m_Persistent = value; m_Created = false; }
+		}
 		public static string streamingAssetsPath { get { return m_Streaming; } set { m_Streaming = value; } }
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
