@@ -21,6 +21,7 @@ public static class Play {
 	public static ScenarioManager NewGame() {
 		Menu();
 		Commands.Click("MainTitle.StartButton");
+		Engine.Run(2);
 		// The starting cells are copied into the save first (a few frames each).
 		for (int i = 0; i < 3000 && (Scenes.Scenario.cell == null || Scenes.Scenario.nodes[0] == null); i++) Engine.Frame();
 		Engine.Run(1);
