@@ -59,8 +59,11 @@ public static class Commands {
 		if (go == null) throw new ArgumentException("no object " + obj);
 		int n = arg == null ? 0 : 1;
 		foreach (Component c in go.GetComponents<Component>()) {
-			MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
-				.FirstOrDefault(x => x.Name == method && x.GetParameters().Length >= n && x.GetParameters().Skip(n).All(p => p.IsOptional));
+			// The most derived class first: a GUI's own show()/hide() hides Gui's.
+			MethodInfo m = null;
+			for (Type t = c.GetType(); m == null && t != null; t = t.BaseType)
+				m = t.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly)
+					.FirstOrDefault(x => x.Name == method && x.GetParameters().Length >= n && x.GetParameters().Skip(n).All(p => p.IsOptional));
 			if (m == null) continue;
 			ParameterInfo[] ps = m.GetParameters();
 			object[] args = ps.Select((p, i) => i < n ? Convert(arg, p.ParameterType) : p.DefaultValue).ToArray();

@@ -107,14 +107,18 @@ public static partial class Scenes {
 	static void BuildGuiTemplates(Transform canvas) {
 		Func<Type, Component> gui = t => canvas.Find(t.Name).GetComponent(t);
 		Slot(gui(typeof(ShopGUI)), "seller_content", "seller_slot_ref", typeof(ShopSlotItem));
-		Slot(gui(typeof(ShopGUI)), "buyer_content", "buyer_slot_ref", typeof(ShopSlotItem));
+		Slot(gui(typeof(ShopGUI)), "buyer_content", "buyer_slot_ref", typeof(ShopSlotItem)).GetComponent<ShopSlotItem>().b_buyer_panel = true;
+		Label("transaction_btn_text", UI("transaction_btn", gui(typeof(ShopGUI)).transform.GetChild(0), typeof(Button)).transform);
 		Slot(gui(typeof(CraftGUI)), "recipe_content", "recipe_slot_ref", typeof(StateSlot));
 		Slot(gui(typeof(InventoryGUI)), "item_content", "item_slot_ref", typeof(StateSlot));
 		Slot(gui(typeof(QuestGUI)), "quest_content", "quest_slot_ref", typeof(StateSlot));
 		Slot(gui(typeof(PantryGUI)), "inventory_content", "inventory_slot_ref", typeof(ShopSlotItem));
 		Slot(gui(typeof(PantryGUI)), "pantry_content", "pantry_slot_ref", typeof(ShopSlotItem));
 		GameObject map = Slot(gui(typeof(MapGUI)), "map_parent", "map_slot_ref", typeof(MapSlotController));
-		UI("location_background", map.transform, typeof(Image), typeof(Button));
+		// Display only unless MapGUI.SetPOI enables it (portals, harbours).
+		UI("location_background", map.transform, typeof(Image), typeof(Button)).GetComponent<Button>().enabled = false;
+		Label("tuto_text", UI("tuto", map.transform.parent.parent).transform);
+		Label("teleport_text", UI("teleport_msg", map.transform.parent.parent).transform);
 		MainGUI main = (MainGUI)gui(typeof(MainGUI));
 		List<StateSlot> states = new List<StateSlot>();
 		foreach (string key in new[] { "HEALTH", "HUNGRY", "THIRST", "PE", "LEVEL" }) {
@@ -212,9 +216,10 @@ public static partial class Scenes {
 		return group;
 	}
 
-	/// <summary>A landmark: LocationController, a collider on Tiles to tap it, and its icon_position above.</summary>
+	/// <summary>A landmark: LocationController, a collider on Tiles to tap it, and its icon_position above. It stands on its entry tile (36) at ground height 2 where the cell code leaves the prefab's place.</summary>
 	static LocationController Location(string name, Transform parent, LocationController.Type type) {
 		GameObject go = Box(Obj(name, parent), new Vector3(0f, 1f, 0f), new Vector3(1.5f, 2f, 1.5f), true);
+		go.transform.localPosition = new Vector3(0f, 2f, 0f);
 		Obj("icon_position", go.transform).transform.localPosition = new Vector3(0f, 2.5f, 0f);
 		LocationController lc = go.AddComponent<LocationController>();
 		lc.type = type;

@@ -15,13 +15,10 @@ public static class AppPlayerPrefs {
 	}
 
 	/// <summary>
-	/// The chosen language code ("EN", "ES", ...), empty until set; setting it switches Language.
+	/// The chosen language code ("EN", "ES", ...), empty until set; Language reads it.
 	/// </summary>
 	public static string language {
 		get { return PlayerPrefs.GetString("language", string.Empty); }
-		set {
-			PlayerPrefs.SetString("language", value);
-			Language.SwitchLanguage(value);
-		}
+		set { PlayerPrefs.SetString("language", value); }
 	}
 }

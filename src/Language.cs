@@ -11,17 +11,14 @@ public enum LanguageCode { EN, ES, CA, FR, RU }
 /// </summary>
 public static class Language {
 	static Dictionary<LanguageCode, Dictionary<string, string>> texts = new Dictionary<LanguageCode, Dictionary<string, string>>();
-	static LanguageCode? current;
 
 	public static string Get(string key){
 		return Get(key, "General");
 	}
 
 	public static string Get(string key, string sheet){
-		if(current == null)
-			SwitchLanguage(AppPlayerPrefs.language);
 		string text;
-		if(Texts(current.Value).TryGetValue(sheet + "." + key, out text) || Texts(LanguageCode.EN).TryGetValue(sheet + "." + key, out text))
+		if(Texts(Current()).TryGetValue(sheet + "." + key, out text) || Texts(LanguageCode.EN).TryGetValue(sheet + "." + key, out text))
 			return text;
 		return key;
 	}
@@ -40,11 +37,11 @@ public static class Language {
 	}
 
 	/// <summary>
-	/// Switches to a language code; an unknown or empty one gives the device language.
+	/// The saved language; an unknown or empty code gives the device language.
 	/// </summary>
-	public static void SwitchLanguage(string code){
+	static LanguageCode Current(){
 		LanguageCode lang;
-		current = Enum.TryParse(code, out lang) && Enum.IsDefined(typeof(LanguageCode), lang) ? lang : CurrentLanguage();
+		return Enum.TryParse(AppPlayerPrefs.language, out lang) && Enum.IsDefined(typeof(LanguageCode), lang) ? lang : CurrentLanguage();
 	}
 
 	static Dictionary<string, string> Texts(LanguageCode lang){

@@ -72,6 +72,7 @@ public class ShopGUI : Gui
 		b_loved = MainActivity.getInstance().character.b_love;
 		
 		buyer_slot_ref.SetActive(false);
+		seller_slot_ref.SetActive(true);
 		// INTELLIGENCE 10 gives 0.2; 20 or more caps at 0.4, so sale prices run from 60% to 100%
 		// of list price.
 		intelligence_improvement = Mathf.Clamp((ItemsActivity.getInstance().getStatusParam("INTELLIGENCE")/50.0f),0.0f,0.4f);

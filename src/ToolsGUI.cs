@@ -192,6 +192,9 @@ public class ToolsGUI : Gui {
 			teleporter_GO.SetActive(false);
 			wait_GO.SetActive(false);
 			tent_GO.SetActive(false);
+		} else {
+			transporter_GO.SetActive(true);
+			wait_GO.SetActive(true);
 		}
 	}
 	public void hide(){

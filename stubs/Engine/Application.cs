@@ -125,6 +125,9 @@ namespace UnityEngine {
 			return sb.ToString();
 		}
 
+		/// <summary>Forgets the values read, so the next use reads the file again (as a new start of the program does).</summary>
+		internal static void ResetState() { values = null; }
+
 		public static void Save() {
 			var sb = new StringBuilder();
 			foreach (var kv in Values) sb.Append(Escape(kv.Key)).Append('=').Append(Escape(kv.Value)).Append('\n');

@@ -63,11 +63,11 @@ namespace UnityEngine {
 			while (Time.unscaledD < end && (wasQuit || !quit)) Frame();
 		}
 
-		/// <summary>Destroys every object (kept ones too) without messages, clears input, time back to 0; scene registrations stay.</summary>
+		/// <summary>Destroys every object (kept ones too) without messages, clears input, time back to 0, the random sequence from its start, PlayerPrefs read again from their file; scene registrations stay.</summary>
 		public static void Reset() {
 			foreach (Transform r in roots.ToArray()) DestroyNow(r.m_GameObject, false);
 			roots.Clear(); behaviours.Clear(); colliders.Clear(); coroutines.Clear(); destroyQueue.Clear(); delayedDestroys.Clear();
-			Physics.ResetState(); Input.ResetState(); Time.ResetState(); SceneManager.ResetState(); Screen.ResetState(); RenderSettings.ResetState();
+			Physics.ResetState(); Input.ResetState(); Time.ResetState(); SceneManager.ResetState(); Screen.ResetState(); RenderSettings.ResetState(); PlayerPrefs.ResetState(); Random.InitState(0);
 			quit = false; building = 0; phase = Phase.Outside;
 		}
 
