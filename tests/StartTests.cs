@@ -137,7 +137,6 @@ public class StartTests {
 
 	[Fact]
 	public void CellViewBuildsTheCurrentCell() {
-		UnityEngine.Random.InitState(3); // enemies, mushrooms, herbs, flowers and frogs are placed by chance
 		ScenarioManager sm = Play.NewGame();
 		Cell c = sm.cell;
 		string[] on = OnTiles(sm);
@@ -160,7 +159,7 @@ public class StartTests {
 		Visit(sm, 10);
 		Assert.NotNull(sm.nodes[10].GetComponent<BlockController>().new_structure);
 
-		// Mushrooms, herbs, flowers and frogs, never in a harbour or rune cell.
+		// Mushrooms, herbs, flowers and frogs by chance (the sequence starts anew with each run), never in a harbour or rune cell.
 		var seen = new System.Collections.Generic.HashSet<string>();
 		for (int i = 0; i < 12; i++) seen.UnionWith(OnTiles(Visit(sm, 50)));
 		Assert.Contains("Frog", seen);

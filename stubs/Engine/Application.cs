@@ -7,16 +7,12 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine {
 	public enum RuntimePlatform {
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-		LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17,
+		OSXPlayer = 1, IPhonePlayer = 8,
+		LinuxPlayer = 13,
 	}
 
 	public enum SystemLanguage {
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
-		Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean,
-		Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
-		Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown,
-		Hungarian = Hugarian,
+		Catalan, English, French, Russian, Spanish,
 	}
 
 	public static class Application {
@@ -29,14 +25,8 @@ namespace UnityEngine {
 			set { m_Persistent = value; m_Created = false; }
 		}
 		public static string streamingAssetsPath { get { return m_Streaming; } set { m_Streaming = value; } }
-		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
-		public static string version { get; set; } = "1.0";
-		public static int targetFrameRate { get; set; } = -1;
 
 		public static void OpenURL(string url) { Console.WriteLine("Application.OpenURL: " + url); }
 		public static void Quit() { Console.WriteLine("Application.Quit"); Engine.quit = true; }
@@ -44,10 +34,6 @@ namespace UnityEngine {
 		public static void CaptureScreenshot(string filename) { Console.WriteLine("Application.CaptureScreenshot: " + filename); }
 		[Obsolete("Use SceneManager.LoadSceneAsync")]
 		public static AsyncOperation LoadLevelAsync(string name) { return SceneManager.LoadSceneAsync(name); }
-		[Obsolete("Use SceneManager.LoadScene")]
-		public static void LoadLevel(string name) { SceneManager.LoadScene(name); }
-		[Obsolete("Use SceneManager.GetActiveScene().name")]
-		public static string loadedLevelName { get { return SceneManager.GetActiveScene().name; } }
 	}
 
 	public static class SleepTimeout {
@@ -60,21 +46,17 @@ namespace UnityEngine {
 		public static int width { get; private set; } = 1280;
 		public static int height { get; private set; } = 720;
 		public static bool fullScreen { get; set; } = true;
-		public static float dpi { get { return 160f; } }
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-		public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
 		public static void SetResolution(int width, int height, bool fullscreen) {
 			Console.WriteLine("Screen.SetResolution: " + width + "x" + height + (fullscreen ? " fullscreen" : ""));
 			Screen.width = width; Screen.height = height; fullScreen = fullscreen;
 		}
-		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) { SetResolution(width, height, fullscreen); }
 		internal static void ResetState() { width = 1280; height = 720; fullScreen = true; sleepTimeout = SleepTimeout.SystemSetting; }
 	}
 
 	public static class QualitySettings {
 		static int m_Level = 1;
-		public static string[] names { get { return new[] { "Low", "High" }; } }
 		public static int GetQualityLevel() { return m_Level; }
 		public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { m_Level = index; Console.WriteLine("QualitySettings.SetQualityLevel: " + index); }
@@ -82,13 +64,6 @@ namespace UnityEngine {
 
 	public static class Debug {
 		public static void Log(object message) { Console.WriteLine(message == null ? "Null" : message.ToString()); }
-		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message) { Log(message); }
-		public static void LogWarning(object message, Object context) { Log(message); }
-		public static void LogError(object message) { Log(message); }
-		public static void LogError(object message, Object context) { Log(message); }
-		public static void LogException(Exception exception) { Engine.LogException(exception); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 	}
 
 	/// <summary>Key/value preferences in a plain key=value file (PlayerPrefs.txt) under Application.persistentDataPath, written on each change.</summary>
@@ -136,39 +111,23 @@ namespace UnityEngine {
 		static void Set(string key, string value) { Values[key] = value; Save(); }
 
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
-		public static void SetInt(string key, int value) { Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
-		public static void SetFloat(string key, float value) { Set(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
-		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out string v) ? v : defaultValue; }
-		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static int GetInt(string key, int defaultValue) {
-			return Values.TryGetValue(key, out string v) && int.TryParse(v, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out int i) ? i : defaultValue;
-		}
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) {
-			return Values.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
-		}
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
 		public static void DeleteAll() { Values.Clear(); Save(); }
 	}
 
 	/// <summary>Text read from the Data folder beside the program.</summary>
 	public class TextAsset : Object {
 		readonly string m_Text;
-		readonly byte[] m_Bytes;
 		public TextAsset() : this("") { }
-		public TextAsset(string text) { m_Text = text; m_Bytes = Encoding.UTF8.GetBytes(text); }
-		internal TextAsset(byte[] bytes) { m_Bytes = bytes; m_Text = WWW.Decode(bytes); }
+		public TextAsset(string text) { m_Text = text; }
+		internal TextAsset(byte[] bytes) { m_Text = WWW.Decode(bytes); }
 		public string text { get { return m_Text; } }
-		public byte[] bytes { get { return m_Bytes; } }
 		public override string ToString() { return m_Text; }
 	}
 
 	public static class Resources {
 		/// <summary>A TextAsset from &lt;program folder&gt;/Data/&lt;path&gt;.txt, or null if missing (or if T is not a TextAsset).</summary>
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-		public static Object Load(string path) { return Load(path, typeof(TextAsset)); }
 		public static Object Load(string path, Type systemTypeInstance) {
 			if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
 			string file = Path.Combine(AppContext.BaseDirectory, "Data", path + ".txt");
@@ -192,9 +151,6 @@ namespace UnityEngine {
 		}
 		public string url { get; }
 		public string error { get; }
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
-		public byte[] bytes { get { return m_Bytes; } }
 		public string text { get { return Decode(m_Bytes); } }
 		public override bool keepWaiting { get { return false; } }
 		public void Dispose() { }
@@ -206,7 +162,6 @@ namespace UnityEngine {
 		internal int frames;
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
-		public int priority { get; set; }
 		public bool allowSceneActivation { get; set; } = true;
 		public event Action<AsyncOperation> completed;
 		internal void Complete() { isDone = true; progress = 1f; completed?.Invoke(this); }
@@ -214,40 +169,19 @@ namespace UnityEngine {
 }
 
 namespace UnityEngine.SceneManagement {
-	public struct Scene {
-		internal string m_Name;
-		internal int m_Index;
-		public string name { get { return m_Name; } }
-		public int buildIndex { get { return m_Index; } }
-		public bool isLoaded { get { return m_Name != null; } }
-		public bool IsValid() { return m_Name != null; }
-		public override string ToString() { return m_Name; }
-	}
-
-	public enum LoadSceneMode { Single = 0, Additive = 1 }
-
 	/// <summary>Scenes are builders registered by the host; loading one destroys the roots not kept by DontDestroyOnLoad, then builds.</summary>
 	public static class SceneManager {
 		static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
-		static readonly List<string> order = new List<string>();
 		static readonly List<AsyncOperation> loads = new List<AsyncOperation>();
 		static string pending;
-		static Scene active;
 
 		/// <summary>Host API: registers (or replaces) the builder of a scene.</summary>
 		public static void AddScene(string name, Action build) {
-			if (!order.Contains(name)) order.Add(name);
 			builders[name] = build;
 		}
 
-		public static int sceneCount { get { return active.IsValid() ? 1 : 0; } }
-		public static int sceneCountInBuildSettings { get { return order.Count; } }
-		public static Scene GetActiveScene() { return active; }
-
 		/// <summary>The scene is swapped at the start of the next frame.</summary>
 		public static void LoadScene(string sceneName) { if (Known(sceneName)) pending = sceneName; }
-		public static void LoadScene(int sceneBuildIndex) { if (sceneBuildIndex >= 0 && sceneBuildIndex < order.Count) pending = order[sceneBuildIndex]; }
-		public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadScene(sceneName); }
 		public static AsyncOperation LoadSceneAsync(string sceneName) {
 			if (!Known(sceneName)) return null;
 			AsyncOperation op = new AsyncOperation { scene = sceneName };
@@ -274,7 +208,6 @@ namespace UnityEngine.SceneManagement {
 		static void Load(string name) {
 			foreach (Transform r in Engine.roots.ToArray())
 				if (!r.m_GameObject.keepOnLoad) Engine.DestroyNow(r.m_GameObject, true);
-			active = new Scene { m_Name = name, m_Index = order.IndexOf(name) };
 			Engine.building++;
 			try { builders[name](); }
 			catch (Exception e) { Engine.LogException(e); }
@@ -282,6 +215,6 @@ namespace UnityEngine.SceneManagement {
 			foreach (Transform r in Engine.roots.ToArray()) Engine.Activate(r.m_GameObject);
 		}
 
-		internal static void ResetState() { loads.Clear(); pending = null; active = default(Scene); }
+		internal static void ResetState() { loads.Clear(); pending = null; }
 	}
 }

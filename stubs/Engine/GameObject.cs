@@ -32,7 +32,6 @@ namespace UnityEngine {
 		public Transform transform { get { return m_Transform; } }
 		public bool activeSelf { get { return m_ActiveSelf; } }
 		public bool activeInHierarchy { get { return m_ActiveSelf && ((object)m_Transform.m_Parent == null || m_Transform.m_Parent.m_GameObject.activeInHierarchy); } }
-		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		public void SetActive(bool value) {
 			if (m_ActiveSelf == value) return;
@@ -65,7 +64,6 @@ namespace UnityEngine {
 		public T GetComponent<T>() { foreach (Component c in components) if (!c.dead && c is T t) return t; return default(T); }
 		public Component GetComponent(Type type) { foreach (Component c in components) if (!c.dead && type.IsInstanceOfType(c)) return c; return null; }
 		public T[] GetComponents<T>() { var l = new List<T>(); foreach (Component c in components) if (!c.dead && c is T t) l.Add(t); return l.ToArray(); }
-		public Component[] GetComponents(Type type) { return components.FindAll(c => !c.dead && type.IsInstanceOfType(c)).ToArray(); }
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { T[] a = GetComponentsInChildren<T>(includeInactive); return a.Length > 0 ? a[0] : default(T); }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
@@ -74,10 +72,6 @@ namespace UnityEngine {
 			if (!inactive && !activeInHierarchy) return;
 			l.AddRange(GetComponents<T>());
 			foreach (Transform t in m_Transform.children) t.m_GameObject.Collect(inactive, l);
-		}
-		public T GetComponentInParent<T>() {
-			for (Transform t = m_Transform; (object)t != null; t = t.m_Parent) { T c = t.m_GameObject.GetComponent<T>(); if (c != null) return c; }
-			return default(T);
 		}
 
 		/// <summary>An active object by name, or by path ("A/B", or "/A/B" from a root).</summary>
@@ -108,19 +102,14 @@ namespace UnityEngine {
 		internal GameObject m_GameObject;
 		public GameObject gameObject { get { return m_GameObject; } }
 		public Transform transform { get { return m_GameObject?.m_Transform; } }
-		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
 		internal override string GetName() { return (object)m_GameObject != null ? m_GameObject.name : base.GetName(); }
 		internal override void SetName(string value) { if ((object)m_GameObject != null) m_GameObject.name = value; else base.SetName(value); }
-		public bool CompareTag(string tag) { return m_GameObject.tag == tag; }
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
 	}
 
 	/// <summary>A component that can be switched on and off.</summary>
@@ -130,7 +119,6 @@ namespace UnityEngine {
 			get { return m_Enabled; }
 			set { if (m_Enabled == value) return; m_Enabled = value; if (this is MonoBehaviour mb) Engine.EnabledChanged(mb); }
 		}
-		public bool isActiveAndEnabled { get { return m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy; } }
 	}
 
 	/// <summary>Base of the game's scripts; its messages (Awake, Start, Update...) are found by reflection.</summary>
@@ -144,9 +132,5 @@ namespace UnityEngine {
 			}
 			return Engine.StartCoroutine(this, routine);
 		}
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in Engine.coroutines) if (c.owner == this && c.routine == routine) c.done = true; }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

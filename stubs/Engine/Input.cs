@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3 }
 
 	public struct Touch {
 		public int fingerId { get; set; }
@@ -65,14 +65,10 @@ namespace UnityEngine {
 		}
 
 		public static int touchCount { get { return cur.touches.Count; } }
-		public static Touch[] touches { get { return cur.touches.ToArray(); } }
 		public static Touch GetTouch(int index) {
 			if (index < 0 || index >= cur.touches.Count) throw new ArgumentException("Index out of bounds.");
 			return cur.touches[index];
 		}
-		public static bool touchSupported { get { return true; } }
-		public static bool multiTouchEnabled { get; set; } = true;
-		public static bool mousePresent { get { return false; } }
 
 		public static Vector3 mousePosition { get { return m_MousePosition; } }
 		public static bool GetMouseButton(int button) { return button == 0 && cur.mouse; }
@@ -80,11 +76,6 @@ namespace UnityEngine {
 		public static bool GetMouseButtonUp(int button) { return button == 0 && !cur.mouse && prev.mouse; }
 
 		public static bool GetKey(KeyCode key) { return cur.keys.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return cur.keys.Contains(key) && !prev.keys.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return !cur.keys.Contains(key) && prev.keys.Contains(key); }
-		public static bool anyKey { get { return cur.keys.Count > 0 || cur.mouse; } }
-		public static bool anyKeyDown { get { return GetMouseButtonDown(0) || cur.keys.Overlaps(Except(cur.keys, prev.keys)); } }
-		static HashSet<KeyCode> Except(HashSet<KeyCode> a, HashSet<KeyCode> b) { var s = new HashSet<KeyCode>(a); s.ExceptWith(b); return s; }
 
 		/// <summary>Whether the host put this finger (-1: the mouse, i.e. finger 0) on UI this frame.</summary>
 		internal static bool OverUI(int pointerId) { return cur.overUI.TryGetValue(pointerId < 0 ? 0 : pointerId, out bool v) && v; }
@@ -95,36 +86,18 @@ namespace UnityEngine.EventSystems {
 	public interface IEventSystemHandler { }
 	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
 	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 
 	public abstract class AbstractEventData {
-		protected bool m_Used;
-		public virtual void Use() { m_Used = true; }
-		public virtual bool used { get { return m_Used; } }
 	}
 	public class BaseEventData : AbstractEventData {
-		readonly EventSystem m_EventSystem;
-		public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
-		public GameObject selectedObject { get; set; }
 	}
 	public class PointerEventData : BaseEventData {
-		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-		public int pointerId { get; set; }
-		public Vector2 position { get; set; }
-		public Vector2 delta { get; set; }
-		public Vector2 pressPosition { get; set; }
-		public int clickCount { get; set; }
-		public float clickTime { get; set; }
-		public InputButton button { get; set; }
-		public GameObject pointerPress { get; set; }
 	}
 
 	/// <summary>Always present; answers the host's overUI flag for a pointer.</summary>
 	public class EventSystem : UIBehaviour {
 		static EventSystem s_Current;
 		public static EventSystem current { get { return s_Current ?? (s_Current = new EventSystem()); } set { s_Current = value; } }
-		public bool IsPointerOverGameObject() { return Input.OverUI(-1); }
 		public bool IsPointerOverGameObject(int pointerId) { return Input.OverUI(pointerId); }
 	}
 }

@@ -17,23 +17,12 @@ namespace UnityEngine {
 		public Vector3 point { get; internal set; }
 		public Vector3 normal { get; internal set; }
 		public float distance { get; internal set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
 	public struct LayerMask {
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Tiles" };
-		int m_Mask;
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-		public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
 		/// <summary>"Default" 0, "TransparentFX" 1, "Ignore Raycast" 2, "Water" 4, "UI" 5, "Tiles" 8; -1 otherwise.</summary>
 		public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] ?? "" : ""; }
-		public static int GetMask(params string[] layerNames) {
-			int m = 0;
-			foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-			return m;
-		}
 	}
 
 	/// <summary>Base of colliders; not a Behaviour, with its own enabled. Switching it off forgets its trigger contacts.</summary>
@@ -41,7 +30,6 @@ namespace UnityEngine {
 		bool m_Enabled = true;
 		public bool enabled { get { return m_Enabled; } set { if (m_Enabled == value) return; m_Enabled = value; if (!value) Physics.Forget(this); } }
 		public bool isTrigger { get; set; }
-		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 		internal bool Live { get { return !dead && m_Enabled && m_GameObject.activeInHierarchy; } }
 	}
 
@@ -54,14 +42,6 @@ namespace UnityEngine {
 			Matrix4x4 m = transform.localToWorldMatrix;
 			c = m.MultiplyPoint3x4(center);
 			half = new[] { m.MultiplyVector(new Vector3(size.x * 0.5f, 0, 0)), m.MultiplyVector(new Vector3(0, size.y * 0.5f, 0)), m.MultiplyVector(new Vector3(0, 0, size.z * 0.5f)) };
-		}
-		public override Bounds bounds {
-			get {
-				World(out Vector3 c, out Vector3[] h);
-				Vector3 e = new Vector3(0, 0, 0);
-				foreach (Vector3 v in h) e += new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
-				return new Bounds(c, e * 2f);
-			}
 		}
 		/// <summary>Entry distance of the ray into the box, or -1.</summary>
 		internal float Raycast(Ray ray, out Vector3 normal) {
@@ -89,15 +69,8 @@ namespace UnityEngine {
 	}
 
 	public static class Physics {
-		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
 		public static bool queriesHitTriggers { get; set; } = true;
 
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
-			return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-		}
-		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return Raycast(ray, out RaycastHit h, maxDistance, layerMask); }
 		/// <summary>The nearest enabled BoxCollider (object active, layer in the mask) the ray enters within maxDistance.</summary>
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) {
 			hitInfo = default(RaycastHit);

@@ -23,7 +23,6 @@ namespace UnityEngine {
 		internal static readonly List<Collider> colliders = new List<Collider>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Object> destroyQueue = new List<Object>();
-		internal static readonly List<(Object obj, double at)> delayedDestroys = new List<(Object, double)>();
 		internal enum Phase { Outside, Early, Fixed, Update, Coroutines, Late, Triggers, EndOfFrame, Destroy }
 		internal static Phase phase;
 
@@ -66,7 +65,7 @@ namespace UnityEngine {
 		/// <summary>Destroys every object (kept ones too) without messages, clears input, time back to 0, the random sequence from its start, PlayerPrefs read again from their file; scene registrations stay.</summary>
 		public static void Reset() {
 			foreach (Transform r in roots.ToArray()) DestroyNow(r.m_GameObject, false);
-			roots.Clear(); behaviours.Clear(); colliders.Clear(); coroutines.Clear(); destroyQueue.Clear(); delayedDestroys.Clear();
+			roots.Clear(); behaviours.Clear(); colliders.Clear(); coroutines.Clear(); destroyQueue.Clear();
 			Physics.ResetState(); Input.ResetState(); Time.ResetState(); SceneManager.ResetState(); Screen.ResetState(); RenderSettings.ResetState(); PlayerPrefs.ResetState(); Random.InitState(0);
 			quit = false; building = 0; phase = Phase.Outside;
 		}
@@ -131,8 +130,6 @@ namespace UnityEngine {
 
 		// ---- destroying
 		static void ProcessDestroys() {
-			for (int i = delayedDestroys.Count - 1; i >= 0; i--)
-				if (delayedDestroys[i].at <= Time.timeD + 1e-5) { destroyQueue.Add(delayedDestroys[i].obj); delayedDestroys.RemoveAt(i); }
 			while (destroyQueue.Count > 0) {
 				Object[] list = destroyQueue.ToArray();
 				destroyQueue.Clear();
@@ -265,11 +262,7 @@ namespace UnityEngine {
 		static float m_TimeScale = 1f;
 		public static float time { get { return (float)timeD; } }
 		public static float deltaTime { get; private set; }
-		public static float unscaledTime { get { return (float)unscaledD; } }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float realtimeSinceStartup { get { return (float)unscaledD; } }
-		public static float fixedTime { get { return (float)timeD; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get { return m_TimeScale; } set { m_TimeScale = Math.Max(0f, value); } }
 		public static int frameCount { get; private set; }
@@ -316,20 +309,5 @@ namespace UnityEngine {
 		public object Current { get { return null; } }
 		public bool MoveNext() { return keepWaiting; }
 		public virtual void Reset() { }
-	}
-	public sealed class WaitUntil : CustomYieldInstruction {
-		readonly Func<bool> m_Predicate;
-		public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-		public override bool keepWaiting { get { return !m_Predicate(); } }
-	}
-	public sealed class WaitWhile : CustomYieldInstruction {
-		readonly Func<bool> m_Predicate;
-		public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-		public override bool keepWaiting { get { return m_Predicate(); } }
-	}
-	public sealed class WaitForSecondsRealtime : CustomYieldInstruction {
-		readonly double m_Until;
-		public WaitForSecondsRealtime(float time) { m_Until = Time.unscaledD + time; }
-		public override bool keepWaiting { get { return Time.unscaledD + 1e-5 < m_Until; } }
 	}
 }

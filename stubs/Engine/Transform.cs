@@ -48,7 +48,6 @@ namespace UnityEngine {
 
 		// ---- hierarchy
 		public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
-		public Transform root { get { Transform t = this; while ((object)t.m_Parent != null) t = t.m_Parent; return t; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) {
 			if (index < 0 || index >= children.Count) throw new UnityException("Transform child out of bounds");
@@ -77,10 +76,6 @@ namespace UnityEngine {
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
 		List<Transform> Siblings { get { return (object)m_Parent == null ? Engine.roots : m_Parent.children; } }
-		public int GetSiblingIndex() { return Siblings.IndexOf(this); }
-		public void SetSiblingIndex(int index) { var s = Siblings; s.Remove(this); s.Insert(Mathf.Clamp(index, 0, s.Count), this); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 		public bool IsChildOf(Transform p) { for (Transform t = this; (object)t != null; t = t.m_Parent) if (t == p) return true; return false; }
 
 		/// <summary>The first child with that name (inactive ones too); a path "A/B" descends.</summary>
@@ -100,22 +95,12 @@ namespace UnityEngine {
 		public IEnumerator GetEnumerator() { for (int i = 0; i < children.Count; i++) yield return children[i]; }
 
 		// ---- moving
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 		public void Translate(Vector3 translation, Space relativeTo) { position += relativeTo == Space.World ? translation : TransformDirection(translation); }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
 		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
 		public void Rotate(Vector3 eulers, Space relativeTo) {
 			Quaternion q = Quaternion.Euler(eulers);
 			if (relativeTo == Space.Self) m_LocalRotation = m_LocalRotation * q;
 			else rotation = q * rotation;
-		}
-		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) { Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo); }
-		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-		public void Rotate(Vector3 axis, float angle, Space relativeTo) {
-			Vector3 w = relativeTo == Space.Self ? TransformDirection(axis) : axis;
-			rotation = Quaternion.AngleAxis(angle, w) * rotation;
 		}
 		public void RotateAround(Vector3 point, Vector3 axis, float angle) {
 			Quaternion q = Quaternion.AngleAxis(angle, axis);
@@ -123,19 +108,12 @@ namespace UnityEngine {
 			rotation = q * rotation;
 		}
 		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp) {
 			Vector3 d = worldPosition - position;
 			if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, worldUp);
 		}
 
-		public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
-		public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 TransformVector(Vector3 v) { return localToWorldMatrix.MultiplyVector(v); }
-		public Vector3 InverseTransformVector(Vector3 v) { return worldToLocalMatrix.MultiplyVector(v); }
 
 		/// <summary>AddComponent&lt;RectTransform&gt;() on a plain object: a RectTransform takes this one's place.</summary>
 		internal RectTransform ReplaceWithRect() {
@@ -156,32 +134,13 @@ namespace UnityEngine {
 
 	/// <summary>A UI object's transform. anchoredPosition is the local x/y here (anchors meet at the pivot).</summary>
 	public sealed class RectTransform : Transform {
-		public enum Axis { Horizontal = 0, Vertical = 1 }
-		public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
 		Vector2 m_SizeDelta = new Vector2(100f, 100f), m_AnchorMin = new Vector2(0.5f, 0.5f), m_AnchorMax = new Vector2(0.5f, 0.5f), m_Pivot = new Vector2(0.5f, 0.5f);
 
 		RectTransform() { }
 
 		public Vector2 anchoredPosition { get { return new Vector2(m_LocalPosition.x, m_LocalPosition.y); } set { m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z); } }
-		public Vector3 anchoredPosition3D { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
 		public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
-		public Vector2 anchorMin { get { return m_AnchorMin; } set { m_AnchorMin = value; } }
-		public Vector2 anchorMax { get { return m_AnchorMax; } set { m_AnchorMax = value; } }
-		public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
-		public Rect rect { get { return new Rect(-m_Pivot.x * m_SizeDelta.x, -m_Pivot.y * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y); } }
 
-		public void SetSizeWithCurrentAnchors(Axis axis, float size) { Vector2 s = m_SizeDelta; s[(int)axis] = size; m_SizeDelta = s; }
-		public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size) {
-			Rect pr = m_Parent is RectTransform p ? p.rect : new Rect(0, 0, 0, 0);
-			int axis = edge == Edge.Left || edge == Edge.Right ? 0 : 1;
-			SetSizeWithCurrentAnchors((Axis)axis, size);
-			Vector3 lp = m_LocalPosition;
-			if (edge == Edge.Left) lp.x = pr.xMin + inset + m_Pivot.x * size;
-			else if (edge == Edge.Right) lp.x = pr.xMax - inset - (1 - m_Pivot.x) * size;
-			else if (edge == Edge.Top) lp.y = pr.yMax - inset - (1 - m_Pivot.y) * size;
-			else lp.y = pr.yMin + inset + m_Pivot.y * size;
-			m_LocalPosition = lp;
-		}
 		internal override void CopyFrom(Transform t) {
 			base.CopyFrom(t);
 			if (t is RectTransform r) { m_SizeDelta = r.m_SizeDelta; m_AnchorMin = r.m_AnchorMin; m_AnchorMax = r.m_AnchorMax; m_Pivot = r.m_Pivot; }
@@ -193,8 +152,6 @@ namespace UnityEngine {
 		public int left, right, top, bottom;
 		public RectOffset() { }
 		public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
-		public int horizontal { get { return left + right; } }
-		public int vertical { get { return top + bottom; } }
 		public override string ToString() { return string.Format("RectOffset (l:{0} r:{1} t:{2} b:{3})", left, right, top, bottom); }
 	}
 }

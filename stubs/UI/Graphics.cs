@@ -8,12 +8,10 @@ namespace UnityEngine.EventSystems {
 namespace UnityEngine.UI {
 	public abstract class Graphic : UIBehaviour {
 		public virtual Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
-		public RectTransform rectTransform => (RectTransform)transform;
 	}
 
 	public class Text : Graphic {
 		public virtual string text { get; set; } = "";
-		public int fontSize { get; set; } = 14;
 	}
 
 	public class Image : Graphic {

@@ -40,25 +40,6 @@ namespace UnityEngine.UI {
 		}
 	}
 
-	/// <summary>Min, preferred and flexible sizes of a RectTransform from its enabled layout components.</summary>
-	public static class LayoutUtility {
-		public static float GetMinSize(RectTransform rect, int axis) { return Get(rect, axis, 0); }
-		public static float GetPreferredSize(RectTransform rect, int axis) { return Mathf.Max(GetMinSize(rect, axis), Get(rect, axis, 1)); }
-		public static float GetFlexibleSize(RectTransform rect, int axis) { return Get(rect, axis, 2); }
-
-		static float Get(RectTransform rect, int axis, int kind) {
-			float v = 0;
-			foreach (Behaviour b in rect.GetComponents<Behaviour>()) {
-				if (!b.enabled || !(b is ILayoutElement e)) continue;
-				float x = kind == 0 ? (axis == 0 ? e.minWidth : e.minHeight)
-					: kind == 1 ? (axis == 0 ? e.preferredWidth : e.preferredHeight)
-					: (axis == 0 ? e.flexibleWidth : e.flexibleHeight);
-				v = Mathf.Max(v, x);
-			}
-			return v;
-		}
-	}
-
 	/// <summary>
 	/// Places its active RectTransform children. The passes run at the end of a frame (LateUpdate) after the
 	/// group was enabled, marked dirty, or its children changed, as Unity's canvas rebuild does.
@@ -71,7 +52,6 @@ namespace UnityEngine.UI {
 		bool m_Dirty = true;
 
 		public RectOffset padding { get { return m_Padding; } set { m_Padding = value; SetDirty(); } }
-		protected RectTransform rectTransform => (RectTransform)transform;
 		protected List<RectTransform> rectChildren => m_RectChildren;
 
 		public virtual float minWidth => GetTotalMinSize(0);
@@ -139,12 +119,7 @@ namespace UnityEngine.UI {
 
 	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup {
 		float m_Spacing;
-		bool m_ChildForceExpandWidth = true, m_ChildForceExpandHeight = true, m_ChildControlWidth = true, m_ChildControlHeight = true;
 
 		public float spacing { get { return m_Spacing; } set { m_Spacing = value; SetDirty(); } }
-		public bool childForceExpandWidth { get { return m_ChildForceExpandWidth; } set { m_ChildForceExpandWidth = value; SetDirty(); } }
-		public bool childForceExpandHeight { get { return m_ChildForceExpandHeight; } set { m_ChildForceExpandHeight = value; SetDirty(); } }
-		public bool childControlWidth { get { return m_ChildControlWidth; } set { m_ChildControlWidth = value; SetDirty(); } }
-		public bool childControlHeight { get { return m_ChildControlHeight; } set { m_ChildControlHeight = value; SetDirty(); } }
 	}
 }
