@@ -118,7 +118,9 @@ public static partial class Scenes {
 		// Display only unless MapGUI.SetPOI enables it (portals, harbours).
 		UI("location_background", map.transform, typeof(Image), typeof(Button)).GetComponent<Button>().enabled = false;
 		Label("tuto_text", UI("tuto", map.transform.parent.parent).transform);
-		Label("teleport_text", UI("teleport_msg", map.transform.parent.parent).transform);
+		GameObject teleport_msg = UI("teleport_msg", map.transform.parent.parent);
+		Label("teleport_text", teleport_msg.transform);
+		teleport_msg.SetActive(false);
 		MainGUI main = (MainGUI)gui(typeof(MainGUI));
 		List<StateSlot> states = new List<StateSlot>();
 		foreach (string key in new[] { "HEALTH", "HUNGRY", "THIRST", "PE", "LEVEL" }) {
