@@ -230,10 +230,17 @@ public class MainActivity : Activity {
 	}
 
 	/// <summary>
-	/// Clears the saved game and its cell files and loads the game scene again for a new game.
+	/// Clears the saved game and its cell files and loads the game scene again for a new game. The
+	/// options (language, quality, music) are not part of the game and stay.
 	/// </summary>
 	public void ResetGame(){
+		string language = AppPlayerPrefs.language;
+		string quality = AppPlayerPrefs.getValue("Quality_low", AppPlayerPrefs.PARAM_TYPE.INT);
+		string music = AppPlayerPrefs.getValue("Music_disabled", AppPlayerPrefs.PARAM_TYPE.INT);
 		PlayerPrefs.DeleteAll();
+		AppPlayerPrefs.language = language;
+		AppPlayerPrefs.recordValue("Quality_low", quality, AppPlayerPrefs.PARAM_TYPE.INT);
+		AppPlayerPrefs.recordValue("Music_disabled", music, AppPlayerPrefs.PARAM_TYPE.INT);
 		DataActivity.getInstance().deleteFiles();
 		b_menu_kept = b_ini_menu;
 		SceneManager.LoadScene("test_scene");

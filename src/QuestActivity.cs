@@ -14,8 +14,8 @@ public class QuestActivity : Activity {
 	List<Quest> quests = new List<Quest>();
 	/// <summary>
 	/// Besides its type, a quest may be done by: a CheckCondition key ("RADAR"), LOCATION (reaching
-	/// id_cell_dest), ENEMIES[=pref] (clearing id_cell_dest of monsters; the pref is then set to
-	/// "1") or PHASE (the game writes _phase "2" itself).
+	/// id_cell_dest), ENEMIES (clearing id_cell_dest of monsters, its boss too) or PHASE (the game
+	/// writes _phase "2" itself).
 	/// </summary>
 	Dictionary<Quest, string> conditions = new Dictionary<Quest, string>();
 	Dictionary<Quest, string> rewards = new Dictionary<Quest, string>();
@@ -52,7 +52,8 @@ public class QuestActivity : Activity {
 	/// Line format: orig;id;dest;character;TYPE;target;count;pre_objects;quest_objects;aux_icon;
 	/// condition;reward. target is the Structure, Tool or Harvest name the type needs; object lists
 	/// and rewards are comma separated, an object as KEY:n. A reward is KEY:n (items), a Tool name
-	/// (one level more), pref=value, or any other key (recipe enabled).
+	/// (the tool, or the recipe of its next level once it is owned), pref=value, or any other key
+	/// (recipe enabled).
 	/// </summary>
 	void Awake(){
 		foreach(string line in Resources.Load<TextAsset>("Quests").text.Split('\n')){
@@ -171,7 +172,7 @@ public class QuestActivity : Activity {
 
 	public void checkQuestEnemies(){
 		foreach(Quest quest in getActiveQuests()){
-			if(getPref(quest, "_phase") == "1" && conditions[quest].StartsWith("ENEMIES") && quest.id_cell_dest == currentCell())
+			if(getPref(quest, "_phase") == "1" && conditions[quest] == "ENEMIES" && quest.id_cell_dest == currentCell())
 				StartCoroutine(WaitEnemiesDefeated(quest));
 		}
 	}
@@ -185,11 +186,8 @@ public class QuestActivity : Activity {
 		yield return new WaitForSeconds(1f);
 		while(currentCell() == cell && EnemiesAlive())
 			yield return new WaitForSeconds(0.5f);
-		if(currentCell() == cell && getPref(quest, "_phase") == "1"){
-			if(conditions[quest].Contains("="))
-				AppPlayerPrefs.recordValue(conditions[quest].Split('=')[1], "1", AppPlayerPrefs.PARAM_TYPE.INT);
+		if(currentCell() == cell && getPref(quest, "_phase") == "1")
 			Done(quest);
-		}
 	}
 
 	bool EnemiesAlive(){
@@ -239,7 +237,7 @@ public class QuestActivity : Activity {
 				ItemsActivity.getInstance().addInventoryNumObject(reward.Split(':')[0], int.Parse(reward.Split(':')[1]), true);
 			else if(reward.Contains("="))
 				AppPlayerPrefs.recordValue(reward.Split('=')[0], reward.Split('=')[1], AppPlayerPrefs.PARAM_TYPE.INT);
-			else if(Enum.IsDefined(typeof(Params.Tool), reward))
+			else if(Enum.IsDefined(typeof(Params.Tool), reward) && AppPlayerPrefs.getValue(reward + "_LV", AppPlayerPrefs.PARAM_TYPE.INT) == "0")
 				MainActivity.getInstance().updateTool((Params.Tool)Enum.Parse(typeof(Params.Tool), reward));
 			else
 				MainActivity.getInstance().enableCraftRecipe(reward, true);

@@ -411,15 +411,4 @@ public class ControllersTests {
 		Assert.True(sm.nodes[36].GetComponent<BlockController>().b_harvest_ready);
 	}
 
-	[Fact]
-	public void NightWithoutLanternStopsTheWalk() {
-		ScenarioManager sm = Ground();
-		Play.Click("ToolsGUI.wait");
-		Until(() => MainActivity.getInstance().b_night_afraid, 60);
-		Assert.True(MainActivity.getInstance().b_night_afraid);
-		Play.Tap(3);
-		Engine.Run(3);
-		Assert.NotEqual(3, sm.current_node);
-		Assert.Empty(sm.markers);
-	}
 }

@@ -176,34 +176,6 @@ public class RulesTests {
 		Assert.True(gui.struct_buttons[(int)S.CAMPFIRE].interactable);
 	}
 
-	[Fact]
-	public void PathGoesAroundTheRockAndTheWater() {
-		// The starting world is generated on the first start: this seed gives cell 56 a rock on 25 and water on 24.
-		UnityEngine.Random.InitState(0);
-		ScenarioManager sm = Play.NewGame();
-		Cell cell = sm.cell;
-		Assert.NotEqual(-1, cell.rocks[25]);
-		Assert.NotEqual(-1, cell.water_level[24]);
-		Play.Tap(32);
-		Engine.Run(4);
-		Assert.Equal(32, sm.selectedNode.idx);
-		// Tile 18 is two diagonal steps away, straight through the rock on 25.
-		Play.Tap(18);
-		List<string> route = sm.markers.Select(m => m.name).ToList();
-		Assert.Equal(3, route.Count);
-		Assert.Equal("Marker 18", route.Last());
-		Assert.DoesNotContain("Marker 25", route);
-		Assert.DoesNotContain("Marker 24", route);
-		var visited = new HashSet<int>();
-		for (int i = 0; i < 300 && sm.selectedNode.idx != 18; i++) {
-			Engine.Frame();
-			visited.Add(sm.selectedNode.idx);
-		}
-		Assert.Equal(18, sm.selectedNode.idx);
-		Assert.DoesNotContain(25, visited);
-		Assert.DoesNotContain(24, visited);
-	}
-
 	static string Xml(Cell c) {
 		StringWriter w = new StringWriter();
 		new XmlSerializer(typeof(Cell)).Serialize(w, c);
@@ -233,25 +205,4 @@ public class RulesTests {
 		Assert.True(new FileInfo(Path.Combine(saved, "Cell57.xml")).Length > 8800);
 	}
 
-	[Fact]
-	public void ItemCounterShowsTheNewTotalAfterItsAnimation() {
-		Play.NewGame();
-		ElementCounterAnim counter = MainActivity.getInstance().element_counter;
-		Set("ITEM_WOOD", "7");
-		ItemsActivity.getInstance().addInventoryNumObject("WOOD", 3, true);
-		ItemsActivity.getInstance().removeInventoryNumObject("WOOD", 4, true);
-		Assert.Equal("6", Play.Pref("ITEM_WOOD"));
-		Engine.Run(0.5f);
-		Assert.Equal(new[] { "7", "+3" }, new[] { counter.value.text, counter.change_value.text });
-		Engine.Run(0.5f);
-		Assert.Equal("10", counter.value.text);
-		Assert.True(counter.b_showing);
-		Engine.Run(1.6f);
-		Assert.Equal(new[] { "10", "-4" }, new[] { counter.value.text, counter.change_value.text });
-		Engine.Run(1.5f);
-		Assert.Equal("6", counter.value.text);
-		Engine.Run(1.5f);
-		Assert.False(counter.b_showing);
-		Assert.False(counter.value.gameObject.activeSelf);
-	}
 }

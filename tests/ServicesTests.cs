@@ -82,16 +82,38 @@ public class ServicesTests {
 	}
 
 	[Fact]
+	public void OwnedToolRewardUnlocksItsRecipeAndMakingItCompletesTheMakeQuest() {
+		ScenarioManager sm = Game();
+		AppPlayerPrefs.recordValue("current_quest_71", "2", AppPlayerPrefs.PARAM_TYPE.INT);
+		AppPlayerPrefs.recordValue("current_quest_71_phase", "2", AppPlayerPrefs.PARAM_TYPE.INT);
+		sm.Teleport(71);
+		Engine.Run(4);
+		Assert.Equal("1", Play.Pref("SICKLE_LV"));
+		Assert.Equal("1", Play.Pref("SAW_LV"));
+		Assert.True(Main.checkCraftRecipe("SAW"));
+		Assert.Equal("3", Play.Pref("current_quest_71"));
+		Items.addInventoryNumObject("WOOD", 2);
+		Items.addInventoryNumObject("METAL", 2);
+		Play.Click("CraftGUI.showCraft", "false");
+		Play.Click("CraftGUI.craft", "SAW");
+		Assert.Equal("2", Play.Pref("SAW_LV"));
+		Assert.Equal("3", Play.Pref("current_quest_71_phase"));
+		Assert.Equal("80", Play.Pref("ITEM_COIN"));
+	}
+
+	[Fact]
 	public void ResetFromOptionsStartsNewGameAtCell56() {
 		ScenarioManager sm = Game();
 		int tile = BuildCampfire(sm);
 		Play.Restart();
 		Assert.Equal(17, Scenes.Scenario.cell.structure[tile]);
 		Play.Click("MainTitle.showOptions");
+		Play.Click("MainTitle.toggleQuality");
 		Play.Click("MainTitle.showReset");
 		Assert.True(Play.Shown("Reset the game?"));
 		Play.Click("MainTitle.DeleteAll");
 		Assert.Equal("0", Play.Pref("ITEM_COIN"));
+		Assert.Equal("1", Play.Pref("Quality_low"));
 		Play.Click("MainTitle.StartButton");
 		sm = Scenes.Scenario;
 		for (int i = 0; i < 3000 && (sm.cell == null || sm.nodes[0] == null); i++) Engine.Frame();

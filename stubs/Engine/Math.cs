@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's math value types (Vector2/3/4, Quaternion, Matrix4x4, Color, Color32, Rect, Bounds), Mathf and Random, written from the game's calls.
+// Stand-in for the Unity engine's math value types (Vector2/3/4, Quaternion, Matrix4x4, Color, Color32, Resolution), Mathf and Random, written from the game's calls.
 using System;
 using System.Globalization;
 

@@ -1,3 +1,4 @@
+// Stand-in for Unity's UI widgets (UnityEngine.UI Graphic, Text, Image, Button; Canvas, CanvasGroup), written from the game's calls: plain holders of the values set.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.EventSystems {

@@ -1,3 +1,4 @@
+// Stand-in for Unity's UI layout (LayoutElement, LayoutGroup, HorizontalOrVerticalLayoutGroup), written from the game's calls.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
