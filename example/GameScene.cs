@@ -132,6 +132,55 @@ public static partial class Scenes {
 		RunesGUI runes = (RunesGUI)gui(typeof(RunesGUI));
 		runes.character_icon = UI("character_icon", UI("character_frame", runes.transform.GetChild(0), typeof(Image)).transform, typeof(Image)).GetComponent<Image>();
 		UI("complete", runes.character_icon.transform, typeof(Image));
+		foreach (KeyValuePair<Type, string[][]> g in Holders) {
+			foreach (string[] fields in g.Value) Nest(gui(g.Key), fields);
+		}
+		ToolsGUI tools = (ToolsGUI)gui(typeof(ToolsGUI));
+		tools.tool_icons = new Image[10];
+		tools.tools_names = new Text[9];
+		for (int i = 0; i < 10; i++) {
+			Transform slot = UI("tool_slot" + i, tools.transform.GetChild(0)).transform;
+			tools.tool_icons[i] = UI("tool_icons" + i, slot, typeof(Image)).GetComponent<Image>();
+			if (i > 0) tools.tools_names[i - 1] = Label("tools_names" + (i - 1), slot);
+		}
+	}
+
+	/// <summary>Widgets the code shows and hides as one: the first field (or array) holds the widgets of the others (same index), so a hidden holder hides its texts.</summary>
+	static readonly Dictionary<Type, string[][]> Holders = new Dictionary<Type, string[][]> {
+		{ typeof(ToolsGUI), new[] { new[] { "tent_GO", "tent_text" }, new[] { "teleporter_GO", "teleporter_text" }, new[] { "transporter_GO", "transporter_text" },
+			new[] { "lantern_GO", "lantern_text", "lantern_state_text" }, new[] { "wait_GO", "wait_text", "wait_icon" } } },
+		{ typeof(StructuresGUI), new[] { new[] { "struct_buttons", "structures_names", "materials1", "materials2" } } },
+		{ typeof(PlantGUI), new[] { new[] { "plant_slots", "plant_names", "plant_cnt" } } },
+		{ typeof(QuestDetailGUI), new[] { new[] { "item_slots", "item_icons", "item_names", "item_quantities", "item_checks" } } },
+		{ typeof(RunesGUI), new[] { new[] { "structures_slots", "structures_icon", "structures_descrip", "checks" }, new[] { "claim_btn", "claim_text" } } },
+		{ typeof(DescriptionGUI), new[] { new[] { "eat_btn", "eat_btn_text" }, new[] { "health_value_title", "health_count" }, new[] { "food_value_title", "food_count" } } },
+	};
+
+	/// <summary>Makes the holder field's widgets in the GUI's panel and the other fields' widgets inside them (Fill's blanks, for each index of an array).</summary>
+	static void Nest(Component gui, string[] fields) {
+		Func<string, FieldInfo> field = n => gui.GetType().GetField(n);
+		FieldInfo h = field(fields[0]);
+		bool array = h.FieldType.IsArray;
+		int n = !array ? 1 : Lengths.ContainsKey(fields[0]) ? Lengths[fields[0]] : ((Array)h.GetValue(gui)).Length;
+		Queue<MonoBehaviour> work = new Queue<MonoBehaviour>();
+		Type ht = array ? h.FieldType.GetElementType() : h.FieldType;
+		Array holders = Array.CreateInstance(ht, n);
+		for (int i = 0; i < n; i++) {
+			Object o = Blank(ht, fields[0] + (array ? i.ToString() : ""), gui.transform.GetChild(0), work, true);
+			holders.SetValue(o, i);
+			Transform t = o is GameObject ? ((GameObject)o).transform : ((Component)o).transform;
+			foreach (string c in fields.Skip(1)) {
+				FieldInfo f = field(c);
+				Type ct = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+				Object w = Blank(ct, c + (array ? i.ToString() : ""), t, work, true);
+				if (!f.FieldType.IsArray) f.SetValue(gui, w);
+				else {
+					if (i == 0) f.SetValue(gui, Array.CreateInstance(ct, n));
+					((Array)f.GetValue(gui)).SetValue(w, i);
+				}
+			}
+		}
+		h.SetValue(gui, array ? holders : holders.GetValue(0));
 	}
 
 	/// <summary>The scenario's prefabs, in the inactive Prefabs group: tiles, exit, animals, monsters.</summary>

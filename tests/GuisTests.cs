@@ -462,4 +462,14 @@ public class GuisTests {
 		Assert.Equal(1u, Items.getInventoryNumObject("BREAD"));
 		Assert.Equal("1", PantrySlot("BREAD", false).item_count.text);
 	}
+
+	[Fact]
+	public void HiddenSlotsHideTheirTexts() {
+		NewGame();
+		Play.Click("ToolsGUI.show");
+		Assert.True(Play.Shown("Saw") && !Play.Shown("Hoe") && !Play.Shown("Tent"));
+		Play.Click("ToolsGUI.selectTool", "2");
+		Play.Click("MainGUI.selectHability", "1");
+		Assert.True(Play.Shown("Campfire") && !Play.Shown("Well"));
+	}
 }
