@@ -9,10 +9,15 @@ using UnityEngine.UI;
 /// <summary>
 /// The player's side of the start: one command a line.
 ///   wait SECONDS                  run frames for that much simulated time
-///   click OBJECT.METHOD [ARG]     what a Button's OnClick does (OBJECT: a path or a name, active or not)
-///   tap X Y | tap tile N          a touch on a screen point, or where tile N of the current cell is drawn
+///   click OBJECT.METHOD [ARG]     what a Button's OnClick does (OBJECT: a path or a name, active or not;
+///                                 NAME#N is the Nth, from 0 in hierarchy order, of the objects so named)
+///   tap X Y | tap tile N | tap OBJECT   a touch on a screen point, where tile N of the current cell is drawn, or where OBJECT is drawn
+///   drag X1 Y1 X2 Y2              one finger moved from one screen point to the other (turns the view)
+///   pinch X Y FROM TO             two fingers round X Y, their distance going from FROM to TO (zooms)
+///   pause                         the app goes to the background and comes back
 ///   key KEYCODE                   a key held for one frame (e.g. key Escape)
 ///   screen                        every visible Text with its object path
+///   show OBJECT                   that object and its shown children: path, active, screen point, scale, sprite, colour, interactable
 ///   quit                          ends the program (as does Application.Quit)
 /// </summary>
 public static class Commands {
@@ -35,15 +40,34 @@ public static class Commands {
 			case "wait": Engine.Run(F(w[1])); break;
 			case "click": Click(w[1], w.Length > 2 ? w[2] : null); break;
 			case "tap":
+				float x, y;
 				if (w[1] == "tile") Tap(TilePoint(int.Parse(w[2])));
-				else Tap(new Vector2(F(w[1]), F(w[2])));
+				else if (w.Length > 2 && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x) && float.TryParse(w[2], NumberStyles.Float, CultureInfo.InvariantCulture, out y)) Tap(new Vector2(x, y));
+				else Tap(ScreenPoint(Get(string.Join(" ", w.Skip(1))).transform));
+				break;
+			case "drag":
+			case "pinch":
+				float[] v = w.Skip(1).SelectMany(a => a.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries)).Select(F).ToArray();
+				if (w[0] == "drag") Engine.Drag(new Vector2(v[0], v[1]), new Vector2(v[2], v[3]), Gesture);
+				else Engine.Pinch(new Vector2(v[0], v[1]), v[2], v[3], Gesture);
+				for (int i = 0; i < Gesture + 2; i++) Engine.Frame();
+				break;
+			case "pause":
+				Engine.ApplicationPause(true);
+				Engine.Frame();
+				Engine.ApplicationPause(false);
+				Engine.Frame();
 				break;
 			case "key": Engine.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); Engine.Frame(); break;
 			case "screen": foreach (string s in Screen()) Console.WriteLine(s); break;
+			case "show": Show(Get(string.Join(" ", w.Skip(1))).transform); break;
 			case "quit": quitted = true; break;
 			default: Console.WriteLine("unknown command: " + w[0]); break;
 		}
 	}
+
+	/// <summary>Frames a drag or a pinch takes.</summary>
+	const int Gesture = 10;
 
 	/// <summary>Sends OnApplicationQuit once, as the engine does when the program ends.</summary>
 	public static void End() {
@@ -55,8 +79,7 @@ public static class Commands {
 	public static object Click(string target, string arg = null) {
 		int dot = target.LastIndexOf('.');
 		string obj = target.Substring(0, dot), method = target.Substring(dot + 1);
-		GameObject go = Find(obj);
-		if (go == null) throw new ArgumentException("no object " + obj);
+		GameObject go = Get(obj);
 		int n = arg == null ? 0 : 1;
 		foreach (Component c in go.GetComponents<Component>()) {
 			// The most derived class first: a GUI's own show()/hide() hides Gui's.
@@ -104,8 +127,16 @@ public static class Commands {
 		return new Vector2(c.x, c.y);
 	}
 
-	/// <summary>Finds a GameObject by path ("Canvas/ToolsGUI") or by name, active or not.</summary>
+	static GameObject Get(string name) {
+		GameObject go = Find(name);
+		if (go == null) throw new ArgumentException("no object " + name);
+		return go;
+	}
+
+	/// <summary>Finds a GameObject by path ("Canvas/ToolsGUI") or by name, active or not; NAME#N is the Nth of that name, from 0 in hierarchy order.</summary>
 	public static GameObject Find(string name) {
+		int n = 0, hash = name.LastIndexOf('#');
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) name = name.Substring(0, hash);
 		string[] parts = name.Trim('/').Split(new[] { '/' }, 2);
 		foreach (GameObject root in Scenes.Roots()) {
 			if (parts.Length == 2 && root.name == parts[0]) {
@@ -114,20 +145,37 @@ public static class Commands {
 			}
 		}
 		if (parts.Length == 2) return null;
-		foreach (GameObject root in Scenes.Roots()) {
-			Transform t = Search(root.transform, name);
-			if (t != null) return t.gameObject;
-		}
-		return null;
+		List<Transform> found = new List<Transform>();
+		foreach (GameObject root in Scenes.Roots()) Search(root.transform, name, found);
+		return n < found.Count ? found[n].gameObject : null;
 	}
 
-	static Transform Search(Transform t, string name) {
-		if (t.name == name) return t;
+	static void Search(Transform t, string name, List<Transform> found) {
+		if (t.name == name) found.Add(t);
+		for (int i = 0; i < t.childCount; i++) Search(t.GetChild(i), name, found);
+	}
+
+	/// <summary>Where an object is drawn: a UI object's position is in screen points, a world object (its collider's centre, if it has one) is projected by the scene's camera.</summary>
+	public static Vector2 ScreenPoint(Transform t) {
+		Camera cam = UnityEngine.Object.FindObjectOfType<Camera>();
+		BoxCollider box = t.GetComponent<BoxCollider>();
+		Vector3 p = box != null ? t.localToWorldMatrix.MultiplyPoint3x4(box.center) : t.position;
+		if (!(t is RectTransform) && cam != null) p = cam.WorldToScreenPoint(p);
+		return new Vector2(p.x, p.y);
+	}
+
+	/// <summary>Prints the object and its shown children, a line each.</summary>
+	static void Show(Transform t) {
+		Image image = t.GetComponent<Image>();
+		Selectable button = t.GetComponent<Selectable>();
+		Console.WriteLine(Path(t) + " active=" + t.gameObject.activeInHierarchy + " at " + ScreenPoint(t) + " scale " + t.localScale
+			+ (image != null ? " sprite=" + (image.sprite != null ? image.sprite.name : "none") + " color=" + image.color : "")
+			+ (button != null ? " interactable=" + button.interactable : ""));
 		for (int i = 0; i < t.childCount; i++) {
-			Transform r = Search(t.GetChild(i), name);
-			if (r != null) return r;
+			Transform c = t.GetChild(i);
+			CanvasGroup g = c.GetComponent<CanvasGroup>();
+			if (c.gameObject.activeSelf && (g == null || g.alpha > 0f)) Show(c);
 		}
-		return null;
 	}
 
 	/// <summary>Every Text that is shown (active, not under a transparent CanvasGroup) and not empty, as "path: text".</summary>

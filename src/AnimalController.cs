@@ -36,11 +36,9 @@ public class AnimalController : MonoBehaviour {
 		}
 		if (sm.animal_target != this) {
 			b_offered = false;
-		} else if (!b_offered && character.dest_point == null && distance <= 2.1f) {
+		} else if (!b_offered && character.dest_point == null && distance <= 2.1f && ItemsActivity.getInstance().getInventoryNumObject(animal_ref.food) > 0) {
 			b_offered = true;
-			if (ItemsActivity.getInstance().getInventoryNumObject(animal_ref.food) > 0) {
-				MainActivity.getInstance().Actions_GUI.showAction(ActionsGUI.Action.FEED_ANIMAL);
-			}
+			MainActivity.getInstance().Actions_GUI.showAction(ActionsGUI.Action.FEED_ANIMAL);
 		}
 	}
 

@@ -34,7 +34,13 @@ public class MainActivity : Activity {
 
 	public bool b_ini_menu = false;
 	public bool b_night_afraid = false;
-	public int bat_value = 100;
+	/// <summary>
+	/// The lantern's battery in percent, kept with the saved game.
+	/// </summary>
+	public int bat_value {
+		get { return int.Parse(AppPlayerPrefs.getValue("bat_value", AppPlayerPrefs.PARAM_TYPE.INT)); }
+		set { AppPlayerPrefs.recordValue("bat_value", value.ToString(), AppPlayerPrefs.PARAM_TYPE.INT); }
+	}
 	public int temperature;
 	public int bag_size = 20;
 	/// <summary>
@@ -101,9 +107,10 @@ public class MainActivity : Activity {
 
 	/// <summary>
 	/// What a new game starts with: three sleeps per tent, the tutorial's tools and recipes
-	/// (stairs with the hammer, a campfire for the night) and full status values.
+	/// (stairs with the hammer, a campfire for the night), a full battery and full status values.
 	/// </summary>
 	void NewGame(){
+		loadBattery();
 		AppPlayerPrefs.recordValue("TENT_count", "3", AppPlayerPrefs.PARAM_TYPE.INT);
 		foreach(string tool in new string[]{"SHOVEL", "HAMMER", "PICKAXE", "SAW"})
 			AppPlayerPrefs.recordValue(tool + "_LV", "1", AppPlayerPrefs.PARAM_TYPE.INT);

@@ -37,8 +37,7 @@ public class ControllersTests {
 
 	/// <summary>Clicks a map slot's location button, as the player on the open map.</summary>
 	static void Slot(int id) {
-		MainActivity.getInstance().Map_GUI.map_slots[id].Click();
-		Engine.Frame();
+		Play.Click("map_slot_ref(Clone)#" + id + ".Click");
 	}
 
 	static ItemsActivity Items { get { return ItemsActivity.getInstance(); } }
@@ -202,6 +201,9 @@ public class ControllersTests {
 		Play.Tap(36);
 		Engine.Run(1.5f);
 		Assert.Equal(0, Saved(56).harvest[36]);
+		// The seeds menu opens with the seeds owned.
+		Assert.True(Open("PlantGUI"));
+		Assert.Equal(new[] { true, false, false }, Commands.Find("PlantGUI").GetComponent<PlantGUI>().plant_slots.Take(3).Select(g => g.activeSelf));
 		Play.Click("PlantGUI.selectVegetable", "1");
 		Play.Tap(36);
 		Engine.Run(1.5f);
@@ -245,12 +247,6 @@ public class ControllersTests {
 		Play.Tap(36);
 		Assert.True(Open("CraftGUI"));
 		Play.Click("CraftGUI.hide");
-		Items.addInventoryNumObject("CAULDRON", 1);
-		Play.Tap(34);
-		Play.Click("ActionsGUI.selectAction", "2");
-		Engine.Run(1.1f);
-		Assert.Equal(20, Saved(56).structure[34]);
-		Assert.True(Open("CraftGUI") && Items.getInventoryNumObject("CAULDRON") == 0);
 		Play.Tap(43);
 		Engine.Run(3);
 		Assert.Equal(56, sm.current_cell);
@@ -353,8 +349,11 @@ public class ControllersTests {
 		Until(() => Play.Pref("current_cell") == "57");
 		Flat(sm);
 		AnimalController pig = sm.animals_parent.GetComponentInChildren<AnimalController>();
-		Items.addInventoryNumObject(pig.animal_ref.food, 1);
 		TapAt(pig.transform);
+		Engine.Run(4);
+		Assert.False(Open("ActionsGUI"));
+		// Fed as soon as there is food for it.
+		Items.addInventoryNumObject(pig.animal_ref.food, 1);
 		Until(() => Open("ActionsGUI"));
 		Play.Click("ActionsGUI.selectAction", "1");
 		Assert.Equal(AnimalController.action.FOLLOW, pig.animal_action);

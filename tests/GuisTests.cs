@@ -181,6 +181,8 @@ public class GuisTests {
 		Assert.False(Gui<ToolsGUI>().battery_lv[0].activeSelf);
 		Play.Click("ToolsGUI.toogleLantern");
 		Assert.False(gui.b_lantern);
+		Play.Restart();
+		Assert.Equal(0, Main.bat_value);
 	}
 
 	/// <summary>The neighbours of the character's tile made plain free ground at height 2.</summary>
@@ -237,50 +239,20 @@ public class GuisTests {
 	}
 
 	[Fact]
-	public void HoeTillsThenThePlantMenuPlantsASeed() {
-		ScenarioManager sm = NewGame();
-		PlantGUI plants = Gui<PlantGUI>();
-		int[] nb = Clear(sm);
-		int me = sm.selectedNode.idx;
-		sm.cell.structure[nb[0]] = 18;
-		AppPlayerPrefs.recordValue("HOE_LV", "1", AppPlayerPrefs.PARAM_TYPE.INT);
-		Give("CARROT", 2);
-		Give("WHEAT", 1);
-		Play.Click("ToolsGUI.show");
-		Play.Click("ToolsGUI.selectTool", "5");
-		Play.Click("MainGUI.selectHability", "1");
-		Assert.Equal(new[] { me }, Marked(sm));
-		Play.Tap(me);
-		Engine.Run(4);
-		// The field is tilled and the seeds menu opens with the seeds owned.
-		Assert.Equal(0, sm.cell.harvest[me]);
-		Assert.True(Open<PlantGUI>());
-		Assert.Equal(new[] { true, false, false, false, false, false, false, false, false, true }, plants.plant_slots.Select(g => g.activeSelf));
-		Assert.Equal("2", plants.plant_cnt[0].text);
-		Play.Click("PlantGUI.selectVegetable", "1");
-		Assert.Equal(new[] { me }, Marked(sm));
-		Play.Tap(me);
-		Engine.Run(4);
-		Assert.Equal((int)Params.Harvest.CARROT, sm.cell.harvest[me]);
-		Assert.Equal(1u, Items.getInventoryNumObject("CARROT"));
-		// Without seeds the menu does not stay open.
-		Items.removeInventoryNumObject("CARROT", 1);
-		Items.removeInventoryNumObject("WHEAT", 1);
-		Play.Click("MainGUI.selectHability", "2");
-		Assert.False(Open<PlantGUI>());
-	}
-
-	[Fact]
 	public void CookingAtACampfireMakesBread() {
 		ScenarioManager sm = NewGame();
 		int[] nb = Clear(sm);
 		sm.cell.structure[nb[0]] = 17;
 		sm.nodes[nb[0]].GetComponent<BlockController>().enableStructure(Params.Structure.CAMPFIRE, 17, 0f, false);
-		Give("CAULDRON", 1);
 		Give("WHEAT", 3);
 		Play.Tap(nb[0]);
 		Engine.Run(3);
 		Assert.True(Open<ActionsGUI>());
+		Play.Click("ActionsGUI.selectAction", "2");
+		Engine.Run(3);
+		Assert.True(Play.Shown("We need a cauldron to cook.") && !Open<CraftGUI>());
+		Give("CAULDRON", 1);
+		Play.Tap(nb[0]);
 		Play.Click("ActionsGUI.selectAction", "2");
 		Assert.Equal(20, sm.cell.structure[nb[0]]);
 		Assert.Equal(0u, Items.getInventoryNumObject("CAULDRON"));

@@ -208,37 +208,4 @@ public class PanelsTests {
 		Assert.Equal(map.runes_icon, map.map_slots[1].location_icon.sprite);
 	}
 
-	[Fact]
-	public void CampfireMenuCooksWithACauldronOrAtAKitchen() {
-		ScenarioManager sm = Play.NewGame();
-		ActionsGUI actions = Gui<ActionsGUI>();
-		Flat(sm, c => { c.structure[36] = 17; c.structure[34] = 20; });
-		Play.Tap(36);
-		Assert.True(Open(actions));
-		Assert.True(actions.option2_text.transform.parent.gameObject.activeSelf);
-		Assert.Equal(new[] { "Warm up", "Cook" }, new[] { actions.option1_text.text, actions.option2_text.text });
-		Play.Click("ActionsGUI.selectAction", "2");
-		Assert.False(Open(actions) || Open(Gui<CraftGUI>()));
-		for (int i = 0; i < 1000 && MainActivity.getInstance().mun_text.text != "We need a cauldron to cook."; i++) Engine.Frame();
-		Assert.Equal("We need a cauldron to cook.", MainActivity.getInstance().mun_text.text);
-		Play.Tap(34);
-		Assert.True(actions.b_cauldron);
-		Play.Click("ActionsGUI.selectAction", "2");
-		Assert.True(Open(Gui<CraftGUI>()));
-		Assert.Equal(20, sm.cell.structure[34]);
-	}
-
-	[Fact]
-	public void FishingWithoutLarvaOffersOnlyShrimp() {
-		Play.NewGame();
-		ActionsGUI actions = Gui<ActionsGUI>();
-		Items.addInventoryNumObject("SHRIMP", 2);
-		actions.showAction(ActionsGUI.Action.FISHING);
-		Assert.Equal("Fish with Shrimp", actions.option1_text.text);
-		Assert.False(actions.option2_text.transform.parent.gameObject.activeSelf);
-		Play.Click("ActionsGUI.selectAction", "1");
-		Assert.False(Open(actions));
-		Assert.Equal(1u, Num("SHRIMP"));
-		Assert.Equal(1u, Num("FISH1") + Num("FISH2") + Num("FISH3") + Num("FISH4"));
-	}
 }

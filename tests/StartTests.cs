@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -189,12 +190,13 @@ public class StartTests {
 	public void AnalyticsReceivesScreensAndEvents() {
 		GoogleAnalyticsV4.sent.Clear();
 		ScenarioManager sm = Play.NewGame();
-		Assert.Contains("screen Ankora: ini_app", GoogleAnalyticsV4.sent);
+		string app = (string)typeof(Analytics).GetField("ApplicationName", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Analytics.GetInstance());
+		Assert.Contains("screen " + app + ": ini_app", GoogleAnalyticsV4.sent);
 		Visit(sm, 58);
 		Play.Click("ANK_camp(Clone).Interaction");
-		Assert.Contains("screen Ankora: merchant", GoogleAnalyticsV4.sent);
+		Assert.Contains("screen " + app + ": merchant", GoogleAnalyticsV4.sent);
 		UnityPurchasing.DeliverForTest("potion_pack");
-		Assert.Contains(GoogleAnalyticsV4.sent, h => h.StartsWith("event Ankora: Buy/Potions pack"));
+		Assert.Contains(GoogleAnalyticsV4.sent, h => h.StartsWith("event " + app + ": Buy/Potions pack"));
 	}
 
 	/// <summary>A long wait in frames of a quarter second.</summary>
@@ -392,7 +394,7 @@ public class StartTests {
 		Assert.Equal(new[] { d }, a.FindChildsContains("at"));
 		c.SetLocalPosY(3f);
 		Assert.Equal(new Vector3(0, 3, 0), c.localPosition);
-		Assert.True("Hello".Contains("hELL", StringComparison.OrdinalIgnoreCase) && !"Hello".Contains("hELL", StringComparison.Ordinal));
+		Assert.True(Extensions.Contains("Hello", "hELL", StringComparison.OrdinalIgnoreCase) && !Extensions.Contains("Hello", "hELL", StringComparison.Ordinal));
 		Assert.Equal("a [00c2d4]b[-] c", "a #b# c".ImportantCharactersFormat());
 		Assert.Equal("[ff0000]x", "#x".ImportantCharactersFormat("ff0000"));
 	}
