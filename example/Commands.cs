@@ -13,6 +13,7 @@ using UnityEngine.UI;
 ///   tap X Y | tap tile N          a touch on a screen point, or where tile N of the current cell is drawn
 ///   key KEYCODE                   a key held for one frame (e.g. key Escape)
 ///   screen                        every visible Text with its object path
+///   load SCENE                    loads a registered scene (main_load, test_scene, demo)
 ///   quit                          ends the program (as does Application.Quit)
 /// </summary>
 public static class Commands {
@@ -40,6 +41,7 @@ public static class Commands {
 				break;
 			case "key": Engine.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); Engine.Frame(); break;
 			case "screen": foreach (string s in Screen()) Console.WriteLine(s); break;
+			case "load": UnityEngine.SceneManagement.SceneManager.LoadScene(w[1]); Engine.Frame(); break;
 			case "quit": quitted = true; break;
 			default: Console.WriteLine("unknown command: " + w[0]); break;
 		}

@@ -16,9 +16,9 @@ public static partial class Scenes {
 
 	/// <summary>
 	/// "test_scene". Roots: Main, Character, CameraPivot/Camera, Canvas (Fade, QuitWindow, the GUIs,
-	/// Notify, ElementCounter), ScenarioManager (with Dest_point), Animals, Enemies, Birds, Climate,
-	/// BuildsManager, Purchaser, CombatManager, MainActivity, Templates, and the inactive Prefabs group
-	/// holding the scenario's prefabs. Templates and Prefabs stay inactive (prefabs do not run); the rest is switched on at the end.
+	/// Notify, ElementCounter), Climate (before the scenario: a restart at night loads the cell at night),
+	/// ScenarioManager (with Dest_point), Animals, Enemies, Birds, BuildsManager, Purchaser, CombatManager,
+	/// MainActivity, Templates, and the inactive Prefabs group holding the scenario's prefabs. Templates and Prefabs stay inactive (prefabs do not run); the rest is switched on at the end.
 	/// </summary>
 	static void BuildGame() {
 		List<GameObject> roots = new List<GameObject>();
@@ -61,15 +61,15 @@ public static partial class Scenes {
 		UI("ElementCounter", canvas.transform, typeof(CanvasGroup), typeof(ElementCounterAnim));
 		BuildGuiTemplates(canvas.transform);
 
+		root("Climate", new[] { typeof(DayNightCycleManager) });
 		GameObject scenario = root("ScenarioManager", new Type[0]);
 		ScenarioManager sm = scenario.AddComponent<ScenarioManager>();
-		sm.dest_point_signal = Obj("Dest_point", scenario.transform);
+		sm.dest_point_signal = Obj("Dest_point", scenario.transform, typeof(ScaleOnEnable));
 		sm.animals_parent = root("Animals", new Type[0]).transform;
 		sm.enemies_parent = root("Enemies", new Type[0]).transform;
 		sm.birds = root("Birds", new Type[0]);
 		BuildPrefabs(sm);
 
-		root("Climate", new[] { typeof(DayNightCycleManager) });
 		root("BuildsManager", new[] { typeof(BuildsManager) });
 		root("Purchaser", new[] { typeof(Purchaser) });
 		CombatManager cm = root("CombatManager", new[] { typeof(CombatManager) }).GetComponent<CombatManager>();
@@ -267,7 +267,7 @@ public static partial class Scenes {
 		return group;
 	}
 
-	/// <summary>A landmark: LocationController, a collider on Tiles to tap it, and its icon_position above. It stands on its entry tile (36) at ground height 2 where the cell code leaves the prefab's place.</summary>
+	/// <summary>A landmark: LocationController, a collider on Tiles to tap it, its icon_position above and its icon on a canvas (cam: the scene camera, by Fill). It stands on its entry tile (36) at ground height 2 where the cell code leaves the prefab's place.</summary>
 	static LocationController Location(string name, Transform parent, LocationController.Type type) {
 		GameObject go = Box(Obj(name, parent), new Vector3(0f, 1f, 0f), new Vector3(1.5f, 2f, 1.5f), true);
 		go.transform.localPosition = new Vector3(0f, 2f, 0f);
@@ -275,6 +275,9 @@ public static partial class Scenes {
 		LocationController lc = go.AddComponent<LocationController>();
 		lc.type = type;
 		lc.enter_block_id = 36;
+		LocationIconController icon = UI("icon", UI("icon_canvas", go.transform, typeof(Canvas)).transform, typeof(Image), typeof(LocationIconController)).GetComponent<LocationIconController>();
+		icon.location_controller = lc;
+		icon.icon = icon.GetComponent<Image>();
 		return lc;
 	}
 }

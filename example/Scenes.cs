@@ -11,10 +11,11 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// The two scenes of the game, built as Unity would load them from the scene files: the loading
 /// scene ("main_load": the MainTitle menu) and "test_scene" (the world, the camera, the GUIs, the
-/// templates). Art is blank: every art or widget field left empty gets a placeholder (see Fill).
+/// templates), and "demo", the effect and tween packs' demo scripts as their demo scenes hold them.
+/// Art is blank: every art or widget field left empty gets a placeholder (see Fill).
 /// </summary>
 public static partial class Scenes {
-	public const string Loading = "main_load", Game = "test_scene";
+	public const string Loading = "main_load", Game = "test_scene", Demo = "demo";
 
 	public static ScenarioManager Scenario {
 		get { return Object.FindObjectOfType<ScenarioManager>(); }
@@ -44,6 +45,7 @@ public static partial class Scenes {
 	public static void Register() {
 		SceneManager.AddScene(Loading, BuildLoading);
 		SceneManager.AddScene(Game, BuildGame);
+		SceneManager.AddScene(Demo, BuildDemo);
 	}
 
 	/// <summary>Every root object, those kept by DontDestroyOnLoad too.</summary>
@@ -91,6 +93,19 @@ public static partial class Scenes {
 		go.SetActive(false);
 		foreach (Type t in components) go.AddComponent(t);
 		return go;
+	}
+
+	// ---- the demo scene
+
+	/// <summary>A looped effect that flies off and stops itself, a camera turning round the centre, the tween test object with its Sphere1, and a Demo_LoadScene back to the loading scene.</summary>
+	static void BuildDemo() {
+		Obj("Effect", null, typeof(ParticleSystem), typeof(CFX3_AutoStopLoopedEffect), typeof(CFX3_Demo_Translate));
+		GameObject cam = Obj("Main Camera", null, typeof(Camera), typeof(CFX_Demo_RotateCamera));
+		cam.transform.position = new Vector3(0f, 5f, -10f);
+		cam.transform.LookAt(cam.GetComponent<CFX_Demo_RotateCamera>().rotationCenter = Obj("Center", null).transform);
+		Obj("Sphere1", null);
+		Obj("TestingRigidbody", null, typeof(TestingRigidbodyCS));
+		Obj("Demo_LoadScene", null, typeof(Demo_LoadScene)).GetComponent<Demo_LoadScene>().scene = Loading;
 	}
 
 	// ---- the loading scene

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 
-/// <summary>The start menu (jobs 1-4, 6), the cell view (8), purchases, analytics, day and night, camera (31-34) and the small behaviours (35).</summary>
+/// <summary>The start menu (jobs 1-4, 6), the cell view (8), purchases, analytics, day and night, camera (31-34) and the small behaviours and the demo scene (35).</summary>
 public class StartTests {
 	static MainLoadScene Title { get { return Commands.Find("MainTitle").GetComponent<MainLoadScene>(); } }
 
@@ -320,64 +320,51 @@ public class StartTests {
 	}
 
 	[Fact]
-	public void SmallBehavioursOnTestObjects() {
-		Play.Menu();
+	public void SmallBehavioursInTheScenes() {
+		ScenarioManager sm = Play.NewGame();
 		GameObject hit = UnityEngine.Object.Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("RocksHit"));
 		GameObject boom = UnityEngine.Object.Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("RocksHit"));
 		boom.GetComponent<AutoDestruct>().b_explosion = true;
 		GameObject slow = new GameObject("slow", typeof(BoxCollider));
 		slow.AddComponent<AutoDestruct>().destroy_time = 8f;
-		GameObject effect = new GameObject("effect", typeof(ParticleSystem), typeof(CFX3_AutoStopLoopedEffect), typeof(CFX3_Demo_Translate));
-		GameObject orbit = new GameObject("orbit");
-		orbit.transform.position = new Vector3(5, 0, 0);
-		orbit.AddComponent<CFX_Demo_RotateCamera>().rotationCenter = new GameObject("center").transform;
-		GameObject grow = new GameObject("grow");
-		grow.transform.localScale = new Vector3(2, 2, 2);
-		grow.AddComponent<ScaleOnEnable>();
-		Engine.Run(0.3f);
-		Assert.InRange(grow.transform.localScale.x, 0.01f, 1.99f);
-		Engine.Run(0.8f);
+		Engine.Run(1.1f);
 		Assert.True(hit == null && boom == null && Commands.Find("Death_explosion(Clone)") != null);
-		Assert.Equal(new Vector3(2, 2, 2), grow.transform.localScale);
-		Assert.True(orbit.transform.position.z < -1f && Mathf.Abs(orbit.transform.position.magnitude - 5f) < 0.01f);
-		Assert.True(effect.GetComponent<ParticleSystem>().isPlaying);
-		Vector3 moved = effect.transform.position;
-		Engine.Run(1.5f);
-		Assert.True(!effect.GetComponent<ParticleSystem>().isPlaying && !effect.GetComponent<CFX3_Demo_Translate>().enabled);
-		Assert.True(Vector3.Distance(moved, effect.transform.position) > 10f);
-		Engine.Run(0.5f);
+		Engine.Run(2f);
 		Assert.True(slow != null && slow.GetComponent<BoxCollider>().size == new Vector3(2, 2, 2));
 		Engine.Run(5f);
 		Assert.True(slow == null);
 
-		// The location icon follows its anchor on the screen.
-		Camera cam = Visor3DActivity.getInstance().main_camera;
-		LocationController place = Commands.Find("Templates/Mine").GetComponent<LocationController>();
-		LocationIconController icon = new GameObject("icon").AddComponent<LocationIconController>();
-		icon.cam = cam;
-		Engine.Frame();
-		Assert.Equal(Vector3.zero, icon.transform.position);
-		icon.location_controller = place;
-		Engine.Frame();
-		Assert.Equal(cam.WorldToScreenPoint(place.icon_position.position), icon.transform.position);
+		// A tapped landmark: the destination signal scales in, the landmark's icon stands over it on the screen and follows the camera.
+		LocationController camp = Visit(sm, 58).GetComponentInChildren<LocationController>();
+		Commands.Tap(sm.cam.WorldToScreenPoint(camp.transform.position + Vector3.up));
+		Engine.Run(0.2f);
+		Assert.InRange(sm.dest_point_signal.transform.localScale.x, 0.01f, 0.99f);
+		Engine.Run(0.5f);
+		Assert.Equal(Vector3.one, sm.dest_point_signal.transform.localScale);
+		Transform icon = camp.GetComponentInChildren<LocationIconController>().transform;
+		Vector3 at = icon.position;
+		Assert.Equal(sm.cam.WorldToScreenPoint(camp.icon_position.position), at);
+		Vector2 c = new Vector2(Screen.width / 2, Screen.height / 2);
+		Engine.Drag(c, c + new Vector2(100, 0), 20);
+		Engine.Run(1f);
+		Assert.True(icon.position != at && icon.position == sm.cam.WorldToScreenPoint(camp.icon_position.position));
 
-		// The LeanTween demo: a quarter turn, then the move to (2, 0, 7) again and again.
-		Transform ball = new GameObject("Sphere1").transform;
-		new GameObject("demo", typeof(TestingRigidbodyCS));
+		// The packs' demo scene: the effect flies off and stops, the camera turns round the centre, the tween object turns then moves to (2, 0, 7) again and again.
+		Commands.Run("load demo");
+		Transform effect = Commands.Find("Effect").transform, cam = Commands.Find("Main Camera").transform, ball = Commands.Find("Sphere1").transform;
 		Engine.Run(1.1f);
+		Assert.True(effect.GetComponent<ParticleSystem>().isPlaying && effect.position.magnitude > 20f);
+		Assert.True(cam.position.x < -3f && Mathf.Abs(new Vector2(cam.position.x, cam.position.z).magnitude - 10f) < 0.01f);
 		Assert.Equal(270f, ball.eulerAngles.z, 0);
 		float far = 0f, back = 0f;
 		for (int i = 0; i < 100; i++) { Engine.Frame(); far = Math.Max(far, ball.position.z); back = far > 6.9f ? Math.Max(back, 7f - ball.position.z) : 0f; }
 		Assert.True(far > 6.9f && back > 3f);
-
-		Demo_LoadScene load = new GameObject("load").AddComponent<Demo_LoadScene>();
-		load.LoadScene();
-		Engine.Frame();
-		Assert.NotNull(Scenes.Scenario);
-		load.scene = Scenes.Loading;
-		load.LoadScene();
-		Engine.Frame();
-		Assert.Null(Scenes.Scenario);
+		Vector3 stopped = effect.position;
+		Engine.Run(0.5f);
+		Assert.True(!effect.GetComponent<ParticleSystem>().isPlaying && effect.position == stopped);
+		Play.Click("Demo_LoadScene.LoadScene");
+		Engine.Run(5);
+		Assert.True(Commands.Find("Effect") == null && Play.Shown("/MainMenu/start: START"));
 	}
 
 	[Fact]
