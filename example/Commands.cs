@@ -18,6 +18,7 @@ using UnityEngine.UI;
 ///   key KEYCODE                   a key held for one frame (e.g. key Escape)
 ///   screen                        every visible Text with its object path
 ///   show OBJECT                   that object and its shown children: path, active, screen point, scale, sprite, colour, interactable
+///   load SCENE                    loads a registered scene (main_load, test_scene, demo)
 ///   quit                          ends the program (as does Application.Quit)
 /// </summary>
 public static class Commands {
@@ -61,6 +62,7 @@ public static class Commands {
 			case "key": Engine.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); Engine.Frame(); break;
 			case "screen": foreach (string s in Screen()) Console.WriteLine(s); break;
 			case "show": Show(Get(string.Join(" ", w.Skip(1))).transform); break;
+			case "load": UnityEngine.SceneManagement.SceneManager.LoadScene(w[1]); Engine.Frame(); break;
 			case "quit": quitted = true; break;
 			default: Console.WriteLine("unknown command: " + w[0]); break;
 		}
