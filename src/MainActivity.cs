@@ -37,16 +37,11 @@ public class MainActivity : Activity {
 	public int bat_value = 100;
 	public int temperature;
 	public int bag_size = 20;
-	/// <summary>
-	/// Mûn's expression for the message being typed (the int or Params.TALK given with it).
-	/// </summary>
-	public int mun_expression;
 	public float letter_time = 0.03f;
 	public float message_time = 2f;
 
 	class Message {
 		public string text;
-		public int expression;
 		public float delay;
 	}
 	Queue<Message> messages = new Queue<Message>();
@@ -124,7 +119,6 @@ public class MainActivity : Activity {
 	public void TypeTextMessage(string text, int expression, int delay = 0){
 		Message message = new Message();
 		message.text = text;
-		message.expression = expression;
 		message.delay = delay;
 		messages.Enqueue(message);
 		if(!Main_GUI.b_typing_text)
@@ -137,7 +131,6 @@ public class MainActivity : Activity {
 			Message message = messages.Dequeue();
 			if(message.delay > 0)
 				yield return new WaitForSeconds(message.delay);
-			mun_expression = message.expression;
 			mun_text.text = string.Empty;
 			mun_text.gameObject.SetActive(true);
 			foreach(char c in message.text){

@@ -1,10 +1,9 @@
 using UnityEngine;
 using System.Collections;
-using System.Collections.Generic;
 
 /// <summary>
-/// The game's sounds and music. There is no audio output: it keeps the sounds played, the music
-/// playing and whether music is muted (muted music still plays, it is only not audible).
+/// The game's sounds and music. There is no audio output: it keeps the music playing and whether
+/// music is muted (muted music still plays, it is only not audible).
 /// </summary>
 public class SoundManagerActivity : Activity {
 	protected static SoundManagerActivity _instance;
@@ -25,12 +24,8 @@ public class SoundManagerActivity : Activity {
 	public const string coin_increase = "coin_increase";
 	public const string sleep = "sleep";
 
-	public List<string> played_sounds = new List<string>();
 	public string current_music = string.Empty;
-	public float music_volume;
 	public bool b_music_muted = false;
-
-	public bool music_audible { get { return current_music != string.Empty && !b_music_muted; } }
 
 	public static SoundManagerActivity getInstance(){
 		if(_instance == null){
@@ -61,11 +56,10 @@ public class SoundManagerActivity : Activity {
 	}
 
 	public void PlaySound(string sound, float delay = 0f, bool loop = false, float volume = 1f){
-		StartCoroutine(AfterDelay(delay, () => played_sounds.Add(sound)));
 	}
 
 	public void PlayMusic(string music, float delay, bool loop, float volume){
-		StartCoroutine(AfterDelay(delay, () => { current_music = music; music_volume = volume; }));
+		StartCoroutine(AfterDelay(delay, () => current_music = music));
 	}
 
 	public void StopMusic(string music, bool fade){

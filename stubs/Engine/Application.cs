@@ -25,7 +25,7 @@ namespace UnityEngine {
 			set { m_Persistent = value; m_Created = false; }
 		}
 		public static string streamingAssetsPath { get { return m_Streaming; } set { m_Streaming = value; } }
-		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+		public static RuntimePlatform platform { get; } = RuntimePlatform.LinuxPlayer;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 
 		public static void OpenURL(string url) { Console.WriteLine("Application.OpenURL: " + url); }
@@ -38,21 +38,19 @@ namespace UnityEngine {
 
 	public static class SleepTimeout {
 		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
 
 	/// <summary>1280x720 unless SetResolution changes it (as on a phone, width/height and currentResolution follow).</summary>
 	public static class Screen {
 		public static int width { get; private set; } = 1280;
 		public static int height { get; private set; } = 720;
-		public static bool fullScreen { get; set; } = true;
-		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+		public static int sleepTimeout { get; set; }
+		public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
 		public static void SetResolution(int width, int height, bool fullscreen) {
 			Console.WriteLine("Screen.SetResolution: " + width + "x" + height + (fullscreen ? " fullscreen" : ""));
-			Screen.width = width; Screen.height = height; fullScreen = fullscreen;
+			Screen.width = width; Screen.height = height;
 		}
-		internal static void ResetState() { width = 1280; height = 720; fullScreen = true; sleepTimeout = SleepTimeout.SystemSetting; }
+		internal static void ResetState() { width = 1280; height = 720; }
 	}
 
 	public static class QualitySettings {
@@ -117,12 +115,8 @@ namespace UnityEngine {
 
 	/// <summary>Text read from the Data folder beside the program.</summary>
 	public class TextAsset : Object {
-		readonly string m_Text;
-		public TextAsset() : this("") { }
-		public TextAsset(string text) { m_Text = text; }
-		internal TextAsset(byte[] bytes) { m_Text = WWW.Decode(bytes); }
-		public string text { get { return m_Text; } }
-		public override string ToString() { return m_Text; }
+		internal TextAsset(byte[] bytes) { text = WWW.Decode(bytes); }
+		public string text { get; }
 	}
 
 	public static class Resources {
@@ -137,34 +131,26 @@ namespace UnityEngine {
 	}
 
 	/// <summary>Reads a local file (a path or a file:// URL) at once; yielding it resumes on the next frame.</summary>
-	public class WWW : CustomYieldInstruction, IDisposable {
+	public class WWW {
 		readonly byte[] m_Bytes;
 		public WWW(string url) {
-			this.url = url;
 			string path = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? Uri.UnescapeDataString(url.Substring(7)) : url;
 			try { m_Bytes = File.ReadAllBytes(path); }
-			catch (Exception e) { error = e.Message; m_Bytes = new byte[0]; }
+			catch (Exception) { m_Bytes = new byte[0]; }
 		}
 		internal static string Decode(byte[] b) {
 			int skip = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
 			return Encoding.UTF8.GetString(b, skip, b.Length - skip);
 		}
-		public string url { get; }
-		public string error { get; }
 		public string text { get { return Decode(m_Bytes); } }
-		public override bool keepWaiting { get { return false; } }
-		public void Dispose() { }
 	}
 
 	/// <summary>A scene load in progress: progress rises over a few frames, then the scene is swapped and isDone.</summary>
-	public class AsyncOperation : YieldInstruction {
+	public class AsyncOperation {
 		internal string scene;
 		internal int frames;
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
-		public bool allowSceneActivation { get; set; } = true;
-		public event Action<AsyncOperation> completed;
-		internal void Complete() { isDone = true; progress = 1f; completed?.Invoke(this); }
 	}
 }
 
@@ -197,10 +183,10 @@ namespace UnityEngine.SceneManagement {
 		/// <summary>Start of a frame: async loads advance (0.3 a frame up to 0.9, then swap), then a pending LoadScene.</summary>
 		internal static void Step() {
 			foreach (AsyncOperation op in loads.ToArray()) {
-				if (op.frames < 3 || !op.allowSceneActivation) { op.frames++; op.progress = Mathf.Min(0.9f, op.frames * 0.3f); continue; }
+				if (op.frames < 3) { op.frames++; op.progress = Mathf.Min(0.9f, op.frames * 0.3f); continue; }
 				loads.Remove(op);
 				Load(op.scene);
-				op.Complete();
+				op.isDone = true; op.progress = 1f;
 			}
 			if (pending != null) { string s = pending; pending = null; Load(s); }
 		}

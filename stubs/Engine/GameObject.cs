@@ -11,9 +11,7 @@ namespace UnityEngine {
 		internal Transform m_Transform;
 		internal bool m_ActiveSelf = true, keepOnLoad;
 		public int layer;
-		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, typeof(Transform), null, false) { }
 		public GameObject(string name, params Type[] components)
 			: this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0 ? typeof(RectTransform) : typeof(Transform), null, false) {
@@ -47,8 +45,7 @@ namespace UnityEngine {
 			if (componentType == typeof(Transform)) return m_Transform;
 			if (componentType == typeof(RectTransform)) return m_Transform as RectTransform ?? m_Transform.ReplaceWithRect();
 			foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (t != null && GetComponent(t) == null) AddComponent(t);
+				if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 			Component c = AddRaw(componentType);
 			if (c is MonoBehaviour mb && Engine.building == 0 && activeInHierarchy) Engine.Wake(mb);
 			return c;

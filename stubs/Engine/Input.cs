@@ -3,25 +3,14 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3 }
-
 	public struct Touch {
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 rawPosition { get; set; }
 		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
-		public TouchPhase phase { get; set; }
 	}
 
-	public enum KeyCode {
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-		LeftShift = 304, LeftControl = 306, Menu = 319, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325,
-	}
+	/// <summary>The one key the game reads.</summary>
+	public enum KeyCode { Escape = 27 }
 
 	/// <summary>Input state of the current frame, as the host queued it.</summary>
 	public static class Input {
@@ -55,8 +44,7 @@ namespace UnityEngine {
 				State s = At(start + step);
 				for (int f = 0; f < from.Length; f++) {
 					Vector2 p = step == 0 ? from[f] : step > moves ? to[f] : Vector2.Lerp(from[f], to[f], (float)step / moves);
-					TouchPhase ph = step == 0 ? TouchPhase.Began : step > moves ? TouchPhase.Ended : (p == last[f] ? TouchPhase.Stationary : TouchPhase.Moved);
-					s.touches.Add(new Touch { fingerId = f, position = p, rawPosition = from[f], deltaPosition = step == 0 ? Vector2.zero : p - last[f], deltaTime = Engine.frameTime, tapCount = 1, phase = ph });
+					s.touches.Add(new Touch { fingerId = f, position = p, deltaPosition = step == 0 ? Vector2.zero : p - last[f] });
 					s.overUI[f] = overUI;
 					last[f] = p;
 					if (f == 0) { s.mousePos = p; s.mouse = step <= moves; }
@@ -87,17 +75,11 @@ namespace UnityEngine.EventSystems {
 	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
 	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 
-	public abstract class AbstractEventData {
-	}
-	public class BaseEventData : AbstractEventData {
-	}
-	public class PointerEventData : BaseEventData {
-	}
+	public class PointerEventData { }
 
 	/// <summary>Always present; answers the host's overUI flag for a pointer.</summary>
 	public class EventSystem : UIBehaviour {
-		static EventSystem s_Current;
-		public static EventSystem current { get { return s_Current ?? (s_Current = new EventSystem()); } set { s_Current = value; } }
+		public static EventSystem current { get; } = new EventSystem();
 		public bool IsPointerOverGameObject(int pointerId) { return Input.OverUI(pointerId); }
 	}
 }

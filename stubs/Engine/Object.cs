@@ -32,47 +32,32 @@ namespace UnityEngine {
 		public static implicit operator bool(Object o) { return !IsNull(o); }
 
 		// ---- Instantiate
-		public static Object Instantiate(Object original) { return Clone(original, null, false, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, true, position, rotation); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
+		/// <summary>The game clones GameObjects only.</summary>
+		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original as GameObject, null, null); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original as GameObject, position, rotation); }
 
-		static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot) {
-			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+		static Object Clone(GameObject src, Vector3? pos, Quaternion? rot) {
+			if (IsNull(src)) throw new ArgumentException("The Object you want to instantiate is null.");
 			var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
-			if (!(original is GameObject) && !(original is Component)) {
-				Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
-				CopyFields(original, copy, typeof(Object), map);
-				copy.name = original.name + "(Clone)";
-				return copy;
-			}
-			GameObject src = original as GameObject ?? ((Component)original).gameObject;
 			Engine.building++;
 			GameObject clone;
 			try {
 				clone = CloneTree(src, null, map);
 				foreach (var kv in map)
 					if (kv.Key is Component c && !(c is Transform)) {
-						CopyFields(c, kv.Value, typeof(Component), map);
+						CopyFields(c, kv.Value, map);
 						if (c is Behaviour b) ((Behaviour)kv.Value).m_Enabled = b.m_Enabled;
 					}
 				clone.name = src.name + "(Clone)";
-				Transform t = clone.transform, st = src.transform;
-				if (parent == null) {
-					t.SetLocal(pos ?? st.position, rot ?? st.rotation, st.localScale);
-				} else {
-					t.SetParent(parent, false);
-					if (pos.HasValue) { t.position = pos.Value; t.rotation = rot.Value; }
-					else if (worldStays) { t.position = st.position; t.rotation = st.rotation; }
-				}
+				clone.transform.SetLocal(pos ?? src.transform.position, rot ?? src.transform.rotation, src.transform.localScale);
 			} finally { Engine.building--; }
 			Engine.Activate(clone);
-			return map[original];
+			return clone;
 		}
 
 		static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map) {
 			GameObject go = new GameObject(src.name, src.transform.GetType(), parent, false);
-			go.layer = src.layer; go.tag = src.tag; go.m_ActiveSelf = src.m_ActiveSelf;
+			go.layer = src.layer; go.m_ActiveSelf = src.m_ActiveSelf;
 			go.transform.CopyFrom(src.transform);
 			map[src] = go; map[src.transform] = go.transform;
 			foreach (Component c in src.components)
@@ -82,8 +67,8 @@ namespace UnityEngine {
 		}
 
 		/// <summary>Copies every instance field declared below the given framework base, remapping references into the copy.</summary>
-		internal static void CopyFields(object src, object dst, Type stop, Dictionary<Object, Object> map) {
-			for (Type t = src.GetType(); t != null && t != stop && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
+		static void CopyFields(object src, object dst, Dictionary<Object, Object> map) {
+			for (Type t = src.GetType(); t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					f.SetValue(dst, CopyValue(f.GetValue(src), map));
 		}
@@ -147,12 +132,11 @@ namespace UnityEngine {
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute {
-		public readonly string componentMenu; public readonly int componentOrder;
-		public AddComponentMenu(string menuName, int order) { componentMenu = menuName; componentOrder = order; }
+		public AddComponentMenu(string menuName, int order) { }
 	}
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 	public sealed class RequireComponent : Attribute {
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
 	}
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]

@@ -1,22 +1,16 @@
-// Stand-in for the Unity engine's physics queries (Physics.Raycast against BoxColliders, layers) and trigger messages, written from the game's calls.
+// Stand-in for the Unity engine's physics queries (Physics.Raycast against BoxColliders, layers) and the OnTriggerEnter message, written from the game's calls.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
 	public struct Ray {
-		Vector3 m_Origin, m_Direction;
-		public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
-		public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
-		public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
-		public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
-		public override string ToString() { return "Origin: " + m_Origin + ", Dir: " + m_Direction; }
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+		public Vector3 origin { get; }
+		public Vector3 direction { get; }
 	}
 
 	public struct RaycastHit {
 		public Collider collider { get; internal set; }
-		public Vector3 point { get; internal set; }
-		public Vector3 normal { get; internal set; }
-		public float distance { get; internal set; }
 	}
 
 	public struct LayerMask {
@@ -29,7 +23,6 @@ namespace UnityEngine {
 	public class Collider : Component {
 		bool m_Enabled = true;
 		public bool enabled { get { return m_Enabled; } set { if (m_Enabled == value) return; m_Enabled = value; if (!value) Physics.Forget(this); } }
-		public bool isTrigger { get; set; }
 		internal bool Live { get { return !dead && m_Enabled && m_GameObject.activeInHierarchy; } }
 	}
 
@@ -44,43 +37,35 @@ namespace UnityEngine {
 			half = new[] { m.MultiplyVector(new Vector3(size.x * 0.5f, 0, 0)), m.MultiplyVector(new Vector3(0, size.y * 0.5f, 0)), m.MultiplyVector(new Vector3(0, 0, size.z * 0.5f)) };
 		}
 		/// <summary>Entry distance of the ray into the box, or -1.</summary>
-		internal float Raycast(Ray ray, out Vector3 normal) {
-			normal = Vector3.zero;
+		internal float Raycast(Ray ray) {
 			Matrix4x4 inv = transform.localToWorldMatrix.inverse;
 			Vector3 o = inv.MultiplyPoint3x4(ray.origin), d = inv.MultiplyVector(ray.direction);
 			Vector3 min = center - Abs(size) * 0.5f, max = center + Abs(size) * 0.5f;
 			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-			int axis = -1; float sign = 0;
 			for (int i = 0; i < 3; i++) {
 				if (Math.Abs(d[i]) < 1e-12f) { if (o[i] < min[i] || o[i] > max[i]) return -1; continue; }
 				float t1 = (min[i] - o[i]) / d[i], t2 = (max[i] - o[i]) / d[i];
-				float s = -1;
-				if (t1 > t2) { float t = t1; t1 = t2; t2 = t; s = 1; }
-				if (t1 > tmin) { tmin = t1; axis = i; sign = s; }
+				if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
+				if (t1 > tmin) tmin = t1;
 				if (t2 < tmax) tmax = t2;
 				if (tmin > tmax) return -1;
 			}
-			if (tmin < 0 || axis < 0) return -1;
-			Vector3 n = Vector3.zero; n[axis] = sign;
-			normal = inv.transpose.MultiplyVector(n).normalized;
-			return tmin;
+			return tmin < 0 ? -1 : tmin;
 		}
 		static Vector3 Abs(Vector3 v) { return new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z)); }
 	}
 
 	public static class Physics {
-		public static bool queriesHitTriggers { get; set; } = true;
-
 		/// <summary>The nearest enabled BoxCollider (object active, layer in the mask) the ray enters within maxDistance.</summary>
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) {
 			hitInfo = default(RaycastHit);
 			float best = float.PositiveInfinity;
 			foreach (Collider c in Engine.colliders) {
-				if (!(c is BoxCollider b) || !c.Live || (layerMask & (1 << c.m_GameObject.layer)) == 0 || (c.isTrigger && !queriesHitTriggers)) continue;
-				float t = b.Raycast(ray, out Vector3 n);
+				if (!(c is BoxCollider b) || !c.Live || (layerMask & (1 << c.m_GameObject.layer)) == 0) continue;
+				float t = b.Raycast(ray);
 				if (t < 0 || t > maxDistance || t >= best) continue;
 				best = t;
-				hitInfo = new RaycastHit { collider = c, distance = t, point = ray.GetPoint(t), normal = n };
+				hitInfo = new RaycastHit { collider = c };
 			}
 			return best < float.PositiveInfinity;
 		}
@@ -99,7 +84,7 @@ namespace UnityEngine {
 
 		sealed class Box { public BoxCollider c; public Vector3 center, min, max; public Vector3[] half; }
 
-		/// <summary>OnTriggerEnter to both objects for pairs that start to overlap; OnTriggerExit for pairs that stop.</summary>
+		/// <summary>OnTriggerEnter to both objects for pairs that start to overlap.</summary>
 		internal static void StepTriggers() {
 			var boxes = new List<Box>();
 			foreach (Collider c in Engine.colliders) {
@@ -125,11 +110,8 @@ namespace UnityEngine {
 					if (!pairs.ContainsKey(k)) entered.Add((a.c, b.c));
 				}
 			}
-			var exited = new List<(Collider, Collider)>();
-			foreach (var kv in pairs) if (!now.ContainsKey(kv.Key)) exited.Add(kv.Value);
 			pairs.Clear();
 			foreach (var kv in now) pairs[kv.Key] = kv.Value;
-			foreach (var (a, b) in exited) if (a.Live && b.Live) { Send(a, b, "OnTriggerExit"); Send(b, a, "OnTriggerExit"); }
 			foreach (var (a, b) in entered) { Send(a, b, "OnTriggerEnter"); Send(b, a, "OnTriggerEnter"); }
 		}
 

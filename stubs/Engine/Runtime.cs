@@ -216,43 +216,20 @@ namespace UnityEngine {
 			if (c.done) return;
 			if (c.owner.dead) { c.done = true; return; }
 			bool more;
-			try { more = c.routine.MoveNext(); } catch (Exception ex) { LogException(ex); Finish(c); return; }
-			if (!more) { Finish(c); return; }
+			try { more = c.routine.MoveNext(); } catch (Exception ex) { LogException(ex); c.done = true; return; }
+			if (!more) { c.done = true; return; }
 			object y = c.routine.Current;
 			int f = Time.frameCount;
 			bool inFrame = phase != Phase.Outside;
-			c.wait = y; c.kind = Coroutine.Kind.Update; c.readyFrame = f + 1;
+			c.kind = Coroutine.Kind.Update; c.readyFrame = f + 1; c.until = 0;
 			if (y is WaitForSeconds w) c.until = Time.timeD + w.m_Seconds;
 			else if (y is WaitForEndOfFrame) { c.kind = Coroutine.Kind.EndOfFrame; c.readyFrame = inFrame && phase < Phase.EndOfFrame ? f : f + 1; }
 			else if (y is WaitForFixedUpdate) { c.kind = Coroutine.Kind.Fixed; c.readyFrame = inFrame && phase < Phase.Fixed ? f : f + 1; }
-			else if (y is CustomYieldInstruction) { }
-			else if (y is Coroutine || y is IEnumerator) {
-				Coroutine child = y as Coroutine ?? StartCoroutine(c.owner, (IEnumerator)y);
-				if (!child.done) { c.kind = Coroutine.Kind.Child; child.parent = c; }
-			}
 		}
-		static void Finish(Coroutine c) {
-			c.done = true;
-			Coroutine p = c.parent;
-			c.parent = null;
-			if (p != null && !p.done && p.kind == Coroutine.Kind.Child) Step(p);
-		}
-		static bool Ready(Coroutine c) {
-			if (c.readyFrame > Time.frameCount) return false;
-			switch (c.wait) {
-				case WaitForSeconds _: return Time.timeD + 1e-5 >= c.until;
-				case AsyncOperation a: return a.isDone;
-				case CustomYieldInstruction ci: return !ci.keepWaiting;
-				default: return true;
-			}
-		}
+		/// <summary>Resumes the coroutines of that kind whose frame has come and whose WaitForSeconds has passed (anything else yielded waits a frame).</summary>
 		static void Resume(Coroutine.Kind kind) {
-			foreach (Coroutine c in coroutines.ToArray()) {
-				if (c.done || c.kind != kind) continue;
-				bool ready;
-				try { ready = Ready(c); } catch (Exception ex) { LogException(ex); c.done = true; continue; }
-				if (ready) Step(c);
-			}
+			foreach (Coroutine c in coroutines.ToArray())
+				if (!c.done && c.kind == kind && c.readyFrame <= Time.frameCount && Time.timeD + 1e-5 >= c.until) Step(c);
 		}
 	}
 
@@ -262,52 +239,38 @@ namespace UnityEngine {
 		static float m_TimeScale = 1f;
 		public static float time { get { return (float)timeD; } }
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get { return m_TimeScale; } set { m_TimeScale = Math.Max(0f, value); } }
 		public static int frameCount { get; private set; }
 
 		internal static void Advance() {
 			frameCount++;
-			unscaledDeltaTime = Engine.frameTime;
 			deltaTime = Engine.frameTime * m_TimeScale;
 			double dt = (double)(decimal)Engine.frameTime;
 			timeD += dt * m_TimeScale;
 			unscaledD += dt;
 		}
-		internal static void ResetState() { timeD = unscaledD = 0; deltaTime = unscaledDeltaTime = 0; m_TimeScale = 1f; frameCount = 0; fixedDeltaTime = 0.02f; }
+		internal static void ResetState() { timeD = unscaledD = 0; deltaTime = 0; m_TimeScale = 1f; frameCount = 0; }
 	}
 
-	public class YieldInstruction { }
-
-	/// <summary>A running coroutine; yield it to wait until it ends.</summary>
-	public sealed class Coroutine : YieldInstruction {
-		internal enum Kind { Update, Fixed, EndOfFrame, Child }
+	/// <summary>A running coroutine.</summary>
+	public sealed class Coroutine {
+		internal enum Kind { Update, Fixed, EndOfFrame }
 		internal readonly MonoBehaviour owner;
 		internal readonly IEnumerator routine;
-		internal object wait;
 		internal Kind kind;
 		internal int readyFrame;
 		internal double until;
 		internal bool done;
-		internal Coroutine parent;
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; this.routine = routine; }
 	}
 
 	/// <summary>Waits on scaled time.</summary>
-	public sealed class WaitForSeconds : YieldInstruction {
+	public sealed class WaitForSeconds {
 		internal readonly float m_Seconds;
 		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
 	}
 	/// <summary>Resumes at the end of the current frame.</summary>
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForEndOfFrame { }
 	/// <summary>Resumes at the next fixed step (the next frame here).</summary>
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-	public abstract class CustomYieldInstruction : IEnumerator {
-		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public virtual void Reset() { }
-	}
+	public sealed class WaitForFixedUpdate { }
 }

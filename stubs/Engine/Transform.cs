@@ -36,12 +36,12 @@ namespace UnityEngine {
 			get { return (object)m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
 			set { m_LocalRotation = (object)m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 		public Vector3 lossyScale { get { return (object)m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
 
-		public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
+		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		internal void SetLocal(Vector3 p, Quaternion r, Vector3 s) { m_LocalPosition = p; m_LocalRotation = r; m_LocalScale = s; }
 		internal virtual void CopyFrom(Transform t) { SetLocal(t.m_LocalPosition, t.m_LocalRotation, t.m_LocalScale); }
@@ -134,7 +134,7 @@ namespace UnityEngine {
 
 	/// <summary>A UI object's transform. anchoredPosition is the local x/y here (anchors meet at the pivot).</summary>
 	public sealed class RectTransform : Transform {
-		Vector2 m_SizeDelta = new Vector2(100f, 100f), m_AnchorMin = new Vector2(0.5f, 0.5f), m_AnchorMax = new Vector2(0.5f, 0.5f), m_Pivot = new Vector2(0.5f, 0.5f);
+		Vector2 m_SizeDelta = new Vector2(100f, 100f);
 
 		RectTransform() { }
 
@@ -143,7 +143,7 @@ namespace UnityEngine {
 
 		internal override void CopyFrom(Transform t) {
 			base.CopyFrom(t);
-			if (t is RectTransform r) { m_SizeDelta = r.m_SizeDelta; m_AnchorMin = r.m_AnchorMin; m_AnchorMax = r.m_AnchorMax; m_Pivot = r.m_Pivot; }
+			if (t is RectTransform r) m_SizeDelta = r.m_SizeDelta;
 		}
 	}
 
@@ -152,6 +152,5 @@ namespace UnityEngine {
 		public int left, right, top, bottom;
 		public RectOffset() { }
 		public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
-		public override string ToString() { return string.Format("RectOffset (l:{0} r:{1} t:{2} b:{3})", left, right, top, bottom); }
 	}
 }

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum LeanTweenType { notUsed, linear, easeInOutQuad, easeInSine, easeSpring, once, clamp, pingPong }
+public enum LeanTweenType { linear, easeInOutQuad, easeInSine, easeSpring, once, clamp, pingPong }
 
 /// <summary>One tween; the setters return it for chaining.</summary>
 public class LTDescr {

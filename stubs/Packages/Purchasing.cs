@@ -38,13 +38,8 @@ namespace UnityEngine.Purchasing {
 
 	public class ProductDefinition {
 		public string id { get; }
-		public string storeSpecificId { get; }
-		public ProductType type { get; }
-		public ProductDefinition(string id, string storeSpecificId, ProductType type) {
-			this.id = id;
-			this.storeSpecificId = storeSpecificId;
-			this.type = type;
-		}
+		public string storeSpecificId { get { return id; } }
+		internal ProductDefinition(string id) { this.id = id; }
 	}
 
 	public class Product {
@@ -72,7 +67,7 @@ namespace UnityEngine.Purchasing {
 		ConfigurationBuilder() { }
 		public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) { return new ConfigurationBuilder(); }
 		public ConfigurationBuilder AddProduct(string id, ProductType type) {
-			products.Add(new ProductDefinition(id, id, type));
+			products.Add(new ProductDefinition(id));
 			return this;
 		}
 	}

@@ -3,29 +3,12 @@ using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI {
-	public interface ILayoutElement {
-		void CalculateLayoutInputHorizontal();
-		void CalculateLayoutInputVertical();
-		float minWidth { get; }
-		float preferredWidth { get; }
-		float flexibleWidth { get; }
-		float minHeight { get; }
-		float preferredHeight { get; }
-		float flexibleHeight { get; }
-	}
-
 	/// <summary>Sizes a child of a layout group asks for; -1 means not set.</summary>
-	public class LayoutElement : UIBehaviour, ILayoutElement {
-		float m_MinWidth = -1, m_MinHeight = -1, m_PreferredWidth = -1, m_PreferredHeight = -1, m_FlexibleWidth = -1, m_FlexibleHeight = -1;
-		bool m_IgnoreLayout;
+	public class LayoutElement : UIBehaviour {
+		float m_PreferredWidth = -1, m_PreferredHeight = -1;
 
-		public virtual bool ignoreLayout { get { return m_IgnoreLayout; } set { m_IgnoreLayout = value; SetDirty(); } }
-		public virtual float minWidth { get { return m_MinWidth; } set { m_MinWidth = value; SetDirty(); } }
-		public virtual float minHeight { get { return m_MinHeight; } set { m_MinHeight = value; SetDirty(); } }
 		public virtual float preferredWidth { get { return m_PreferredWidth; } set { m_PreferredWidth = value; SetDirty(); } }
 		public virtual float preferredHeight { get { return m_PreferredHeight; } set { m_PreferredHeight = value; SetDirty(); } }
-		public virtual float flexibleWidth { get { return m_FlexibleWidth; } set { m_FlexibleWidth = value; SetDirty(); } }
-		public virtual float flexibleHeight { get { return m_FlexibleHeight; } set { m_FlexibleHeight = value; SetDirty(); } }
 
 		public virtual void CalculateLayoutInputHorizontal() { }
 		public virtual void CalculateLayoutInputVertical() { }
@@ -45,22 +28,18 @@ namespace UnityEngine.UI {
 	/// Places its active RectTransform children. The passes run at the end of a frame (LateUpdate) after the
 	/// group was enabled, marked dirty, or its children changed, as Unity's canvas rebuild does.
 	/// </summary>
-	public abstract class LayoutGroup : UIBehaviour, ILayoutElement {
+	public abstract class LayoutGroup : UIBehaviour {
 		[SerializeField] protected RectOffset m_Padding = new RectOffset();
 		readonly List<RectTransform> m_RectChildren = new List<RectTransform>();
 		readonly List<RectTransform> m_Seen = new List<RectTransform>();
-		readonly float[] m_TotalMin = new float[2], m_TotalPreferred = new float[2], m_TotalFlexible = new float[2];
+		readonly float[] m_TotalPreferred = new float[2];
 		bool m_Dirty = true;
 
 		public RectOffset padding { get { return m_Padding; } set { m_Padding = value; SetDirty(); } }
 		protected List<RectTransform> rectChildren => m_RectChildren;
 
-		public virtual float minWidth => GetTotalMinSize(0);
 		public virtual float preferredWidth => GetTotalPreferredSize(0);
-		public virtual float flexibleWidth => GetTotalFlexibleSize(0);
-		public virtual float minHeight => GetTotalMinSize(1);
 		public virtual float preferredHeight => GetTotalPreferredSize(1);
-		public virtual float flexibleHeight => GetTotalFlexibleSize(1);
 
 		public virtual void CalculateLayoutInputHorizontal() { CollectChildren(m_RectChildren); }
 		public virtual void CalculateLayoutInputVertical() { CollectChildren(m_RectChildren); }
@@ -71,22 +50,14 @@ namespace UnityEngine.UI {
 			list.Clear();
 			foreach (Transform t in transform) {
 				RectTransform rect = t as RectTransform;
-				if (rect == null || !rect.gameObject.activeSelf) continue;
-				LayoutElement le = rect.GetComponent<LayoutElement>();
-				if (le != null && le.enabled && le.ignoreLayout) continue;
-				list.Add(rect);
+				if (rect != null && rect.gameObject.activeSelf) list.Add(rect);
 			}
 		}
 
-		protected float GetTotalMinSize(int axis) { return m_TotalMin[axis]; }
 		protected float GetTotalPreferredSize(int axis) { return m_TotalPreferred[axis]; }
-		protected float GetTotalFlexibleSize(int axis) { return m_TotalFlexible[axis]; }
 
-		protected void SetLayoutInputForAxis(float totalMin, float totalPreferred, float totalFlexible, int axis) {
-			m_TotalMin[axis] = totalMin;
-			m_TotalPreferred[axis] = totalPreferred;
-			m_TotalFlexible[axis] = totalFlexible;
-		}
+		/// <summary>Only the preferred size is kept; nothing reads the min and flexible ones.</summary>
+		protected void SetLayoutInputForAxis(float totalMin, float totalPreferred, float totalFlexible, int axis) { m_TotalPreferred[axis] = totalPreferred; }
 
 		/// <summary>Top-left layout: x = pos on axis 0, y = -pos on axis 1.</summary>
 		protected void SetChildAlongAxis(RectTransform rect, int axis, float pos) {
