@@ -43,16 +43,11 @@ public class MainActivity : Activity {
 	}
 	public int temperature;
 	public int bag_size = 20;
-	/// <summary>
-	/// Mûn's expression for the message being typed (the int or Params.TALK given with it).
-	/// </summary>
-	public int mun_expression;
 	public float letter_time = 0.03f;
 	public float message_time = 2f;
 
 	class Message {
 		public string text;
-		public int expression;
 		public float delay;
 	}
 	Queue<Message> messages = new Queue<Message>();
@@ -131,7 +126,6 @@ public class MainActivity : Activity {
 	public void TypeTextMessage(string text, int expression, int delay = 0){
 		Message message = new Message();
 		message.text = text;
-		message.expression = expression;
 		message.delay = delay;
 		messages.Enqueue(message);
 		if(!Main_GUI.b_typing_text)
@@ -144,7 +138,6 @@ public class MainActivity : Activity {
 			Message message = messages.Dequeue();
 			if(message.delay > 0)
 				yield return new WaitForSeconds(message.delay);
-			mun_expression = message.expression;
 			mun_text.text = string.Empty;
 			mun_text.gameObject.SetActive(true);
 			foreach(char c in message.text){
