@@ -2,8 +2,9 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// The game's sounds and music. There is no audio output: it keeps the music playing and whether
-/// music is muted (muted music still plays, it is only not audible).
+/// The game's sounds and music. There is no audio output: a sound is a console line when it
+/// plays; it keeps the music playing and whether music is muted (muted music still plays, it is
+/// only not audible).
 /// </summary>
 public class SoundManagerActivity : Activity {
 	protected static SoundManagerActivity _instance;
@@ -56,6 +57,7 @@ public class SoundManagerActivity : Activity {
 	}
 
 	public void PlaySound(string sound, float delay = 0f, bool loop = false, float volume = 1f){
+		StartCoroutine(AfterDelay(delay, () => Debug.Log("Sound: " + sound)));
 	}
 
 	public void PlayMusic(string music, float delay, bool loop, float volume){
