@@ -83,7 +83,7 @@ public class StartTests {
 		Play.Menu();
 		Play.Click("MainTitle.showCredits");
 		Assert.True(Play.Shown("/Credits/credits_title: CREDITS") && !Play.Shown("/MainMenu/"));
-		string log = Out(() => { Play.Click("MainTitle.goToFacebook"); Play.Click("MainTitle.goToGallezo"); Play.Click("MainTitle.goToDeiland"); });
+		string log = Out(() => { foreach (MethodInfo link in typeof(MainLoadScene).GetMethods().Where(m => m.Name.StartsWith("goTo"))) Play.Click("MainTitle." + link.Name); });
 		Assert.Equal(3, log.Split('\n').Count(l => l.StartsWith("Application.OpenURL: http")));
 		Play.Click("MainTitle.hideCredits");
 		Assert.True(Play.Shown("/MainMenu/start"));
