@@ -194,6 +194,10 @@ public static partial class Scenes {
 		Box(Obj("Fish_signal", sm.block_water_prefab.transform), Vector3.zero, new Vector3(0.6f, 0.3f, 0.6f), true).transform.localPosition = new Vector3(0f, 0.75f, 0f);
 		sm.output_GO = Box(Obj("output_GO", prefabs, typeof(ExitController)), Vector3.zero, new Vector3(1.5f, 1.5f, 1.5f), false);
 		sm.animals_prefabs = Enum.GetNames(typeof(Animal.Type)).Select(n => Box(Obj(n, prefabs, typeof(AnimalController)), new Vector3(0f, 0.5f, 0f), Vector3.one, true)).ToArray();
+		// Mushrooms and herbs lie on the ground for the explorer to take (Character.OnTriggerEnter).
+		Func<string, GameObject[]> ground = f => Enumerable.Range(0, 4).Select(i => Box(Obj(f + i, prefabs), new Vector3(0f, 0.5f, 0f), Vector3.one, false)).ToArray();
+		sm.mushroom_prefabs = ground("mushroom_prefabs");
+		sm.plant_prefabs = ground("plant_prefabs");
 	}
 
 	/// <summary>A monster prefab: MonsterController, and a body child on Tiles (a tap on it is a tap on the monster).</summary>
@@ -248,6 +252,8 @@ public static partial class Scenes {
 			group.transform.Find(name).gameObject.AddComponent<AutoDestruct>();
 		}
 		group.transform.Find("Spaceship").gameObject.AddComponent<SpaceShipController>();
+		Box(group.transform.Find("ORB").gameObject, new Vector3(0f, 0.5f, 0f), Vector3.one, false).AddComponent<OnFreeTile>();
+		Box(group.transform.Find("Feather").gameObject, Vector3.zero, Vector3.one, false);
 		foreach (KeyValuePair<string, LocationController.Type> l in Locations) {
 			LocationController lc = Location(l.Key, group.transform, l.Value);
 			if (l.Value == LocationController.Type.MINE) lc.gameObject.AddComponent<MineController>();

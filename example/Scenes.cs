@@ -29,7 +29,13 @@ public static partial class Scenes {
 		Engine.Frame();
 	}
 
-	/// <summary>persistentDataPath = save, streamingAssetsPath = save/StreamingAssets holding Cell0..Cell143.xml.</summary>
+	/// <summary>The portal cells (MapGUI.portal_id) and the tile a teleport lands on in each (ScenarioManager.TeleportWait).</summary>
+	static readonly Dictionary<int, int> Portals = new Dictionary<int, int> { { 11, 36 }, { 39, 8 }, { 69, 21 }, { 87, 20 }, { 113, 25 } };
+
+	/// <summary>
+	/// persistentDataPath = save, streamingAssetsPath = save/StreamingAssets holding Cell0..Cell143.xml.
+	/// A portal cell gets its portal (structure 21) on a free tile, off the landing tile and the landmarks' tile 36.
+	/// </summary>
 	public static void SetFolders(string save) {
 		Application.persistentDataPath = Path.GetFullPath(save);
 		Application.streamingAssetsPath = Path.Combine(Application.persistentDataPath, "StreamingAssets");
@@ -37,8 +43,30 @@ public static partial class Scenes {
 		var storage = new XMLSafeSave.XmlDataStorage<Cell>();
 		for (int i = 0; i < Params.WORLD_SIZE * Params.WORLD_SIZE; i++) {
 			string path = Path.Combine(Application.streamingAssetsPath, "Cell" + i + ".xml");
-			if (!File.Exists(path)) storage.Save(new Cell(i), path, false);
+			if (File.Exists(path)) continue;
+			Cell cell = new Cell(i);
+			if (Portals.ContainsKey(i)) cell.structure[FreeTile(cell, Portals[i], 36)] = 21;
+			storage.Save(cell, path, false);
 		}
+	}
+
+	/// <summary>
+	/// A free tile (ground with nothing on it, not an entry nor one of skip) that the explorer walks to from the
+	/// cell's entries: steps to the 8 neighbours at the same height without rocks, water or structure, as the
+	/// paths of ScenarioManager. The one with most such neighbours, so that what stands there closes no way.
+	/// </summary>
+	public static int FreeTile(Cell c, params int[] skip) {
+		int n = Params.CELL_SIZE;
+		Func<int, IEnumerable<int>> near = i => from d in Enumerable.Range(0, 9) let r = i / n + d / 3 - 1 let k = i % n + d % 3 - 1
+			where d != 4 && r >= 0 && k >= 0 && r < n && k < n select r * n + k;
+		Func<int, bool> open = i => c.h[i] != -1 && c.rocks[i] == -1 && c.water_level[i] == -1 && c.structure[i] == -1;
+		HashSet<int> seen = new HashSet<int>(c.outputs.Where(i => i >= 0 && open(i)));
+		Queue<int> work = new Queue<int>(seen);
+		while (work.Count > 0) {
+			int i = work.Dequeue();
+			foreach (int j in near(i)) if (c.h[j] == c.h[i] && open(j) && seen.Add(j)) work.Enqueue(j);
+		}
+		return seen.Where(i => c.vegetation[i] == -1 && !c.checkOutput(i) && !skip.Contains(i)).OrderByDescending(i => near(i).Count(seen.Contains)).ThenBy(i => i).First();
 	}
 
 	public static void Register() {
@@ -159,5 +187,13 @@ public static partial class Scenes {
 		RectTransform r = UI(name, parent, typeof(Image)).GetComponent<RectTransform>();
 		r.anchoredPosition = new Vector2(-200 + 100 * i, 0);
 		return r;
+	}
+}
+
+/// <summary>Stands in for a template's authored place in its cell (the ORB's in cell 70): once placed, it moves onto a free tile of the loaded cell (Scenes.FreeTile).</summary>
+public class OnFreeTile : MonoBehaviour {
+	void Start() {
+		ScenarioManager sm = Scenes.Scenario;
+		transform.position = sm.nodes[Scenes.FreeTile(sm.cell)].transform.position;
 	}
 }

@@ -86,6 +86,19 @@ public class Character : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// Reaching what lies on the ground takes it: the ORB gives a sphere, a mushroom a yellow or a
+	/// blue one, a herb salvia, a feather a feather.
+	/// </summary>
+	void OnTriggerEnter(Collider other) {
+		string key = other.name == "ORB(Clone)" ? "SPHERE" : other.name == "Herb" ? "SALVIA" : other.name == "Feather" ? "FEATHER"
+			: other.name == "Mushroom" ? (Random.Range(0, 2) == 0 ? "MUSHROOM_YELLOW" : "MUSHROOM_BLUE") : null;
+		if (key != null) {
+			ItemsActivity.getInstance().addInventoryNumObject(key, 1, true);
+			Destroy(other.gameObject);
+		}
+	}
+
 	public bool IsBlocked() {
 		return character_action != action.FREE;
 	}

@@ -411,4 +411,79 @@ public class ControllersTests {
 		Assert.True(sm.nodes[36].GetComponent<BlockController>().b_harvest_ready);
 	}
 
+	[Fact]
+	public void OrbSphereOpensThePortals() {
+		ScenarioManager sm = Play.NewGame();
+		Pref("map_tuto", "1");
+		Pref("stairs_tuto", "1");
+		Play.Click("ToolsGUI.TeleportMap");
+		Slot(69);
+		Until(() => Play.Pref("current_cell") == "69");
+		int portal = Array.IndexOf(sm.cell.structure, 21);
+		Play.Tap(portal);
+		Until(() => Play.Shown("We need a sphere"));
+		sm.Teleport(71);
+		Until(() => Play.Pref("current_cell") == "71");
+		Play.Click("QuestDetailGUI.hide");
+		Engine.Run(1);
+		Play.Tap(sm.cell.outputs[0]);
+		Until(() => Play.Pref("current_cell") == "70");
+		Engine.Run(1);
+		Play.Tap(Scenes.FreeTile(sm.cell));
+		Until(() => sm.markers.Count == 0);
+		Assert.Equal(1u, Items.getInventoryNumObject("SPHERE"));
+		Assert.Null(GameObject.Find("ORB(Clone)"));
+		Play.Tap(sm.cell.outputs[2]);
+		Until(() => Play.Pref("current_cell") == "71");
+		// Quest 71_1 (get the sphere) is done and the next one given.
+		Assert.Equal("2", Play.Pref("current_quest_71"));
+		Play.Click("QuestDetailGUI.hide");
+		Play.Click("ToolsGUI.TeleportMap");
+		Slot(69);
+		Until(() => Play.Pref("current_cell") == "69");
+		Play.Tap(portal);
+		Until(() => Play.Pref("current_cell") == "87");
+		Assert.Equal(0u, Items.getInventoryNumObject("SPHERE"));
+		Play.Tap(Array.IndexOf(sm.cell.structure, 21));
+		Until(() => Open("MapGUI"));
+		Assert.Equal(MapGUI.Mode.PORTAL, MainActivity.getInstance().Map_GUI.map_mode);
+		Slot(39);
+		Until(() => Play.Pref("current_cell") == "39");
+		Assert.Equal(8, sm.current_node);
+	}
+
+	/// <summary>Loads the cell again until its view places the named object on the ground, then walks onto it; the counter shows the gain.</summary>
+	static void Take(ScenarioManager sm, string name) {
+		for (int i = 0; i < 100 && GameObject.Find(name) == null; i++) {
+			sm.preloadCell(sm.current_cell);
+			Engine.Run(0.5f);
+		}
+		Play.Tap(int.Parse(GameObject.Find(name).transform.parent.name.Substring(5)));
+		Until(() => GameObject.Find(name) == null);
+		Assert.Equal("+1", MainActivity.getInstance().element_counter.change_value.text);
+	}
+
+	[Fact]
+	public void WalkingOntoGroundThingsTakesThem() {
+		ScenarioManager sm = Ground();
+		Pref("map_tuto", "1");
+		Pref("stairs_tuto", "1");
+		Play.Tap(sm.cell.outputs[2]);
+		Until(() => Play.Pref("current_cell") == "57");
+		// Rocks on the other exits, so that no way leads out of the cell.
+		Flat(sm, c => { foreach (int o in c.outputs) if (o >= 0 && o != sm.current_node) c.rocks[o] = 1; });
+		foreach (string name in new[] { "Herb", "Feather", "Mushroom" }) Take(sm, name);
+		Assert.Equal(1u, Items.getInventoryNumObject("SALVIA"));
+		Assert.Equal(1u, Items.getInventoryNumObject("FEATHER"));
+		Assert.Equal(1u, Items.getInventoryNumObject("MUSHROOM_YELLOW") + Items.getInventoryNumObject("MUSHROOM_BLUE"));
+		while (Items.getInventoryNumObject("MUSHROOM_YELLOW") == 0) Take(sm, "Mushroom");
+		Action<string> use = key => { Play.Click("InventoryGUI.show"); Play.Click("InventoryGUI.selectItem", key); Play.Click("DescriptionGUI.use"); };
+		use("MUSHROOM_YELLOW");
+		Engine.Run(10);
+		int health = Items.getStatusParam("HEALTH");
+		Assert.True(health <= 80);
+		use("SALVIA");
+		Engine.Run(20);
+		Assert.Equal(health + 10, Items.getStatusParam("HEALTH"));
+	}
 }
