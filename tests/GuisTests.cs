@@ -256,6 +256,7 @@ public class GuisTests {
 		Play.Click("ActionsGUI.selectAction", "2");
 		Assert.Equal(20, sm.cell.structure[nb[0]]);
 		Assert.Equal(0u, Items.getInventoryNumObject("CAULDRON"));
+		Assert.Equal("New recipe unlocked!", Main.notify_controller.notify_text.text);
 		Assert.True(Open<CraftGUI>() && Play.Shown("COOK"));
 		Assert.True(Play.Shown("Bread / 2 Wheat"));
 		Play.Click("CraftGUI.craft", "BREAD");

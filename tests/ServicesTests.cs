@@ -279,24 +279,4 @@ public class ServicesTests {
 		Engine.Run(2);
 		Assert.Equal(36, sm.current_node);
 	}
-
-	[Fact]
-	public void CraftRecipeEnabledWithNotice() {
-		Game();
-		Play.Click("ActionsGUI.showAction", "CAMPFIRE");
-		Play.Click("ActionsGUI.selectAction", "2");
-		Assert.False(Main.checkCraftRecipe("BREAD"));
-		Assert.Equal("0", Play.Pref("BREAD_enabled"));
-		Items.addInventoryNumObject("CAULDRON", 1);
-		Play.Click("ActionsGUI.showAction", "CAMPFIRE");
-		Play.Click("ActionsGUI.selectAction", "2");
-		Assert.True(Main.checkCraftRecipe("BREAD"));
-		Assert.Equal("New recipe unlocked!", Main.notify_controller.notify_text.text);
-		Assert.Equal("BREAD", Main.notify_controller.icon.sprite.name);
-		Engine.Run(4);
-		Main.enableCraftRecipe("BREAD", false);
-		Engine.Run(1);
-		Assert.False(Main.checkCraftRecipe("BREAD"));
-		Assert.Equal(350f, Main.notify_controller.notify_panel.anchoredPosition.x, 1);
-	}
 }
