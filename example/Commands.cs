@@ -37,6 +37,7 @@ public static class Commands {
 	}
 
 	static void Do(string[] w) {
+		string rest = string.Join(" ", w.Skip(1));
 		switch (w[0]) {
 			case "wait": Engine.Run(F(w[1])); break;
 			case "click": Click(w[1], w.Length > 2 ? w[2] : null); break;
@@ -44,11 +45,11 @@ public static class Commands {
 				float x, y;
 				if (w[1] == "tile") Tap(TilePoint(int.Parse(w[2])));
 				else if (w.Length > 2 && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x) && float.TryParse(w[2], NumberStyles.Float, CultureInfo.InvariantCulture, out y)) Tap(new Vector2(x, y));
-				else Tap(ScreenPoint(Get(string.Join(" ", w.Skip(1))).transform));
+				else Tap(ScreenPoint(Get(rest).transform));
 				break;
 			case "drag":
 			case "pinch":
-				float[] v = w.Skip(1).SelectMany(a => a.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries)).Select(F).ToArray();
+				float[] v = rest.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries).Select(F).ToArray();
 				if (w[0] == "drag") Engine.Drag(new Vector2(v[0], v[1]), new Vector2(v[2], v[3]), Gesture);
 				else Engine.Pinch(new Vector2(v[0], v[1]), v[2], v[3], Gesture);
 				for (int i = 0; i < Gesture + 2; i++) Engine.Frame();
@@ -61,7 +62,7 @@ public static class Commands {
 				break;
 			case "key": Engine.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); Engine.Frame(); break;
 			case "screen": foreach (string s in Screen()) Console.WriteLine(s); break;
-			case "show": Show(Get(string.Join(" ", w.Skip(1))).transform); break;
+			case "show": Show(Get(rest).transform); break;
 			case "load": UnityEngine.SceneManagement.SceneManager.LoadScene(w[1]); Engine.Frame(); break;
 			case "quit": quitted = true; break;
 			default: Console.WriteLine("unknown command: " + w[0]); break;
