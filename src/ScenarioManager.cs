@@ -1182,7 +1182,7 @@ public class ScenarioManager : MapNavSquare {
 				edit_id_nodes.Add(selectedNode.idx);
 			}
 		}
-		if(selectedNode.idx + 1 < (Params.CELL_SIZE * Params.CELL_SIZE) && cell.h[selectedNode.idx + 1] != -1 &&  Mathf.Abs(cell.h[selectedNode.idx + 1] - current_height) < 2 ){
+		if(selectedNode.idx + 1 < (Params.CELL_SIZE * Params.CELL_SIZE) && (selectedNode.idx + 1) % Params.CELL_SIZE != 0 && cell.h[selectedNode.idx + 1] != -1 &&  Mathf.Abs(cell.h[selectedNode.idx + 1] - current_height) < 2 ){
 			if((!b_up && cell.h[selectedNode.idx + 1] > 0) || (b_up && cell.h[selectedNode.idx + 1] < 4)){
 				// When raising, a neighbour is offered only if it is not higher than the current
 				// tile; when lowering, only if it is not lower. A dig never makes a step of more
@@ -1195,7 +1195,7 @@ public class ScenarioManager : MapNavSquare {
 				}
 			}
 		}
-		if(selectedNode.idx -  1 >= 0 && cell.h[selectedNode.idx - 1] != -1 && Mathf.Abs(cell.h[selectedNode.idx - 1] - current_height) < 2 ){
+		if(selectedNode.idx -  1 >= 0 && selectedNode.idx % Params.CELL_SIZE != 0 && cell.h[selectedNode.idx - 1] != -1 && Mathf.Abs(cell.h[selectedNode.idx - 1] - current_height) < 2 ){
 			if((!b_up && cell.h[selectedNode.idx - 1] > 0) || (b_up && cell.h[selectedNode.idx - 1] < 4)){
 				if((b_up && current_height >= cell.h[selectedNode.idx - 1]) || (!b_up && cell.h[selectedNode.idx - 1] >= current_height) ){
 					if(checkNodeStructures(selectedNode.idx - 1)  && !cell.isWaterBlock(selectedNode.idx - 1)){
@@ -1485,7 +1485,7 @@ public class ScenarioManager : MapNavSquare {
 	private void showStairsNodes(){
 		clearEditNodes();
 		int current_height = cell.h[selectedNode.idx];
-		if(selectedNode.idx + 1 < (Params.CELL_SIZE * Params.CELL_SIZE) && cell.h[selectedNode.idx + 1] != -1 && Mathf.Abs(cell.h[selectedNode.idx + 1] - current_height) == 1 && !cell.isWaterBlock(selectedNode.idx + 1)){
+		if(selectedNode.idx + 1 < (Params.CELL_SIZE * Params.CELL_SIZE) && (selectedNode.idx + 1) % Params.CELL_SIZE != 0 && cell.h[selectedNode.idx + 1] != -1 && Mathf.Abs(cell.h[selectedNode.idx + 1] - current_height) == 1 && !cell.isWaterBlock(selectedNode.idx + 1)){
 			if(cell.h[selectedNode.idx + 1] - current_height == 1){
 				if(cell.structure[selectedNode.idx] == -1 && cell.vegetation[selectedNode.idx] == -1 &&  cell.harvest[selectedNode.idx] == -1){
 					nodes[selectedNode.idx + 1].GetComponent<BlockController>().enableEdit();
@@ -1498,7 +1498,7 @@ public class ScenarioManager : MapNavSquare {
 				}
 			}
 		}
-		if(selectedNode.idx - 1 >= 0 && cell.h[selectedNode.idx - 1] != -1 && Mathf.Abs(cell.h[selectedNode.idx - 1] - current_height) == 1 && !cell.isWaterBlock(selectedNode.idx - 1)){
+		if(selectedNode.idx - 1 >= 0 && selectedNode.idx % Params.CELL_SIZE != 0 && cell.h[selectedNode.idx - 1] != -1 && Mathf.Abs(cell.h[selectedNode.idx - 1] - current_height) == 1 && !cell.isWaterBlock(selectedNode.idx - 1)){
 			if(cell.h[selectedNode.idx - 1] - current_height == 1){
 				if(cell.structure[selectedNode.idx] == -1 && cell.vegetation[selectedNode.idx] == -1 &&  cell.harvest[selectedNode.idx] == -1){
 					nodes[selectedNode.idx - 1].GetComponent<BlockController>().enableEdit();

@@ -97,6 +97,14 @@ public class ControllersTests {
 		Assert.Equal(new[] { false, false, true, false, false }, new[] { 27, 34, 36, 35, 43 }.Select(t => Marked(sm, t)));
 		Play.Click("MainGUI.selectHability", "2");
 		Assert.Equal(new[] { false, false, false, true, true }, new[] { 27, 34, 36, 35, 43 }.Select(t => Marked(sm, t)));
+		Flat(sm);
+		Play.Click("ToolsGUI.selectTool", "0");
+		Play.Tap(39);
+		Until(() => sm.current_node == 39);
+		Play.Click("ToolsGUI.selectTool", "1");
+		Play.Click("MainGUI.selectHability", "2");
+		// An east-edge tile's east neighbour would be the next row's first tile.
+		Assert.Equal(new[] { true, true, true, false }, new[] { 38, 31, 47, 40 }.Select(t => Marked(sm, t)));
 	}
 
 	[Fact]
