@@ -54,7 +54,7 @@ public class Cell {
 		last_time_visited = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
 
 		int row = id / Params.WORLD_SIZE;
-		int col = id / Params.WORLD_SIZE;
+		int col = id % Params.WORLD_SIZE;
 
 		lushness = UnityEngine.Random.Range (0.3F, 0.8F);
 		
@@ -227,10 +227,6 @@ public class Cell {
 					// Lower water widens the range, so water 0.3 gives a one in 10 chance of a
 					// water block.
 					if(water >=-5 && UnityEngine.Random.Range(0, (int) (10 * (1-water)) + 3) == 0 ){
-						if(h[ct] == 0){
-							// A water block at height 0 is stored as -1.
-							h[ct] = -1;
-						}
 						water_level[ct] = h[ct];
 					}else{
 						int count = UnityEngine.Random.Range(0, 15);

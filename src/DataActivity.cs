@@ -99,14 +99,18 @@ public class DataActivity : Activity {
 		WWW xmlSetUpWWW = new WWW(fromPath);
 		yield return xmlSetUpWWW;
 	
-		if(File.Exists(Application.persistentDataPath + "/" + filename)){
+		// A failed read keeps the saved file as it is.
+		bool b_read = string.IsNullOrEmpty(xmlSetUpWWW.error);
+		if(b_read && File.Exists(Application.persistentDataPath + "/" + filename)){
 			File.Delete(Application.persistentDataPath + "/" + filename);
 		}
 
 		yield return new WaitForEndOfFrame();
 		string result = xmlSetUpWWW.text;      
-		// Written as ASCII, so any non-ASCII characters in the XML become '?'.
-		File.WriteAllBytes(Path.Combine(Application.persistentDataPath, filename), Encoding.ASCII.GetBytes(result));
+		xmlSetUpWWW.Dispose();
+		if(b_read){
+			File.WriteAllBytes(Path.Combine(Application.persistentDataPath, filename), Encoding.UTF8.GetBytes(result));
+		}
 
 		num_files--;
 		if(num_files < 0){

@@ -460,8 +460,8 @@ public class DayNightCycleManager : MonoBehaviour {
 			} else {
 				star_sky_material.color = new Color (1, 1, 1, 1);
 			}
-		} else {
-			
+		} else if (!dark_sun.activeSelf) {
+			// A dark zone keeps the night ambient that SetDark gave it.
 			if (b_rain) {
 				RenderSettings.ambientSkyColor = DAY_RAIN_AMBIENT;
 			} else {

@@ -74,9 +74,8 @@ public class MineController : MonoBehaviour {
 				counter_time.text = Params.getTime(Params.MINE_TIME*material_type - current_mine_time);
 				yield return new WaitForSeconds(1.0f);
 				current_mine_time++;
-				// Saved under current_mine_id, set in Start, while the read above uses the GUI's
-				// current mine.
-				AppPlayerPrefs.recordValue("mine_"+current_mine_id.ToString()+"_time",current_mine_time.ToString(),AppPlayerPrefs.PARAM_TYPE.INT);	
+				// Saved under the same mine id as the progress read above.
+				AppPlayerPrefs.recordValue("mine_"+id_mine.ToString()+"_time",current_mine_time.ToString(),AppPlayerPrefs.PARAM_TYPE.INT);	
 			}
 		}
 		counter_time.text = string.Empty;

@@ -14,7 +14,7 @@ public abstract class ObservableActivity : Activity, Observable {
 	}
 	
 	public virtual void dettach(Observer observer){
-		if(_observer.Equals(observer)){
+		if(_observer != null && _observer.Equals(observer)){
 			_observer = null;
 		}
 	}

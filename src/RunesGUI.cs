@@ -40,6 +40,7 @@ public class RunesGUI : Gui
 		// The character starts as a black silhouette and is shown in full colour only once every
 		// requirement is met.
 		character_icon.color = new Color (0, 0, 0, 1);
+		character_icon.transform.GetChild (0).gameObject.SetActive (true);
 		//Load
 		 
 		Runes selected_runes = runes [MainActivity.getInstance ().scenario_manager.current_cell];

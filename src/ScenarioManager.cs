@@ -937,6 +937,11 @@ public class ScenarioManager : MapNavSquare {
 					valid_node = getValidNode();
 					while_cnt++;
 				}
+				// With no free tile found the animal is not placed in this visit.
+				if(valid_node == null){
+					Destroy(new_animal);
+					continue;
+				}
 				id_node = valid_node.idx;
 			}
 			animals[i].last_block = id_node;

@@ -266,8 +266,8 @@ public class ShopGUI : Gui
 				i = items_buyer.Count;
 			}
 		}
-		// New lines stop at 12 distinct items; past that the click adds nothing, but when selling
-		// the sale slot is still decremented.
+		// New lines stop at 12 distinct items; past that the click adds nothing and the sale slot
+		// is left as it is.
 		if(!b_existing && items_buyer.Count < 12)
 		{
 			GameObject clon = GameObject.Instantiate(buyer_slot_ref);
@@ -295,9 +295,10 @@ public class ShopGUI : Gui
 			clon.GetComponent<ShopSlotItem>().price.text= clon.GetComponent<ShopSlotItem>().price_unit.ToString()+"c";
 			items_buyer.Add(clon.GetComponent<ShopSlotItem>());
 			clon.SetActive(true);
+			b_existing = true;
 		}
 		
-		if(mode == "seller")
+		if(mode == "seller" && b_existing)
 		{
 			for(int i = 0; i < items_seller.Count; i++)
 			{

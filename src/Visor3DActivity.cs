@@ -241,9 +241,12 @@ public class Visor3DActivity : Activity
 
 	IEnumerator blockInteractionsWait(float _time)
 	{
+		// Only what was on before the wait is switched back on.
+		bool b_zoom = b_active_zoom, b_rot = b_active_rot;
 		disableAllInteractions ();
 		yield return new WaitForSeconds (_time);
-		enableAllInteractions ();
+		enableZoom (b_zoom);
+		enableRot (b_rot);
 	}
 
 
@@ -336,6 +339,10 @@ public class Visor3DActivity : Activity
 				}
 				distance_prev = Vector2.Distance (new Vector2(touchZero.position.x, touchZero.position.y), new Vector2(touchOne.position.x, touchOne.position.y));
 			
+			} else {
+				// No pinch this frame, so no zoom step is left to apply.
+				zoom_value = 0;
+				distance_prev = 0;
 			}
 			
 			if (b_zoom_enable) {

@@ -203,6 +203,23 @@ public class RulesTests {
 		Assert.Equal(57, sm.cell.id);
 		Assert.Equal(new XMLSafeSave.XmlDataStorage<Cell>().Load(Path.Combine(start, "Cell57.xml"), false).h, sm.cell.h);
 		Assert.True(new FileInfo(Path.Combine(saved, "Cell57.xml")).Length > 8800);
+		// A starting file that can't be read leaves the saved cell as it is.
+		string kept = File.ReadAllText(Path.Combine(saved, "Cell57.xml"));
+		File.Delete(Path.Combine(start, "Cell57.xml"));
+		DataActivity.getInstance().copyOneCell(57);
+		Engine.Run(1);
+		Assert.False(DataActivity.getInstance().copying_file);
+		Assert.Equal(kept, File.ReadAllText(Path.Combine(saved, "Cell57.xml")));
+	}
+
+	[Fact]
+	public void CellTerrainFollowsItsColumnAndKeepsLowWater() {
+		Cell[] world = Enumerable.Range(0, 144).Select(i => new Cell(i)).ToArray();
+		// The east column is dry, the third column high, whatever the row.
+		Assert.All(world.Where(c => c.id % 12 == 11), c => Assert.InRange(c.water, 0.3f, 0.4f));
+		Assert.All(world.Where(c => c.id % 12 == 2), c => Assert.InRange(c.altitude, 0.4f, 1f));
+		// Water on ground of height 0 stays water at level 0.
+		Assert.Contains(world, c => Enumerable.Range(0, 64).Any(i => c.h[i] == 0 && c.water_level[i] == 0));
 	}
 
 }

@@ -50,7 +50,7 @@ public class ServicesTests {
 		Play.Click("MainGUI.selectHability", "2");
 		Play.Tap(36);
 		Engine.Run(2);
-		Play.Tap(34);
+		Play.Tap(27);
 		Engine.Run(2);
 		Assert.Equal("2", Play.Pref("ITEM_SOIL"));
 		Play.Click("MainGUI.selectHability", "1");
@@ -63,7 +63,7 @@ public class ServicesTests {
 		Engine.Run(3);
 		Play.Click("InventoryGUI.show");
 		Assert.True(Play.Shown("Soil x1"));
-		Assert.Equal(2, Scenes.Scenario.cell.h[34]);
+		Assert.Equal(0, Scenes.Scenario.cell.h[27]);
 	}
 
 	[Fact]
@@ -131,15 +131,15 @@ public class ServicesTests {
 		Engine.Run(3);
 		Assert.False(Main.climate.b_day);
 		Assert.True(Main.b_night_afraid);
-		Play.Tap(33);
+		Play.Tap(19);
 		Engine.Run(3);
-		Assert.NotEqual(33, sm.current_node);
+		Assert.NotEqual(19, sm.current_node);
 		Assert.True(Play.Shown("too dark"));
 		BuildCampfire(sm);
 		Assert.False(Main.b_night_afraid);
-		Play.Tap(41);
+		Play.Tap(19);
 		Engine.Run(3);
-		Assert.Equal(41, sm.current_node);
+		Assert.Equal(19, sm.current_node);
 	}
 
 	/// <summary>Opens the item from the inventory, presses its button, returns the change of a status value.</summary>
@@ -207,9 +207,9 @@ public class ServicesTests {
 	[Fact]
 	public void FishingWithLarvaOrShrimp() {
 		ScenarioManager sm = Game();
-		Play.Tap(32);
+		Play.Tap(26);
 		Engine.Run(3);
-		Transform signal = sm.nodes[24].transform.Find("Fish_signal");
+		Transform signal = sm.nodes[34].transform.Find("Fish_signal");
 		TapObject(sm, signal);
 		Engine.Run(1);
 		Assert.True(Play.Shown("We need a fishing rod"));

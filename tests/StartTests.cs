@@ -233,6 +233,13 @@ public class StartTests {
 		Assert.True(!RenderSettings.fog && climate.dark_sun.activeSelf && SoundManagerActivity.getInstance().IsPlayingMusic(SoundManagerActivity.Fight_theme));
 		Visit(MainActivity.getInstance().scenario_manager, 56);
 		Assert.True(RenderSettings.fog && !climate.dark_sun.activeSelf && !SoundManagerActivity.getInstance().IsPlayingMusic(SoundManagerActivity.Fight_theme));
+		// By day, once the intro is over, a dark cell keeps the night's ambient light.
+		climate.DAY_AMBIENT = climate.DAY_RAIN_AMBIENT = Color.white;
+		AppPlayerPrefs.recordValue("stairs_tuto", "1", AppPlayerPrefs.PARAM_TYPE.INT);
+		Play.Click("ToolsGUI.wait");
+		Engine.Run(4);
+		Visit(MainActivity.getInstance().scenario_manager, 53);
+		Assert.True(climate.b_day && RenderSettings.ambientSkyColor == climate.NIGHT_AMBIENT);
 	}
 
 	[Fact]
@@ -337,7 +344,7 @@ public class StartTests {
 		Assert.True(slow == null);
 
 		// A tapped landmark: the destination signal scales in, the landmark's icon stands over it on the screen and follows the camera.
-		LocationController camp = Visit(sm, 58).GetComponentInChildren<LocationController>();
+		LocationController camp = Visit(sm, 95).GetComponentInChildren<LocationController>();
 		Commands.Tap(sm.cam.WorldToScreenPoint(camp.transform.position + Vector3.up));
 		Engine.Run(0.2f);
 		Assert.InRange(sm.dest_point_signal.transform.localScale.x, 0.01f, 0.99f);

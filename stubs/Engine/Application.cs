@@ -130,14 +130,16 @@ namespace UnityEngine {
 		}
 	}
 
-	/// <summary>Reads a local file (a path or a file:// URL) at once; yielding it resumes on the next frame.</summary>
-	public class WWW {
-		readonly byte[] m_Bytes;
+	/// <summary>Reads a local file (a path or a file:// URL) at once; yielding it resumes on the next frame. error is null, or the read's failure.</summary>
+	public class WWW : IDisposable {
+		byte[] m_Bytes;
+		public string error { get; }
 		public WWW(string url) {
 			string path = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? Uri.UnescapeDataString(url.Substring(7)) : url;
 			try { m_Bytes = File.ReadAllBytes(path); }
-			catch (Exception) { m_Bytes = new byte[0]; }
+			catch (Exception e) { m_Bytes = new byte[0]; error = e.Message; }
 		}
+		public void Dispose() { m_Bytes = new byte[0]; }
 		internal static string Decode(byte[] b) {
 			int skip = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
 			return Encoding.UTF8.GetString(b, skip, b.Length - skip);
