@@ -214,6 +214,8 @@ public class RulesTests {
 
 	[Fact]
 	public void CellTerrainFollowsItsColumnAndKeepsLowWater() {
+		// Drawn from the start of the random sequence, so the world is the same whatever ran before.
+		Random.InitState(0);
 		Cell[] world = Enumerable.Range(0, 144).Select(i => new Cell(i)).ToArray();
 		// The east column is dry, the third column high, whatever the row.
 		Assert.All(world.Where(c => c.id % 12 == 11), c => Assert.InRange(c.water, 0.3f, 0.4f));
