@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Tools, structures, plant, craft, mine, inventory, quests and pantry menus (jobs 24, 25, 29).</summary>
+/// <summary>Tools, structures, plant, craft, mine, inventory, quests and pantry menus.</summary>
 public class GuisTests {
 	static MainActivity Main { get { return MainActivity.getInstance(); } }
 	static ItemsActivity Items { get { return ItemsActivity.getInstance(); } }

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using S = Params.Structure;
 
-/// <summary>Issue 3's rules (Params, Language, preferences, UI kit, build costs) and issue 2's examples (path, cell files, item counter).</summary>
+/// <summary>The rules (Params, Language, preferences, UI kit, build costs) and the examples (path, cell files, item counter).</summary>
 public class RulesTests {
 	static void Set(string key, string value) {
 		AppPlayerPrefs.recordValue(key, value, AppPlayerPrefs.PARAM_TYPE.INT);

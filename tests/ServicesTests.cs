@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 4's services (items, quests, reset, night) and jobs 17, 23 and 30, driven from the start.</summary>
+/// <summary>The services (items, quests, reset, night), fishing, the item description and the notices, driven from the start.</summary>
 public class ServicesTests {
 	static ItemsActivity Items { get { return ItemsActivity.getInstance(); } }
 	static MainActivity Main { get { return MainActivity.getInstance(); } }

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 
-/// <summary>The start menu (jobs 1-4, 6), the cell view (8), purchases, analytics, day and night, camera (31-34) and the small behaviours and the demo scene (35).</summary>
+/// <summary>The start menu, the cell view, purchases, analytics, day and night, camera and the small behaviours and the demo scene.</summary>
 public class StartTests {
 	static MainLoadScene Title { get { return Commands.Find("MainTitle").GetComponent<MainLoadScene>(); } }
 
