@@ -65,7 +65,7 @@ public class BlockController : MonoBehaviour {
 			new_structure.transform.SetParent(transform);
 			for (int i = 1; i <= 4; i++) {
 				if (fence_code[i] == '1') {
-					GameObject fence = (GameObject)Instantiate(fence_prefab);
+					GameObject fence = Instantiate(fence_prefab);
 					fence.name = "Fence" + i;
 					fence.transform.SetParent(new_structure.transform);
 					fence.transform.localPosition = i <= 2 ? new Vector3(0f, 0f, i == 1 ? 0.9f : -0.9f) : new Vector3(i == 3 ? 0.9f : -0.9f, 0f, 0f);
@@ -73,7 +73,7 @@ public class BlockController : MonoBehaviour {
 				}
 			}
 		} else {
-			new_structure = (GameObject)Instantiate(structure_prefabs[code]);
+			new_structure = Instantiate(structure_prefabs[code]);
 			new_structure.name = "Structure";
 			new_structure.transform.SetParent(transform);
 			new_structure.transform.localEulerAngles = new Vector3(0f, code >= 1 && code <= 16 ? facing[(code - 1) % 4] : 0f, 0f);
@@ -112,7 +112,7 @@ public class BlockController : MonoBehaviour {
 		if (new_harvest != null) {
 			Destroy(new_harvest);
 		}
-		new_harvest = (GameObject)Instantiate(harvest_prefabs[type]);
+		new_harvest = Instantiate(harvest_prefabs[type]);
 		new_harvest.name = "Harvest";
 		new_harvest.transform.SetParent(transform);
 		new_harvest.transform.localPosition = Vector3.zero;

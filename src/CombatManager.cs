@@ -18,7 +18,7 @@ public class CombatManager : MonoBehaviour {
 		if (boss > 0 && AppPlayerPrefs.getValue("boss" + boss + "_defeat", AppPlayerPrefs.PARAM_TYPE.INT) != "0") {
 			boss = 0;
 		}
-		GameObject monster = (GameObject)Instantiate(boss > 0 ? boss_prefabs[boss - 1] : monster_prefabs[(int)region]);
+		GameObject monster = Instantiate(boss > 0 ? boss_prefabs[boss - 1] : monster_prefabs[(int)region]);
 		monster.transform.SetParent(enemies_parent);
 		monster.transform.position = position;
 		monster.GetComponent<MonsterController>().current_block_id = id_block;

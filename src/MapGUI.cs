@@ -236,7 +236,7 @@ public class MapGUI : Gui
 		//Create slots
 		for (int i = 0; i < Params.WORLD_SIZE * Params.WORLD_SIZE; ++i)
 		{
-			GameObject inst = Instantiate (map_slot_ref) as GameObject;
+			GameObject inst = Instantiate (map_slot_ref);
 			inst.transform.SetParent (map_parent);
 			// Set back to unit scale after parenting so slots keep their size whatever the
 			// parent's scale.

@@ -103,7 +103,7 @@ public class MonsterController : MonoBehaviour {
 		if (boss_id > 0) {
 			AppPlayerPrefs.recordValue("boss" + boss_id + "_defeat", "1", AppPlayerPrefs.PARAM_TYPE.INT);
 		}
-		GameObject explosion = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Death_explosion"));
+		GameObject explosion = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Death_explosion"));
 		explosion.transform.SetParent(transform.parent);
 		explosion.transform.position = transform.position;
 		if (sm.enemy_target == this) {

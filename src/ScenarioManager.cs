@@ -425,162 +425,162 @@ public class ScenarioManager : MapNavSquare {
 		// on to use the location (see the tap handling in Update), and current_mine tells the mine
 		// GUI which mine is active.
 		if(cell.id == 56){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Spaceship"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Spaceship"));
 			new_GO.transform.SetParent(transform);
-			GameObject new_GO2 = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Transporter"));
+			GameObject new_GO2 = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Transporter"));
 			new_GO2.transform.SetParent(transform);
-			GameObject new_GO3 = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Radar"));
+			GameObject new_GO3 = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Radar"));
 			new_GO3.transform.SetParent(transform);
 			QuestActivity.getInstance().CheckCondition("RADAR");
 		}else if(cell.id == 10){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Mine"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Mine"));
 			new_GO.transform.SetParent(transform);
 			new_GO.transform.localPosition = new Vector3(-4.95f,0.2f,0f);
 			new_GO.transform.localEulerAngles = new Vector3(0f,270f,0f);
 			new_GO.GetComponent<LocationController>().enter_block_id = 4;
 			MainActivity.getInstance().Mine_GUI.current_mine = 10;
 		}else if(cell.id == 15){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_camp"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_camp"));
 			new_GO.transform.SetParent(transform);
 			new_GO.transform.localPosition = new Vector3(-4f,1.92f,0f);
 			new_GO.transform.localEulerAngles = new Vector3(0f,90f,0f);
 			new_GO.GetComponent<LocationController>().enter_block_id = 20;
 		}else if(cell.id == 26){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Mine"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Mine"));
 			new_GO.transform.SetParent(transform);
 			new_GO.transform.localPosition = new Vector3(0.08f,2.12f,4.95f);
 			new_GO.transform.localEulerAngles = new Vector3(0f,180f,0f);
 			new_GO.GetComponent<LocationController>().enter_block_id = 37;
 			MainActivity.getInstance().Mine_GUI.current_mine = 26;
 		}else if(cell.id == 29){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Windmill3"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Windmill3"));
 			new_GO.transform.SetParent(transform);
 		}else if(cell.id == 32){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_camp"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_camp"));
 			new_GO.transform.SetParent(transform);
 			new_GO.transform.localPosition = new Vector3(-2f,2.92f,0f);
 			new_GO.transform.localEulerAngles = new Vector3(0f,90f,0f);
 			new_GO.GetComponent<LocationController>().enter_block_id = 28;
 		}else if(cell.id == 37){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Spaceship_fragment"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Spaceship_fragment"));
 			new_GO.transform.SetParent(transform);
 			new_GO.transform.localPosition = new Vector3(-8.44f,1.08f,3.44f);
 			new_GO.transform.localEulerAngles = new Vector3(0f,76f,0f);
 			new_GO.GetComponent<LocationController>().enter_block_id = 7;
 		}else if(cell.id == 53){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Spaceship_fragment"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Spaceship_fragment"));
 			new_GO.transform.SetParent(transform);
 			new_GO.transform.localPosition = new Vector3(0.5f,0.05f,-8.59f);
 			new_GO.GetComponent<LocationController>().enter_block_id = 24;
 		}else if(cell.id == 58){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_camp"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_camp"));
 			new_GO.transform.SetParent(transform);
 			if(AppPlayerPrefs.getValue("first_merchant", AppPlayerPrefs.PARAM_TYPE.INT) == "0" && int.Parse(AppPlayerPrefs.getValue("current_quest_58", AppPlayerPrefs.PARAM_TYPE.INT)) >= 3){
 				MainActivity.getInstance().ShowTutoArrow(new_GO.transform.position + new Vector3(0f,2f,0f));
 			}
 		}else if(cell.id == 61){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_camp"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_camp"));
 			new_GO.transform.SetParent(transform);
 			new_GO.transform.localPosition = new Vector3(0f,0.92f,0f);
 			new_GO.transform.localEulerAngles = new Vector3(0f,270f,0f);
 			new_GO.GetComponent<LocationController>().enter_block_id = 36;
 		}else if(cell.id == 70){
 			if(int.Parse(AppPlayerPrefs.getValue("current_quest_71_phase", AppPlayerPrefs.PARAM_TYPE.INT)) > 0 && AppPlayerPrefs.getValue("first_portal_enabled", AppPlayerPrefs.PARAM_TYPE.INT) == "0" && ItemsActivity.getInstance().getInventoryNumObject("SPHERE") == 0){
-				GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ORB"));
+				GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ORB"));
 				new_GO.transform.SetParent(transform);
 			}
 		}else if(cell.id == 71){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_village"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_village"));
 			new_GO.transform.SetParent(transform);
 			if(AppPlayerPrefs.getValue("well_first_time", AppPlayerPrefs.PARAM_TYPE.INT) == "0"){
 				MainActivity.getInstance().ShowTutoArrow(new Vector3(-4f,4.13f,-1.95f));
 			}
 		}else if(cell.id == 75){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Mine"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Mine"));
 			new_GO.transform.SetParent(transform);
 			new_GO.transform.localPosition = new Vector3(-4.2f,2.1f,-3f);
 			new_GO.transform.localEulerAngles = Vector3.zero;
 			new_GO.GetComponent<LocationController>().enter_block_id = 20;
 			MainActivity.getInstance().Mine_GUI.current_mine = 75;
 		}else if(cell.id == 85){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Windmill1"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Windmill1"));
 			new_GO.transform.SetParent(transform);
 		}else if(cell.id == 87){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_camp_hunter"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_camp_hunter"));
 			new_GO.transform.SetParent(transform);
 		}else if(cell.id == 82){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_camp_miner"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_camp_miner"));
 			new_GO.transform.SetParent(transform);
 			MainActivity.getInstance().Mine_GUI.current_mine = 82;
 		}else if(cell.id == 89){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Spaceship_fragment"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Spaceship_fragment"));
 			new_GO.transform.SetParent(transform);
 			new_GO.transform.localPosition = new Vector3(0.5f,0.05f,3.45f);
 			new_GO.GetComponent<LocationController>().enter_block_id = 30;
 		}else if(cell.id == 95){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_camp"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_camp"));
 			new_GO.transform.SetParent(transform);
 			new_GO.transform.localPosition = new Vector3(-4f,0.92f,2f);
 			new_GO.transform.localEulerAngles = new Vector3(0f,0f,0f);
 			new_GO.GetComponent<LocationController>().enter_block_id = 21;
 		}else if(cell.id == 112){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Windmill2"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Windmill2"));
 			new_GO.transform.SetParent(transform);
 		}else if(cell.id == 114){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_village_farmer"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_village_farmer"));
 			new_GO.transform.SetParent(transform);
 		}else if(cell.id == 123){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_temple"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_temple"));
 			new_GO.transform.SetParent(transform);
 		}else if(cell.id == 125){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Mine"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Mine"));
 			new_GO.transform.SetParent(transform);
 			new_GO.transform.localPosition = new Vector3(4.08f,1.1f,5f);
 			new_GO.transform.localEulerAngles = new Vector3(0f,180f,0f);
 			new_GO.GetComponent<LocationController>().enter_block_id = 53;
 			MainActivity.getInstance().Mine_GUI.current_mine = 125;
 		}else if(cell.id == 130){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Spaceship_fragment"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Spaceship_fragment"));
 			new_GO.transform.SetParent(transform);
 			new_GO.transform.localPosition = new Vector3(-0.4f,-1f,6.63f);
 			new_GO.transform.localEulerAngles = new Vector3(0f,187f,0f);
 			new_GO.GetComponent<LocationController>().enter_block_id = 47;
 		}else if(cell.id == 139){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_camp"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_camp"));
 			new_GO.transform.SetParent(transform);
 			new_GO.transform.localPosition = new Vector3(0f,1.92f,2f);
 			new_GO.transform.localEulerAngles = new Vector3(0f,90f,0f);
 			new_GO.GetComponent<LocationController>().enter_block_id = 37;
 		}else if(cell.id == 27){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_temple2"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_temple2"));
 			new_GO.transform.SetParent(transform);
 		}else if(cell.id == 22){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_temple3"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_temple3"));
 			new_GO.transform.SetParent(transform);
 		}else if(cell.id == 5){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_fishers"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_fishers"));
 			new_GO.transform.SetParent(transform);
 		}else if(cell.id == 119){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_fishers2"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_fishers2"));
 			new_GO.transform.SetParent(transform);
 		}else if(cell.id == 36){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_fishers3"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_fishers3"));
 			new_GO.transform.SetParent(transform);
 		}else if(cell.id == 134){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_fishers4"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_fishers4"));
 			new_GO.transform.SetParent(transform);
 		}else if(cell.id == 127){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Volcano"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Volcano"));
 			new_GO.transform.SetParent(transform);
 		}else if(cell.id == 33 || cell.id == 97){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Altar"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Altar"));
 			new_GO.transform.SetParent(transform);
 			if(cell.id == 97){
 				new_GO.transform.localPosition = new Vector3(-4.98f,11.5f,-4.31f);
 				new_GO.GetComponent<LocationController>().enter_block_id = 29;
 			}
 		}else if(cell.id == 1 || cell.id == 19 || cell.id == 105 || cell.id == 42 || cell.id == 84 || cell.id == 121 || cell.id == 64){
-			GameObject new_GO = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_runes"));
+			GameObject new_GO = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("ANK_runes"));
 			new_GO.transform.SetParent(transform);
 			if(AppPlayerPrefs.getValue("runes_"+cell.id + "_type", AppPlayerPrefs.PARAM_TYPE.INT) == "1"){
 				new_GO.GetComponent<LocationController>().UpdateRunes();
@@ -623,7 +623,7 @@ public class ScenarioManager : MapNavSquare {
 					// a ground tile. The codes run 1-4 wood stairs, 5-8 stone stairs, 9-12 wood
 					// bridges and 13-16 stone bridges.
 					if(cell.structure[i] < 9 || cell.structure[i] > 16){
-						new_block = (GameObject)Instantiate(block_prefab);
+						new_block = Instantiate(block_prefab);
 						new_block.transform.SetParent(transform);
 						// The tile index is split into grid coordinates. The row (i / SIZE)
 						// becomes x and the column (i % SIZE) becomes z, two units apart and
@@ -633,13 +633,13 @@ public class ScenarioManager : MapNavSquare {
 						new_block.GetComponent<BlockController>().id = i;
 						new_block.GetComponent<BlockController>().setHeightTile();
 					}else{
-						new_block = (GameObject)Instantiate(empty_block_prefab);
+						new_block = Instantiate(empty_block_prefab);
 						new_block.transform.SetParent(transform);
 						new_block.transform.position = new Vector3((float)(i / (cell.SIZE) * 2) - cell.SIZE, (float)cell.h[i], (float)((i % cell.SIZE) * 2) - cell.SIZE);
 						new_block.GetComponent<BlockController>().id = i;
 					}
 				}else{
-					new_block = (GameObject)Instantiate(block_water_prefab);
+					new_block = Instantiate(block_water_prefab);
 					new_block.transform.SetParent(transform);
 					// Water blocks are drawn 0.2 below their water level, not at terrain height.
 					// The grid node is moved back to cell.h after CreateGrid (see below).
@@ -647,7 +647,7 @@ public class ScenarioManager : MapNavSquare {
 					new_block.GetComponent<BlockController>().id = i;
 				}
 			}else{
-				new_block = (GameObject)Instantiate(empty_block_prefab);
+				new_block = Instantiate(empty_block_prefab);
 				new_block.transform.SetParent(transform);
 				new_block.transform.position = new Vector3((float)(i / (cell.SIZE) * 2) - cell.SIZE, (float)cell.h[i], (float)((i % cell.SIZE) * 2) - cell.SIZE);
 				new_block.GetComponent<BlockController>().id = i;
@@ -665,7 +665,7 @@ public class ScenarioManager : MapNavSquare {
 			}
 			// Decoration
 			if (cell.decoration[i] != -1 && cell.h[i] != -1 && !cell.isWaterBlock(i)){
-				GameObject new_child = (GameObject)Instantiate(decoration_prefabs[cell.decoration[i]]);
+				GameObject new_child = Instantiate(decoration_prefabs[cell.decoration[i]]);
 				new_child.transform.SetParent(new_block.transform);
 				new_child.transform.localPosition = Vector3.zero;
 				new_child.transform.Rotate(new Vector3(0f, UnityEngine.Random.Range(0, 4) * 90, 0f));
@@ -687,7 +687,7 @@ public class ScenarioManager : MapNavSquare {
 			SetRocks(new_block.transform, i);
 			// Outputs
 			if (cell.checkOutput(i)){
-				GameObject new_path = (GameObject)Instantiate(output_GO);
+				GameObject new_path = Instantiate(output_GO);
 				new_path.transform.SetParent(new_block.transform);
 				new_path.transform.localPosition = new Vector3(0f, 0.25f, 0f);
 				int dir = cell.getOutPutDirection(i);
@@ -695,28 +695,28 @@ public class ScenarioManager : MapNavSquare {
 					new_path.name = "left";
 					new_path.transform.localEulerAngles = new Vector3(90f,0f, 0f);
 					new_path.transform.position -= transform.right;
-					GameObject new_letter = (GameObject)Instantiate(letter_W_GO);
+					GameObject new_letter = Instantiate(letter_W_GO);
 					new_letter.transform.SetParent(new_block.transform);
 					new_letter.transform.localPosition = new Vector3(-1f, 0.65f, 0f);
 				}else if(dir == 1){
 					new_path.name = "up";
 					new_path.transform.localEulerAngles = new Vector3(90f, 90f, 0f);
 					new_path.transform.position += transform.forward;
-					GameObject new_letter = (GameObject)Instantiate(letter_N_GO);
+					GameObject new_letter = Instantiate(letter_N_GO);
 					new_letter.transform.SetParent(new_block.transform);
 					new_letter.transform.localPosition = new Vector3(0f, 0.65f, 1f);
 				}else if(dir == 2){
 					new_path.name = "right";
 					new_path.transform.localEulerAngles = new Vector3(90f, 180f, 0f);
 					new_path.transform.position += transform.right;
-					GameObject new_letter = (GameObject)Instantiate(letter_E_GO);
+					GameObject new_letter = Instantiate(letter_E_GO);
 					new_letter.transform.SetParent(new_block.transform);
 					new_letter.transform.localPosition = new Vector3(1f, 0.65f, 0f);
 				}else{
 					new_path.name = "down";
 					new_path.transform.localEulerAngles = new Vector3(90f, -90f, 0f);
 					new_path.transform.position -= transform.forward;
-					GameObject new_letter = (GameObject)Instantiate(letter_S_GO);
+					GameObject new_letter = Instantiate(letter_S_GO);
 					new_letter.transform.SetParent(new_block.transform);
 					new_letter.transform.localPosition = new Vector3(0f, 0.65f, -1f);
 				}
@@ -767,7 +767,7 @@ public class ScenarioManager : MapNavSquare {
 			if ((UnityEngine.Random.Range(0f, cell.water) > 0.3f && mushroom!= null && (UnityEngine.Random.Range(0, 4) == 0)) || (MainActivity.getInstance().climate.b_rain && UnityEngine.Random.Range(0, 2) == 0 && mushroom!= null)){
 				MapNavNode valid_node = getValidNode();
 				if (valid_node != null){
-					GameObject new_child = (GameObject)Instantiate(mushroom);
+					GameObject new_child = Instantiate(mushroom);
 					new_child.transform.SetParent(nodes[valid_node.idx].transform);
 					new_child.transform.localPosition = Vector3.zero;
 					new_child.transform.Rotate(new Vector3(0f, UnityEngine.Random.Range(0, 4) * 90, 0f));
@@ -777,7 +777,7 @@ public class ScenarioManager : MapNavSquare {
 			if ((UnityEngine.Random.Range(0f, cell.lushness) > 0.3f && herb_plant!= null && (UnityEngine.Random.Range(0, 3) == 0))){
 				MapNavNode valid_node = getValidNode();
 				if (valid_node != null){
-					GameObject new_child = (GameObject)Instantiate(herb_plant);
+					GameObject new_child = Instantiate(herb_plant);
 					new_child.transform.SetParent(nodes[valid_node.idx].transform);
 					new_child.transform.localPosition = Vector3.zero;
 					new_child.transform.Rotate(new Vector3(0f, UnityEngine.Random.Range(0, 4) * 90, 0f));
@@ -786,7 +786,7 @@ public class ScenarioManager : MapNavSquare {
 			}else if(UnityEngine.Random.Range(0, 5) == 0){
 				MapNavNode valid_node = getValidNode();
 				if (valid_node != null){
-					GameObject new_child = (GameObject)Instantiate(flower_prefabs[UnityEngine.Random.Range(0, flower_prefabs.Length)]);
+					GameObject new_child = Instantiate(flower_prefabs[UnityEngine.Random.Range(0, flower_prefabs.Length)]);
 					new_child.transform.SetParent(nodes[valid_node.idx].transform);
 					new_child.transform.localPosition = Vector3.zero;
 					new_child.name = "Flower";
@@ -797,7 +797,7 @@ public class ScenarioManager : MapNavSquare {
 				if(UnityEngine.Random.Range(0,3) == 0){
 					MapNavNode valid_node = getValidNode();
 					if (valid_node != null){
-						GameObject new_child = (GameObject)Instantiate(frog);
+						GameObject new_child = Instantiate(frog);
 						new_child.transform.SetParent(nodes[valid_node.idx].transform);
 						new_child.transform.localPosition = Vector3.zero;
 						new_child.name = "Frog";
@@ -825,7 +825,7 @@ public class ScenarioManager : MapNavSquare {
 		if (cell.rocks[id] != -1){
 			// Rock values pack two things: value / 4 picks the prefab and value % 4 picks a
 			// quarter-turn rotation. For example, 9 gives prefab 2 rotated 90 degrees.
-			GameObject new_child = (GameObject)Instantiate(rocks_prefabs[cell.rocks[id]/4]);
+			GameObject new_child = Instantiate(rocks_prefabs[cell.rocks[id]/4]);
 			new_child.transform.SetParent(node);
 			new_child.transform.localPosition = Vector3.zero;
 			new_child.transform.Rotate(new Vector3(0f, (cell.rocks[id]%4)*90, 0f));
@@ -880,13 +880,13 @@ public class ScenarioManager : MapNavSquare {
 			// % 4). Values of 12 and up pick prefab value - 12 directly, with no rotation, and are
 			// named "Flower".
 			if(cell.vegetation[id] < 12){
-				new_child = (GameObject)Instantiate(vegetation_prefabs[cell.vegetation[id]/4]);
+				new_child = Instantiate(vegetation_prefabs[cell.vegetation[id]/4]);
 				new_child.transform.SetParent(node);
 				new_child.transform.localPosition = Vector3.zero;
 				new_child.transform.Rotate(new Vector3(0f, (cell.vegetation[id]%4)*90, 0f));
 				new_child.name = "Vegetation";
 			}else{
-				new_child = (GameObject)Instantiate(vegetation_prefabs[cell.vegetation[id]-12]);
+				new_child = Instantiate(vegetation_prefabs[cell.vegetation[id]-12]);
 				new_child.transform.SetParent(node);
 				new_child.transform.localPosition = Vector3.zero;
 				new_child.name = "Flower";
@@ -915,7 +915,7 @@ public class ScenarioManager : MapNavSquare {
 			if(UnityEngine.Random.Range(0, 3) == 0){
 				MapNavNode valid_node = getValidNode();
 				if (valid_node != null){
-					GameObject new_feather = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Feather"));
+					GameObject new_feather = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Feather"));
 					new_feather.transform.SetParent(nodes[valid_node.idx].transform);
 					new_feather.transform.localPosition = new Vector3(0, 0.65f, 0);
 					new_feather.transform.Rotate(new Vector3(0f, 0, 0f));
@@ -927,7 +927,7 @@ public class ScenarioManager : MapNavSquare {
 		}
 		birds.SetActive(b_birds);
 		for (int i = 0; i < animals.Count; i++){
-			GameObject new_animal = (GameObject)Instantiate(animals_prefabs[(int)animals[i].type]);
+			GameObject new_animal = Instantiate(animals_prefabs[(int)animals[i].type]);
 			new_animal.transform.SetParent(animals_parent);
 			int id_node = animals[i].last_block;
 			if(id_node == -1){
@@ -1904,7 +1904,7 @@ public class ScenarioManager : MapNavSquare {
 		}
 		path = Path(selectedNode, altSelectedNode, OnNodeCostCallback);
 		for (int i = 0; i < path.Count; ++i){
-			GameObject marker = (GameObject)Instantiate(pathMarkerFab, path[i].position, Quaternion.identity);
+			GameObject marker = Instantiate(pathMarkerFab, path[i].position, Quaternion.identity);
 			marker.transform.parent = markerRoot.transform;
 			marker.name = "Marker " + path[i].idx;
 			markers.Add(marker);
@@ -2190,7 +2190,7 @@ public class ScenarioManager : MapNavSquare {
 		cell.rocks[idx] = Mathf.Clamp(cell.rocks[idx] - 4,-1,100);
 		Destroy(nodes[idx].transform.FindChildByName("Rocks").gameObject);
 		SetRocks(nodes[idx].transform,idx);
-		GameObject new_particle_effect = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("RocksHit"));
+		GameObject new_particle_effect = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("RocksHit"));
 		new_particle_effect.transform.SetParent(nodes[idx].transform);
 		new_particle_effect.transform.localPosition = new Vector3(0f, 0.2f, 0f);
 		SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.rock_drop,0f,false,0.4f);
@@ -2242,7 +2242,7 @@ public class ScenarioManager : MapNavSquare {
 		cell.vegetation[idx] = Mathf.Clamp(cell.vegetation[idx] - 4,-1,100);
 		Destroy(nodes[idx].transform.FindChildByName("Vegetation").gameObject);
 		SetVegetation(nodes[idx].transform,idx,true);
-		GameObject new_particle_effect = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("LeavesHit"));
+		GameObject new_particle_effect = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("LeavesHit"));
 		new_particle_effect.transform.SetParent(nodes[idx].transform);
 		new_particle_effect.transform.localPosition = new Vector3(0f, 0.3f, 0f);
 		// Rows 10 and up are desert, where cutting gives thorns or water instead of wood.
@@ -2386,7 +2386,7 @@ public class ScenarioManager : MapNavSquare {
 		cell.harvest_time[idx] = 0;
 		nodes[idx].GetComponent<BlockController>().harvest_alert.SetActive(false);
 		Destroy(nodes[idx].GetComponent<BlockController>().new_harvest);
-		GameObject new_particle_effect = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Death_explosion"));
+		GameObject new_particle_effect = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Death_explosion"));
 		new_particle_effect.transform.SetParent(nodes[idx].transform);
 		new_particle_effect.transform.localPosition = new Vector3(0f, 0.1f, 0f);
 		SaveCellData();
@@ -2436,7 +2436,7 @@ public class ScenarioManager : MapNavSquare {
 			cell.structure[idx] = -1;
 			showStructureNodes();
 			SoundManagerActivity.getInstance().PlaySound(SoundManagerActivity.structure_break,0f,false,0.4f);
-			GameObject new_particle_effect = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Death_explosion"));
+			GameObject new_particle_effect = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("Death_explosion"));
 			new_particle_effect.transform.SetParent(nodes[idx].transform);
 			new_particle_effect.transform.localPosition = new Vector3(0f, 0.1f, 0f);
 		}else{
@@ -2577,7 +2577,7 @@ public class ScenarioManager : MapNavSquare {
 		if(selectedNode.idx == idx){
 			character.transform.position = nodes[idx].transform.position;
 		}
-		GameObject new_particle_effect = (GameObject)Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("GroundHit"));
+		GameObject new_particle_effect = Instantiate(TemplatesActivity.getInstance().getTemplateGObyName("GroundHit"));
 		new_particle_effect.transform.SetParent(nodes[idx].transform);
 		new_particle_effect.transform.localPosition = new Vector3(0f, 0.1f, 0f);
 		nodes[idx].GetComponent<BlockController>().disableEdit();
