@@ -120,21 +120,21 @@ public class Cell {
 		if (id % Params.WORLD_SIZE != 0) {
 			// Every cell that is not in the west column gets an entry on its west edge, at a
 			// random index between 2 and SIZE-3.
-			outputs[0] = (int) UnityEngine.Random.Range (2, SIZE-2);
+			outputs[0] = UnityEngine.Random.Range (2, SIZE-2);
 		}
 		if (id >  Params.WORLD_SIZE-1) {
 			// North entries open only on every fourth column, offset by one on alternating rows.
 			if((id / Params.WORLD_SIZE) %2 != 0 && (1+id%Params.WORLD_SIZE) % 4 == 0  
 			   || (id / Params.WORLD_SIZE) %2 == 0 && (-1+id%Params.WORLD_SIZE) % 4 == 0)
-				outputs[1] = (int) UnityEngine.Random.Range (3, SIZE-1) * SIZE - 1;
+				outputs[1] = UnityEngine.Random.Range (3, SIZE-1) * SIZE - 1;
 		}
 		if ((id+1) % Params.WORLD_SIZE != 0) {
-			outputs[2] = (int) UnityEngine.Random.Range (SIZE *(SIZE-1)+2, SIZE*SIZE-2);
+			outputs[2] = UnityEngine.Random.Range (SIZE *(SIZE-1)+2, SIZE*SIZE-2);
 		}
 		if (id < (Params.WORLD_SIZE - 1) * Params.WORLD_SIZE) {
 			if((id / Params.WORLD_SIZE) %2 == 0 && (1+id%Params.WORLD_SIZE) % 4 == 0 
 			   || (id / Params.WORLD_SIZE) %2 != 0 && (-1+id%Params.WORLD_SIZE) % 4 == 0)
-				outputs[3] = (int) UnityEngine.Random.Range (2, SIZE-2) * SIZE;
+				outputs[3] = UnityEngine.Random.Range (2, SIZE-2) * SIZE;
 		}
 
 		// i and j run from -SIZE/2 to SIZE/2-1, so x and y cover 0 to SIZE-1 and ct counts 0 to

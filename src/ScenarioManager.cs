@@ -629,13 +629,13 @@ public class ScenarioManager : MapNavSquare {
 						// becomes x and the column (i % SIZE) becomes z, two units apart and
 						// centred on the parent. With SIZE 8, for example, tile 10 lands at x =
 						// 1*2-8 = -6 and z = 2*2-8 = -4.
-						new_block.transform.position = new Vector3((float)(i / (cell.SIZE) * 2) - cell.SIZE, (float)cell.h[i], (float)((i % cell.SIZE) * 2) - cell.SIZE);
+						new_block.transform.position = new Vector3(i / cell.SIZE * 2 - cell.SIZE, cell.h[i], i % cell.SIZE * 2 - cell.SIZE);
 						new_block.GetComponent<BlockController>().id = i;
 						new_block.GetComponent<BlockController>().setHeightTile();
 					}else{
 						new_block = Instantiate(empty_block_prefab);
 						new_block.transform.SetParent(transform);
-						new_block.transform.position = new Vector3((float)(i / (cell.SIZE) * 2) - cell.SIZE, (float)cell.h[i], (float)((i % cell.SIZE) * 2) - cell.SIZE);
+						new_block.transform.position = new Vector3(i / cell.SIZE * 2 - cell.SIZE, cell.h[i], i % cell.SIZE * 2 - cell.SIZE);
 						new_block.GetComponent<BlockController>().id = i;
 					}
 				}else{
@@ -643,13 +643,13 @@ public class ScenarioManager : MapNavSquare {
 					new_block.transform.SetParent(transform);
 					// Water blocks are drawn 0.2 below their water level, not at terrain height.
 					// The grid node is moved back to cell.h after CreateGrid (see below).
-					new_block.transform.position = new Vector3((float)(i / (cell.SIZE) * 2) - cell.SIZE, (cell.water_level[i] - 0.2f), (float)((i % cell.SIZE) * 2) - cell.SIZE);
+					new_block.transform.position = new Vector3(i / cell.SIZE * 2 - cell.SIZE, cell.water_level[i] - 0.2f, i % cell.SIZE * 2 - cell.SIZE);
 					new_block.GetComponent<BlockController>().id = i;
 				}
 			}else{
 				new_block = Instantiate(empty_block_prefab);
 				new_block.transform.SetParent(transform);
-				new_block.transform.position = new Vector3((float)(i / (cell.SIZE) * 2) - cell.SIZE, (float)cell.h[i], (float)((i % cell.SIZE) * 2) - cell.SIZE);
+				new_block.transform.position = new Vector3(i / cell.SIZE * 2 - cell.SIZE, cell.h[i], i % cell.SIZE * 2 - cell.SIZE);
 				new_block.GetComponent<BlockController>().id = i;
 			}
 			// Structures

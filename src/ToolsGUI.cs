@@ -182,7 +182,7 @@ public class ToolsGUI : Gui {
 		background.sizeDelta = new Vector2 (desired_width, desired_height);
 		// Thirst 50..100 maps to a fill of 0..1, so 75 gives (25*2)/100=0.5 and anything under 50
 		// is empty.
-		water_level.fillAmount = (Mathf.Clamp((float)(MainActivity.getInstance ().character.current_THIRST-50),0f,50f)*2f) / 100f;
+		water_level.fillAmount = (Mathf.Clamp(MainActivity.getInstance ().character.current_THIRST-50,0f,50f)*2f) / 100f;
 
 		// This runs after the earlier SetActive calls so that in combat it overrides them: time is
 		// paused and travel, wait and tent are hidden.
