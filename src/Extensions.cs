@@ -106,7 +106,7 @@ public static class Extensions
 		string final_source = string.Empty;
 		for(int i = 0; i < chars.Length; i++)
 		{
-			if(chars[i] == "#".ToCharArray()[0])
+			if(chars[i] == '#')
 			{
 				if(!inside_color)
 				{

@@ -11,7 +11,6 @@ public class Recipe
 		name = _name;
 		// The number of levels is the length of the given array, which is then stored as is.
 		n_levels = _materials.Length;
-		materials = new  List<Mat>[n_levels];
 		materials = _materials;			
 	}
 

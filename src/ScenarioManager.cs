@@ -905,8 +905,7 @@ public class ScenarioManager : MapNavSquare {
 	/// </summary>
 	IEnumerator WaitForSetAnimals(){
 		yield return new WaitForEndOfFrame();
-		List<Animal> animals = new List<Animal>();
-		animals = AnimalActivity.getInstance().getAnimals(cell.id);
+		List<Animal> animals = AnimalActivity.getInstance().getAnimals(cell.id);
 		int row = current_cell / Params.WORLD_SIZE;
 		// Birds appear only by day, without rain, in rows 2 to 8, with a 1 in 5 chance. Only when
 		// birds are present is there a further 1 in 3 chance of a feather.
@@ -1662,7 +1661,6 @@ public class ScenarioManager : MapNavSquare {
 	/// path. A changed grid moves each valid "Tile N" object to its node.
 	/// </summary>
 	public override void OnGridChanged(bool created){
-		Transform transform = gameObject.transform;
 		if (created){
 			selectedNode = null;
 			altSelectedNode = null;
@@ -2110,7 +2108,6 @@ public class ScenarioManager : MapNavSquare {
 				// the tile index.
 				if (hit_node.name == "EditTile"){
 					name = hit_node.transform.parent.name.Replace("Tile ", string.Empty);
-					hit_node_id = -1;
 					if (int.TryParse(name, out hit_node_id)) {
 						// Any tool action needs energy (PE above 0). Raising ground also needs
 						// SOIL; lowering it does not.
@@ -2160,11 +2157,9 @@ public class ScenarioManager : MapNavSquare {
 				if (hit_node.name.Contains("EditSide")){
 					Debug.Log("Edit");
 					name = hit_node.transform.parent.parent.name.Replace("Tile ", string.Empty);
-					hit_node_id = -1;
 					hit_node_id = int.Parse(name);
 					name = hit_node.transform.name.Replace("EditSide", string.Empty);
-					int id_side = -1;
-					id_side = int.Parse(name);
+					int id_side = int.Parse(name);
 					if (Main_GUI.selected_tool == Params.Tool.HAMMER){
 						character.transform.LookAt(hit_node.transform);
 						character.transform.localEulerAngles = new Vector3(0f, character.transform.localEulerAngles.y, 0f);

@@ -180,9 +180,6 @@ public class Visor3DActivity : Activity
 		FadeGUI = GameObject.Find ("/Canvas/Fade");
 
 		main_camera = cam.GetComponent<Camera> ();
-		
-		float ratio = (float)Screen.width / Screen.height;
- 
 	}
 	void Start()
 	{
@@ -319,9 +316,7 @@ public class Visor3DActivity : Activity
 				Touch touchZero = Input.GetTouch (0);
 				Touch touchOne = Input.GetTouch (1);
 				
-				float peso = 0;
-
-				peso = 0.0006f * p_screen / Screen.width;
+				float peso = 0.0006f * p_screen / Screen.width;
 
 				// The first frame of a pinch only records the spacing between fingers, so the
 				// starting gap does not count as a zoom.
