@@ -19,7 +19,7 @@ public class DataActivity : Activity {
 	/// Number of starting cell files, Cell0 to Cell143; the copy code counts it down to zero as
 	/// files are copied.
 	/// </summary>
-	public int num_files = 144;
+	public int num_files = Params.WORLD_SIZE * Params.WORLD_SIZE;
 
 	public static DataActivity getInstance(){
 		if(_instance == null){

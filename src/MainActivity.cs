@@ -112,7 +112,7 @@ public class MainActivity : Activity {
 		AppPlayerPrefs.recordValue("WOOD_STAIRS_enabled", "1", AppPlayerPrefs.PARAM_TYPE.INT);
 		AppPlayerPrefs.recordValue("CAMPFIRE_enabled", "1", AppPlayerPrefs.PARAM_TYPE.INT);
 		foreach(string status in new string[]{"PE", "HEALTH", "HUNGRY", "THIRST"})
-			ItemsActivity.getInstance().setStatusParam(status, 100);
+			ItemsActivity.getInstance().setStatusParam(status, Character.MAX_STATUS);
 	}
 
 	public void TypeTextMessage(string text, Params.TALK talk){

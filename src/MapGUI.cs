@@ -168,9 +168,8 @@ public class MapGUI : Gui
 			Quest_position.SetActive (false);
 		}
 
-		// 144 is the full cell count of a 12 by 12 world, so this is only correct while WORLD_SIZE
-		// is 12. Integer division rounds down, e.g. 50 cells gives 34%.
-		discovered = 100 * discovered / 144;
+		// Integer division rounds down, e.g. 50 of the 144 cells give 34%.
+		discovered = 100 * discovered / (Params.WORLD_SIZE * Params.WORLD_SIZE);
 
 		exploration.text = Language.Get ("exploration", "General").ToUpper () + " " + discovered.ToString () + "%";
 		temperature.text = "T. " + MainActivity.getInstance ().temperature.ToString () + "º";

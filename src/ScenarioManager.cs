@@ -1629,8 +1629,7 @@ public class ScenarioManager : MapNavSquare {
 		}
 		if((selectedNode.idx + Params.CELL_SIZE*2) < (Params.CELL_SIZE * Params.CELL_SIZE) && !cell.isWaterBlock(selectedNode.idx + Params.CELL_SIZE * 2) && cell.structure[selectedNode.idx + Params.CELL_SIZE] == -1){
 			if((cell.h[selectedNode.idx + Params.CELL_SIZE] == -1) || (cell.isWaterBlock(selectedNode.idx + Params.CELL_SIZE) && cell.h[selectedNode.idx + Params.CELL_SIZE] <= cell.h[selectedNode.idx])){
-				// The fixed offset 16 is compared here while the line above uses CELL_SIZE * 2.
-				if(cell.h[selectedNode.idx] == cell.h[selectedNode.idx + 16]){
+				if(cell.h[selectedNode.idx] == cell.h[selectedNode.idx + Params.CELL_SIZE * 2]){
 					if(!cell.isWaterBlock(selectedNode.idx + Params.CELL_SIZE)){
 						nodes[selectedNode.idx + Params.CELL_SIZE].transform.position = new Vector3(nodes[selectedNode.idx + Params.CELL_SIZE].transform.position.x,nodes[selectedNode.idx].transform.position.y,nodes[selectedNode.idx + Params.CELL_SIZE].transform.position.z);
 						nodes[selectedNode.idx + Params.CELL_SIZE].GetComponent<BlockController>().enableEdit();
@@ -1643,7 +1642,7 @@ public class ScenarioManager : MapNavSquare {
 		}
 		if((selectedNode.idx - Params.CELL_SIZE*2) >= 0 && !cell.isWaterBlock(selectedNode.idx - Params.CELL_SIZE * 2) && cell.structure[selectedNode.idx - Params.CELL_SIZE] == -1){
 			if((cell.h[selectedNode.idx - Params.CELL_SIZE] == -1) || (cell.isWaterBlock(selectedNode.idx - Params.CELL_SIZE) && cell.h[selectedNode.idx - Params.CELL_SIZE] <= cell.h[selectedNode.idx])){
-				if(cell.h[selectedNode.idx] == cell.h[selectedNode.idx - 16]){
+				if(cell.h[selectedNode.idx] == cell.h[selectedNode.idx - Params.CELL_SIZE * 2]){
 					if(!cell.isWaterBlock(selectedNode.idx - Params.CELL_SIZE)){
 						nodes[selectedNode.idx - Params.CELL_SIZE].transform.position = new Vector3(nodes[selectedNode.idx - Params.CELL_SIZE].transform.position.x,nodes[selectedNode.idx].transform.position.y,nodes[selectedNode.idx - Params.CELL_SIZE].transform.position.z);
 						nodes[selectedNode.idx - Params.CELL_SIZE].GetComponent<BlockController>().enableEdit();
