@@ -144,7 +144,7 @@ public class ShopGUI : Gui
 			seller_content.GetComponent<RectTransform>().sizeDelta = new Vector2(524.0f,530.0f);
 			
 		}else{
-			int x =0;
+			int num_items = 0;
 			for(int i = 0; i < ItemsActivity.getInstance().inventory_items.Count;i++)
 			{
 				// Special items and coins are never offered for sale.
@@ -169,7 +169,7 @@ public class ShopGUI : Gui
 						// Only sale slots are tracked, so AddItem and RemoveItem can adjust their
 						// counts.
 						items_seller.Add(clon.GetComponent<ShopSlotItem>());
-						x ++;
+						num_items++;
 					}
 					
 				}
@@ -186,7 +186,7 @@ public class ShopGUI : Gui
 
 			// Rows of five 120-unit slots: 7 items give (7/5+1)×120 = 240; an exact multiple such
 			// as 5 still adds a spare row.
-			seller_content.GetComponent<RectTransform>().sizeDelta = new Vector2(524.0f,(x/5+1)*120);
+			seller_content.GetComponent<RectTransform>().sizeDelta = new Vector2(524.0f,(num_items/5+1)*120);
 
 		}
 		

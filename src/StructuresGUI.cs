@@ -44,11 +44,11 @@ public class StructuresGUI : Gui
             {   
                 struct_buttons[i].gameObject.SetActive(true);
                 num_struct_options++;
-                Build B = MainActivity.getInstance().builds_manager.builds[i];
-                materials1[i].text = B.materials[0].number.ToString();
-                materials1[i].transform.parent.GetComponent<Image>().sprite = MainActivity.getInstance().Main_GUI.getItemIcon(B.materials[0].key);
+                Build build = MainActivity.getInstance().builds_manager.builds[i];
+                materials1[i].text = build.materials[0].number.ToString();
+                materials1[i].transform.parent.GetComponent<Image>().sprite = MainActivity.getInstance().Main_GUI.getItemIcon(build.materials[0].key);
                 struct_buttons[i].interactable = true;
-                if(B.materials[0].number > ItemsActivity.getInstance().getInventoryNumObject(B.materials[0].key))
+                if(build.materials[0].number > ItemsActivity.getInstance().getInventoryNumObject(build.materials[0].key))
                 {
                     materials1[i].color = disabled_color;
                     struct_buttons[i].interactable = false;
@@ -56,13 +56,13 @@ public class StructuresGUI : Gui
                 else 
                     materials1[i].color = enabled_color;
 
-                if(B.materials.Count > 1)
+                if(build.materials.Count > 1)
                 {   
-                    materials2[i].text = B.materials[1].number.ToString();
-                    materials2[i].transform.parent.GetComponent<Image>().sprite = MainActivity.getInstance().Main_GUI.getItemIcon(B.materials[1].key);
+                    materials2[i].text = build.materials[1].number.ToString();
+                    materials2[i].transform.parent.GetComponent<Image>().sprite = MainActivity.getInstance().Main_GUI.getItemIcon(build.materials[1].key);
                     materials2[i].transform.parent.gameObject.SetActive(true);
                         
-                    if(B.materials[1].number > ItemsActivity.getInstance().getInventoryNumObject(B.materials[1].key))
+                    if(build.materials[1].number > ItemsActivity.getInstance().getInventoryNumObject(build.materials[1].key))
                     {
                         materials2[i].color = disabled_color;
                         struct_buttons[i].interactable = false;
