@@ -321,10 +321,10 @@ public class Visor3DActivity : Activity
 				// The first frame of a pinch only records the spacing between fingers, so the
 				// starting gap does not count as a zoom.
 				if (distance_prev != 0) {
-					if (Vector2.Distance (new Vector2(touchZero.position.x, touchZero.position.y), new Vector2(touchOne.position.x, touchOne.position.y)) - distance_prev > 0) {
-						zoom_value = (Vector2.Distance (new Vector2(touchZero.position.x, touchZero.position.y), new Vector2(touchOne.position.x, touchOne.position.y)) - distance_prev) * peso;
-					} else if (Vector2.Distance (new Vector2(touchZero.position.x, touchZero.position.y), new Vector2(touchOne.position.x, touchOne.position.y)) - distance_prev < 0) {
-						zoom_value = (Vector2.Distance (new Vector2(touchZero.position.x, touchZero.position.y), new Vector2(touchOne.position.x, touchOne.position.y)) - distance_prev) * peso;
+					if (Vector2.Distance (touchZero.position, touchOne.position) - distance_prev > 0) {
+						zoom_value = (Vector2.Distance (touchZero.position, touchOne.position) - distance_prev) * peso;
+					} else if (Vector2.Distance (touchZero.position, touchOne.position) - distance_prev < 0) {
+						zoom_value = (Vector2.Distance (touchZero.position, touchOne.position) - distance_prev) * peso;
 					} else {
 						zoom_value = 0;
 					}
@@ -332,7 +332,7 @@ public class Visor3DActivity : Activity
 				} else {
 					zoom_value = 0;
 				}
-				distance_prev = Vector2.Distance (new Vector2(touchZero.position.x, touchZero.position.y), new Vector2(touchOne.position.x, touchOne.position.y));
+				distance_prev = Vector2.Distance (touchZero.position, touchOne.position);
 			
 			} else {
 				// No pinch this frame, so no zoom step is left to apply.
