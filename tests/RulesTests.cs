@@ -216,12 +216,12 @@ public class RulesTests {
 	public void CellTerrainFollowsItsColumnAndKeepsLowWater() {
 		// Drawn from the start of the random sequence, so the world is the same whatever ran before.
 		Random.InitState(0);
-		Cell[] world = Enumerable.Range(0, 144).Select(i => new Cell(i)).ToArray();
+		Cell[] world = Enumerable.Range(0, Params.WORLD_SIZE * Params.WORLD_SIZE).Select(i => new Cell(i)).ToArray();
 		// The east column is dry, the third column high, whatever the row.
-		Assert.All(world.Where(c => c.id % 12 == 11), c => Assert.InRange(c.water, 0.3f, 0.4f));
-		Assert.All(world.Where(c => c.id % 12 == 2), c => Assert.InRange(c.altitude, 0.4f, 1f));
+		Assert.All(world.Where(c => c.id % Params.WORLD_SIZE == Params.WORLD_SIZE - 1), c => Assert.InRange(c.water, 0.3f, 0.4f));
+		Assert.All(world.Where(c => c.id % Params.WORLD_SIZE == 2), c => Assert.InRange(c.altitude, 0.4f, 1f));
 		// Water on ground of height 0 stays water at level 0.
-		Assert.Contains(world, c => Enumerable.Range(0, 64).Any(i => c.h[i] == 0 && c.water_level[i] == 0));
+		Assert.Contains(world, c => Enumerable.Range(0, Params.CELL_SIZE * Params.CELL_SIZE).Any(i => c.h[i] == 0 && c.water_level[i] == 0));
 	}
 
 }
