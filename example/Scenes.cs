@@ -34,8 +34,20 @@ public static partial class Scenes {
 	static readonly Dictionary<int, int> Portals = new Dictionary<int, int> { { 11, 36 }, { 39, 8 }, { 69, 21 }, { 87, 20 }, { 113, 25 } };
 
 	/// <summary>
+	/// The landmark cells and the tile one stands on to use the landmark: the enter_block_id that ScenarioManager sets,
+	/// 36 where it sets none (the templates', see Location), and at the fishers' camps the harbour's landing tile (Harbours).
+	/// </summary>
+	static readonly Dictionary<int, int> Entries = new Dictionary<int, int> {
+		{ 1, 37 }, { 5, 61 }, { 10, 4 }, { 15, 20 }, { 19, 35 }, { 22, 36 }, { 26, 37 }, { 27, 36 }, { 32, 28 }, { 33, 36 }, { 36, 19 },
+		{ 37, 7 }, { 42, 29 }, { 53, 24 }, { 58, 36 }, { 61, 36 }, { 64, 54 }, { 71, 36 }, { 75, 20 }, { 82, 36 }, { 84, 48 }, { 87, 36 },
+		{ 89, 30 }, { 95, 21 }, { 97, 29 }, { 105, 37 }, { 114, 36 }, { 119, 44 }, { 121, 28 }, { 123, 36 }, { 125, 53 }, { 130, 47 },
+		{ 134, 26 }, { 139, 37 },
+	};
+
+	/// <summary>
 	/// persistentDataPath = save, streamingAssetsPath = save/StreamingAssets holding Cell0..Cell143.xml.
-	/// A portal cell gets its portal (structure 21) on a free tile, off the landing tile and the landmarks' tile 36.
+	/// A landmark's entry tile is made plain ground (Ground), and cell 82 gets the rock on tile 37 that the miner's quest
+	/// asks to break. A portal cell gets its portal (structure 21) on a free tile, off the landing tile and the landmarks' tile 36.
 	/// </summary>
 	public static void SetFolders(string save) {
 		Application.persistentDataPath = Path.GetFullPath(save);
@@ -46,6 +58,8 @@ public static partial class Scenes {
 			string path = Path.Combine(Application.streamingAssetsPath, "Cell" + i + ".xml");
 			if (File.Exists(path)) continue;
 			Cell cell = new Cell(i);
+			if (Entries.ContainsKey(i)) Ground(cell, Entries[i]);
+			if (i == 82) cell.rocks[37] = 0;
 			if (Portals.ContainsKey(i)) cell.structure[FreeTile(cell, Portals[i], 36)] = 21;
 			storage.Save(cell, path, false);
 		}
@@ -57,17 +71,27 @@ public static partial class Scenes {
 	/// paths of ScenarioManager. The one with most such neighbours, so that what stands there closes no way.
 	/// </summary>
 	public static int FreeTile(Cell c, params int[] skip) {
-		int n = Params.CELL_SIZE;
-		Func<int, IEnumerable<int>> near = i => from d in Enumerable.Range(0, 9) let r = i / n + d / 3 - 1 let k = i % n + d % 3 - 1
-			where d != 4 && r >= 0 && k >= 0 && r < n && k < n select r * n + k;
 		Func<int, bool> open = i => c.h[i] != -1 && c.rocks[i] == -1 && c.water_level[i] == -1 && c.structure[i] == -1;
 		HashSet<int> seen = new HashSet<int>(c.outputs.Where(i => i >= 0 && open(i)));
 		Queue<int> work = new Queue<int>(seen);
 		while (work.Count > 0) {
 			int i = work.Dequeue();
-			foreach (int j in near(i)) if (c.h[j] == c.h[i] && open(j) && seen.Add(j)) work.Enqueue(j);
+			foreach (int j in Near(i)) if (c.h[j] == c.h[i] && open(j) && seen.Add(j)) work.Enqueue(j);
 		}
-		return seen.Where(i => c.vegetation[i] == -1 && !c.checkOutput(i) && !skip.Contains(i)).OrderByDescending(i => near(i).Count(seen.Contains)).ThenBy(i => i).First();
+		return seen.Where(i => c.vegetation[i] == -1 && !c.checkOutput(i) && !skip.Contains(i)).OrderByDescending(i => Near(i).Count(seen.Contains)).ThenBy(i => i).First();
+	}
+
+	/// <summary>The tiles around tile i in the cell (its 8 neighbours, fewer on an edge).</summary>
+	static IEnumerable<int> Near(int i) {
+		int n = Params.CELL_SIZE;
+		return from d in Enumerable.Range(0, 9) let r = i / n + d / 3 - 1 let k = i % n + d % 3 - 1
+			where d != 4 && r >= 0 && k >= 0 && r < n && k < n select r * n + k;
+	}
+
+	/// <summary>Makes tile t plain ground that a path reaches: no rock, no water, and where it has no block, one at the height of the first neighbour that has one.</summary>
+	static void Ground(Cell c, int t) {
+		c.rocks[t] = c.water_level[t] = -1;
+		if (c.h[t] == -1) c.h[t] = c.h[Near(t).First(i => c.h[i] != -1)];
 	}
 
 	public static void Register() {

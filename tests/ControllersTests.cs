@@ -335,6 +335,24 @@ public class ControllersTests {
 		TapAt(camp.transform);
 		Until(() => Open("ShopGUI"));
 		Assert.Equal(camp.enter_block_id, sm.current_node);
+		// In the world the start draws: the merchant's camp of cell 58 is walked to on its entry tile 36,
+		sm = Play.NewGame();
+		sm.Teleport(58);
+		Until(() => Play.Pref("current_cell") == "58");
+		Engine.Run(1);
+		TapAt(GameObject.Find("ANK_camp(Clone)").transform);
+		Until(() => Open("ShopGUI"));
+		Assert.Equal(36, sm.current_node);
+		// and the miner's rock on tile 37 of cell 82, broken from the camp's entry tile (tapped where it shows beside the camp), moves quest 82 on.
+		Pref("current_cell", "82");
+		Pref("current_node", "36");
+		Play.Restart();
+		Until(() => Scenes.Scenario.cell != null && Scenes.Scenario.cell.id == 82);
+		sm = Scenes.Scenario;
+		Play.Click("ToolsGUI.selectTool", "3");
+		TapAt(sm.nodes[37].transform.position + Vector3.right * 0.9f);
+		Engine.Run(1.5f);
+		Assert.Equal("2", Play.Pref("current_quest_82_phase"));
 	}
 
 	[Fact]
