@@ -88,7 +88,7 @@ public static partial class Scenes {
 			where d != 4 && r >= 0 && k >= 0 && r < n && k < n select r * n + k;
 	}
 
-	/// <summary>Makes tile t plain ground that a path reaches: no rock, no water, and where it has no block, one at the height of the first neighbour that has one.</summary>
+	/// <summary>Makes tile t plain ground: no rock, no water, and where it has no block, one at the height of the first neighbour that has one.</summary>
 	static void Ground(Cell c, int t) {
 		c.rocks[t] = c.water_level[t] = -1;
 		if (c.h[t] == -1) c.h[t] = c.h[Near(t).First(i => c.h[i] != -1)];
